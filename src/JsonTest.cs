@@ -1,0 +1,28 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class JsonTest : MonoBehaviour {
+
+	public TextAsset tx_;
+
+	void Start () {
+		
+    
+        // Logs each key with its values joined by " , ", trailing separator included, for example
+        // "a || 1 , 2 , ".
+        Dictionary<string, System.Array> res = JsonManager.JsonDeserialize(tx_.text);
+
+        foreach(KeyValuePair< string, System.Array> kpa in res)
+        {
+            string result = string.Empty;
+            System.Array vals =  kpa.Value;
+            for(int i = 0 ;  vals.Length > i ;i++)
+            {
+                result += vals.GetValue(i) + " , ";
+            }
+            Debug.Log(kpa.Key + " || " +result);
+
+        }
+    }
+
+}

@@ -1,0 +1,29 @@
+using Parse;
+
+namespace Server
+{
+    /// <summary>
+    /// Skill definition keyed by id with a display name.
+    /// </summary>
+    [ParseClassName("DataSkill")]
+    public class DataSkill : ParseObject
+    {
+
+        [ParseFieldName("id")]
+        public string id
+        {
+            get { return GetProperty<string>("id"); }
+            set { SetProperty<string>(value, "id"); }
+        }
+
+
+        [ParseFieldName("name")]
+        public string name
+        {
+            get { return GetProperty<string>("name"); }
+            set { SetProperty<string>(value, "name"); }
+        }
+
+    }
+
+}
