@@ -55,7 +55,7 @@ public class CharacterInfoItem : MonoBehaviour {
 
 
             if(characterType_ == EnumCharacterType.monster) {
-                if(GameManager.instance.IsNewMonster(index: index_)) {
+                if(GameManager.instance.IsNewMonster(monsterIndex: index_)) {
                     // Clears the stored "new" flag before refreshing, so UpdateNewIcon sees the
                     // flag already off.
                     GameManager.instance.SetNewMonster(index_, GameManager.EnumNewIcon.newIconOff);
@@ -70,8 +70,8 @@ public class CharacterInfoItem : MonoBehaviour {
                 }
             }
             else {
-                if (GameManager.instance.IsNewHero(index: index_, type: GameManager.EnumHeroNewIconType.hero)) {
-                    GameManager.instance.SetNewHero(index: index_, type: GameManager.EnumHeroNewIconType.hero, icon: GameManager.EnumNewIcon.newIconOff);
+                if (GameManager.instance.IsNewHero(heroIndex: index_, heroNewIconType: GameManager.EnumHeroNewIconType.hero)) {
+                    GameManager.instance.SetNewHero(heroIndex: index_, heroNewIconType: GameManager.EnumHeroNewIconType.hero, newIcon: GameManager.EnumNewIcon.newIconOff);
 
                     if (isFirstSelected) {
                         Invoke("UpdateNewIcon", 0.5f);

@@ -317,7 +317,16 @@ public class EnumClass
 		tutorialBoss,
 		tutorialStageFail,
 		tutorialRecoverHP,
-		max
+		max,
+		achievement_challenge_capital,
+		achievement_challenge_castle_gold,
+		achievement_challenge_uniform,
+		achievement_challenge_animal_war,
+		achievement_challenge_red_sea,
+		achievement_challenge_sea,
+		achievement_dialog,
+		achievement_cg,
+		achievement_campaign
 	}
 
 	public enum AchievementGroup

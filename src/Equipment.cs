@@ -295,7 +295,7 @@ public class Weapon : Equipment
             if (_effect.targetParticle != Particle.ParticleType.NONE)
                 Singleton<ParticleManager>.instance.ShowParticle(target, _effect.targetParticle, 0f, 0f);
 
-            if(_effect.targetEffectSound != EnumClass.EffectSound.NONE)
+            if(_effect.targetEffectSound != EnumClass.EffectSound.None)
                 Singleton<SoundManager>.instance.PlaySound(_effect.targetEffectSound, 1f, EnumClass.SoundChannel.Nomal);
         }
     }

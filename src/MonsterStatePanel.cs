@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
-using EnumClass;
+using static EnumClass;
 using TMPro;
 using UnityEngine.EventSystems;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using EnumClass;
+using static EnumClass;
 
 /// <summary>
 /// Per-prefab overrides matched by particleName; they are applied to the prefab assets when the

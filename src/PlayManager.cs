@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections;
 using Parse;
 using JsonFx.Json;
-using EnumClass;
+using static EnumClass;
 
 /// <summary>
 /// 전투씬에서 쓰이는 인스턴스들을 관리하는 매니저 클래스.<para/>

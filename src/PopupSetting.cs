@@ -1,4 +1,4 @@
-using EnumClass;
+using static EnumClass;
 using JsonFx.Json;
 using System;
 using System.Collections.Generic;
@@ -212,7 +212,7 @@ public class PopupSetting : PopupNormal
 
 			switch ((EnumClass.EnumSettingItemType)i)
 			{
-				case EnumClass.EnumSettingItemType.credit:
+				case EnumClass.EnumSettingItemType.staffRoll:
 
 					settingItemAddItem.Text = DataManager.instance.GetVaule("setting_info3");
 

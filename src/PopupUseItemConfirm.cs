@@ -37,7 +37,7 @@ public class PopupUseItemConfirm : PopupNormal
         if (metadata["buttonType"] != null && itemImage != null)
         {
             confirmType = (EnumClass.ConfirmButtonType)metadata["buttonType"];
-            if (confirmType == EnumClass.ConfirmButtonType.diamond)
+            if (confirmType == EnumClass.ConfirmButtonType.gem)
             {
                 itemImage.sprite = gemSprite;
             }
@@ -89,7 +89,7 @@ public class PopupUseItemConfirm : PopupNormal
     public override void UpdateDisplay()
     {
         // Only the gem confirm compares the count with a balance.
-        if (confirmType != EnumClass.ConfirmButtonType.diamond)
+        if (confirmType != EnumClass.ConfirmButtonType.gem)
         {
             return;
         }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
-using EnumClass;
+using static EnumClass;
 
 public class ServerManager : Singleton<ServerManager>
 {
@@ -1092,7 +1092,7 @@ public class ServerManager : Singleton<ServerManager>
 			}
 			this.ShowMessagePopup(string.Format(Singleton<DataManager>.instance.GetVaule("ads_get_msg"), num), string.Empty, string.Empty, null);
 		}
-		else if (this.currentAdsBenefitType == BenefitAdsType.continue_revive)
+		else if (this.currentAdsBenefitType == BenefitAdsType.revive)
 		{
 			this.ShowMessagePopup(Singleton<DataManager>.instance.GetVaule("shop_buy_msg_0012"), string.Empty, string.Empty, delegate
 			{

@@ -1,4 +1,4 @@
-using EnumClass;
+using static EnumClass;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -226,7 +226,7 @@ public class SoundManager : Singleton<SoundManager>
         audioSourceBGM.Stop();
     }
 
-    public bool PlaySound(EnumClass.EffectSound sound, float volum, EnumClass.SoundChannel channel)
+    public bool PlaySound(EnumClass.EffectSound sound, float volum = 1f, EnumClass.SoundChannel channel = EnumClass.SoundChannel.System)
     {
         if (!GameManager.instance.IsSFX)
             return false;

@@ -34,7 +34,7 @@ public class TutorialManager : Singleton<TutorialManager> {
     
         SettingTutorialOnOff();
     }
-    public static bool ShowTutorial(TutorialManager.TutorialKind bundle, int orderIndex, Vector3 position, Transform highlightUi = null)
+    public static bool ShowTutorial(TutorialManager.TutorialKind bundle, int orderIndex, Vector3 position = default(Vector3), Transform highlightUi = null)
     {
         if (GameTutorial.SP == null)
             return false;

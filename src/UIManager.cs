@@ -171,7 +171,7 @@ public class UIManager : Singleton<UIManager>
         }
     }
 
-    public void FadeStart(EnumFadeType type, System.Action fadeFinishAction)
+    public void FadeStart(EnumFadeType type, System.Action fadeFinishAction = null)
     {
         // FadeType stays at fadeOut after a fade-out finishes, so the screen is still covered; it
         // goes back to none only after a fade-in.
@@ -180,7 +180,7 @@ public class UIManager : Singleton<UIManager>
         StartCoroutine(FadeStartCoroutine(type, fadeFinishAction));
     }
 
-    public void FadeOutIn(System.Action fadeOutFinishAction, System.Action fadeInFinishAction)
+    public void FadeOutIn(System.Action fadeOutFinishAction, System.Action fadeInFinishAction = null)
     {
         FadeStart(EnumFadeType.fadeOut, () =>
             {

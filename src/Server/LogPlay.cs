@@ -43,7 +43,7 @@ namespace Server
             get
             {
                 string value = GetProperty<string>("status");
-                PlayStatus retValue = (PlayStatus)System.Enum.Parse(typeof(PlayStatus), value);
+                PlayStatus retValue = (PlayStatus)global::System.Enum.Parse(typeof(PlayStatus), value);
 
                 return retValue;
             }

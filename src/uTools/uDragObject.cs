@@ -47,7 +47,7 @@ namespace uTools
             // gives (5, -3, 2).
             Vector3 endPos = startPos + new Vector3(eventData.delta.x, eventData.delta.y, 0);
                             
-            uTweenPosition.Begin(gameObject, startPos, endPos, 0.02f, 0);
+            uTweenPosition.Begin(cacheTarget.gameObject, startPos, endPos, 0.02f, 0);
             
         }
     }

@@ -1,0 +1,103 @@
+// Stand-in for the Unity engine (not the real engine): the host's side. A program or a test starts the
+// engine on a first scene, runs frames, calls the handler that a button would call, presses keys, reads
+// the screen's texts and quits.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        /// <summary>
+        /// Forgets any earlier run, calls the [RuntimeInitializeOnLoadMethod] methods of the given
+        /// assemblies and loads the first scene.
+        /// </summary>
+        public static void Start(string firstScene, params Assembly[] assemblies)
+        {
+            Engine.Reset();
+            SceneManager.Reset();
+            Time.Reset();
+            Physics.Reset();
+            PlayerPrefs.Reload();
+            Debug.errors.Clear();
+            Application.isQuitting = false;
+            foreach (Assembly assembly in assemblies)
+                foreach (Type type in assembly.GetTypes())
+                    foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                        if (method.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute), false))
+                            method.Invoke(null, null);
+            SceneManager.Load(firstScene);
+        }
+
+        public static void Frame()
+        {
+            Engine.Frame();
+        }
+
+        /// <summary>Runs frames until that much unscaled time has passed, or the application asks to quit.</summary>
+        public static void Wait(float seconds)
+        {
+            int frames = (int)Math.Ceiling(seconds / Time.FrameSeconds - 0.001);
+            for (int i = 0; i < frames && !Application.isQuitting; i++)
+                Engine.Frame();
+        }
+
+        /// <summary>
+        /// Calls "Type.Method" on the first active component of that type, with the arguments
+        /// converted to the method's parameter types; what a wired button would do.
+        /// </summary>
+        public static object Call(string target, params string[] args)
+        {
+            int dot = target.LastIndexOf('.');
+            string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+            Component component = Object.FindObjectsOfType(typeof(Component)).Cast<Component>()
+                .FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName);
+            if (component == null)
+                throw new InvalidOperationException("No active " + typeName);
+            MethodInfo method = Engine.FindMethod(component.GetType(), methodName, args.Length);
+            if (method == null)
+                throw new MissingMethodException(typeName, methodName);
+            ParameterInfo[] parameters = method.GetParameters();
+            object[] values = new object[args.Length];
+            for (int i = 0; i < args.Length; i++)
+            {
+                Type type = parameters[i].ParameterType;
+                values[i] = type.IsEnum ? Enum.Parse(type, args[i]) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
+            }
+            return method.Invoke(component, values);
+        }
+
+        public static void PressKey(string key)
+        {
+            Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key));
+        }
+
+        /// <summary>The texts of the active UI, "object name: text", in hierarchy order.</summary>
+        public static List<string> Screen()
+        {
+            List<string> lines = new List<string>();
+            foreach (GameObject root in Engine.LiveObjects().Where(go => go.transform.parent == null && go.activeInHierarchy))
+                foreach (GameObject go in root.SelfAndDescendants(false))
+                    foreach (Component c in go.components)
+                    {
+                        string text = c is UI.Text ? ((UI.Text)c).text : c is TMPro.TMP_Text ? ((TMPro.TMP_Text)c).text : null;
+                        if (!string.IsNullOrEmpty(text) && ((Behaviour)c).enabled)
+                            lines.Add(go.name + ": " + text.Replace("\n", " / "));
+                    }
+            return lines;
+        }
+
+        /// <summary>Sends OnApplicationQuit to the active behaviours and saves PlayerPrefs.</summary>
+        public static void Quit()
+        {
+            Application.isQuitting = true;
+            foreach (Component c in Object.FindObjectsOfType(typeof(MonoBehaviour)))
+                Engine.Message(c, "OnApplicationQuit");
+            PlayerPrefs.Save();
+        }
+    }
+}
