@@ -9,7 +9,7 @@ using Server;
 public class FetchCheck
 {
     public List<Score> scores = new List<Score>();
-    public List<Character> characters = new List<Character>();
+    public List<Server.Character> characters = new List<Server.Character>();
 
     private bool stageComplete;
     private bool characterComplete;
@@ -46,9 +46,9 @@ public class CompletedStageData
     public int stageNumber;
     public int bestScore;
     public int time;
-    public List<Character> characterList;
+    public List<Server.Character> characterList;
 
-    public CompletedStageData(string key_, int stageNumber_, int bestScore_, int time_, List<Character> characterList_)
+    public CompletedStageData(string key_, int stageNumber_, int bestScore_, int time_, List<Server.Character> characterList_)
     {
         key = key_;
         stageNumber = stageNumber_;
@@ -56,6 +56,6 @@ public class CompletedStageData
         time = time_;
         // Copies the caller's list so later changes to it do not alter this record; a null list
         // throws here.
-        characterList = new List<Character>(characterList_);
+        characterList = new List<Server.Character>(characterList_);
     }
 }

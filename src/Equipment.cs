@@ -140,7 +140,7 @@ public class Equipment : Item
         foreach (EquipEffect _effect in equipEffectList)
         {
             if (_effect.effectType == EquipEffect.EffectType.IncreaseStetValue)
-                owner.cModel.cStet.AdjustStetValue(_effect.stetType, ((int)_effect.value) * (-1));
+                owner.cModel.cStet.AdjustStetValue(_effect.stetType, _effect.value * (-1));
             else if (_effect.effectType == EquipEffect.EffectType.IncreaseStetRate)
                 owner.cModel.cStet.AdjustStetRate(_effect.stetType, _effect.rate * (-1));
             else if (_effect.effectType == EquipEffect.EffectType.DecreaseSkillCool)
@@ -292,7 +292,7 @@ public class Weapon : Equipment
                 }
             }
 
-            if (_effect.targetParticle != Particle.ParticleType.NONE)
+            if (_effect.targetParticle != Particle.ParticleType.None)
                 Singleton<ParticleManager>.instance.ShowParticle(target, _effect.targetParticle, 0f, 0f);
 
             if(_effect.targetEffectSound != EnumClass.EffectSound.None)

@@ -712,8 +712,23 @@ public class GameManager : Singleton<GameManager>
 		}
 	}
 
+	/// <summary>
+	/// Spends what one play costs: a heart, half a heart with a fixed-term item, nothing in fever
+	/// time. With too few hearts (as GameHeartPanel judges a lack) nothing is spent and it returns
+	/// false. Dropping below the maximum starts the heart timer.
+	/// </summary>
 	public bool ConsumeHeart()
 	{
+        if (HeartCount <= 0f || (HeartCount < 1f && !IsFixedTermItem))
+            return false;
+
+        if (!IsFeverTimeItem)
+            HeartCount -= IsFixedTermItem ? 0.5f : 1f;
+
+        if (HeartCount < HEART_COUNT_MAX && HeartTimer == 0)
+            HeartTimer = DateTime.Now.AddMinutes(HEART_TIMER_VALUE).Ticks;
+
+        Singleton<UIManager>.instance.UpdateDisplay();
         return true;
 	}
 

@@ -87,7 +87,7 @@ public class ItemGauge : MonoBehaviour
 
         if (skill.cApplyType == Skill.ApplyType.Direct)
         {
-            if (skill.cActiveCondition == Skill.ActiveCondition.Always)
+            if (skill.cActiveCondition == Skill.ActiveCondition.Immediately)
             {
 				ActiveDirectSkill(skill);
 			}
@@ -120,7 +120,7 @@ public class ItemGauge : MonoBehaviour
 		{
 			if (skill.cProjectilePrefab != null)
 			{
-				if (skill.cActiveCondition == Skill.ActiveCondition.Always)
+				if (skill.cActiveCondition == Skill.ActiveCondition.Immediately)
 				{
 					ActiveProjectileSkill(skill);
 				}
@@ -137,14 +137,14 @@ public class ItemGauge : MonoBehaviour
 					{
 						if (0 < PlayManager.SP.GetAllLiveMonsterCount())
 						{
-							ActiveDirectSkill(skill);
+							ActiveProjectileSkill(skill);
 						}
 					}
 					else if (linkedCharacter.cModel.cEgoType == Character.EgoType.Monster)
 					{
 						if (0 < PlayManager.SP.GetLiveHeroCount())
 						{
-							ActiveDirectSkill(skill);
+							ActiveProjectileSkill(skill);
 						}
 					}
 				}

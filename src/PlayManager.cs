@@ -69,12 +69,12 @@ public class PlayManager : MonoBehaviour
 	public GameCharacter cConcentratingMonster
 	{
 		get => concentratingMonster;
-		set => concentratingMonster = null;
+		set => concentratingMonster = value;
 	}
 	public GameCharacter cConcentratingHero
 	{
 		get => concentratingHero;
-		set => concentratingHero = null;
+		set => concentratingHero = value;
 	}
 
 
@@ -407,7 +407,7 @@ public class PlayManager : MonoBehaviour
 		if (!liveHeroDic.ContainsKey(lineIndex)) return null;
 		return liveHeroDic[lineIndex];
 	}
-	public List<GameCharacter> GetAllLiveMonsterList(bool isDead)
+	public List<GameCharacter> GetAllLiveMonsterList(bool isDead = false)
 	{
 		if (isDead)
 			return deadMonsterList;
@@ -421,7 +421,7 @@ public class PlayManager : MonoBehaviour
 	}
 
 
-	public int GetAllLiveMonsterCount(bool isDead)
+	public int GetAllLiveMonsterCount(bool isDead = false)
 	{
 		if (isDead)
 			return deadMonsterList.Count;

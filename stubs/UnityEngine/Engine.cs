@@ -27,8 +27,12 @@ namespace UnityEngine
 
         internal static int frame;
 
+        /// <summary>Ends an earlier run: its objects are destroyed, so what still points at them reads null.</summary>
         internal static void Reset()
         {
+            foreach (GameObject go in objects.ToArray())
+                if (go.transform.parent == null)
+                    DestroyNow(go);
             objects.Clear();
             destroyQueue.Clear();
             coroutines.Clear();
@@ -40,6 +44,14 @@ namespace UnityEngine
         {
             go.scene = SceneManagement.SceneManager.GetActiveScene().name;
             objects.Add(go);
+        }
+
+        /// <summary>A prefab asset: not in the scene, never awake; Instantiate makes scene objects of it.</summary>
+        internal static GameObject MakeAsset(GameObject go)
+        {
+            objects.Remove(go);
+            go.asset = true;
+            return go;
         }
 
         internal static List<GameObject> LiveObjects()

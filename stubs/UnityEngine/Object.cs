@@ -125,6 +125,7 @@ namespace UnityEngine
         internal bool activeSelf_ = true;
         internal bool persistent;
         internal bool placeholder;
+        internal bool asset;
         internal string scene;
 
         public string tag = "Untagged";
@@ -149,7 +150,7 @@ namespace UnityEngine
         {
             get
             {
-                if (destroyed || !activeSelf_)
+                if (destroyed || !activeSelf_ || asset)
                     return false;
                 Transform parent = transform_.parent;
                 return parent == null || parent.gameObject.activeInHierarchy;

@@ -226,7 +226,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Files under the output's Resources folder; art that is not there comes back as a blank placeholder.</summary>
+    /// <summary>
+    /// Files under the output's Resources folder; art that is not there comes back as a blank placeholder,
+    /// and a prefab as a blank prefab asset: outside the scene, its clones are scene objects.
+    /// </summary>
     public static class Resources
     {
         public static T Load<T>(string path) where T : Object
@@ -242,6 +245,8 @@ namespace UnityEngine
                     return null;
                 return (T)(Object)new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
             }
+            if (typeof(T) == typeof(GameObject))
+                return (T)(Object)Engine.MakeAsset(new GameObject(Path.GetFileName(path)));
             T blank = (T)Activator.CreateInstance(typeof(T), true);
             blank.name = Path.GetFileName(path);
             return blank;

@@ -1,0 +1,7 @@
+/// <summary>
+/// One entry of AchievementData.
+/// </summary>
+[System.Serializable]
+public class AchievementInfomation
+{
+}

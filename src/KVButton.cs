@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// The developer's key-or-value button, shown and hidden by DummyManager.
+/// </summary>
+public class KVButton : MonoBehaviour
+{
+    public static KVButton SP;
+
+    void Awake()
+    {
+        SP = this;
+    }
+}

@@ -1,0 +1,66 @@
+namespace Server
+{
+    /// <summary>
+    /// The messages that Server.System broadcasts to every active object. Each member's name is the
+    /// name of the method that receives it (evt.ToString() is passed to BroadcastMessage), so a
+    /// member must be spelled exactly as its handlers are.
+    /// </summary>
+    public enum Event
+    {
+        onServerInit,
+        onCheckVersion,
+        errorVersionCheck,
+        onLoginBegin,
+        onLoginComplete,
+        errorLogin,
+        onLoginFailed,
+        onLogoutComplete,
+        onUserConnect,
+        errorUserConnect,
+        onLinkFacebook,
+        errorLinkFacebook,
+        onUnlinkFacebook,
+        errorUnlinkFacebook,
+        onFriendSyncComplete,
+        onScoreSync,
+        onCharacterSync,
+        onGameStartApproved,
+        errorGameStart,
+        onDifficultyGet,
+        errorDifficultyGet,
+        onStageComplete,
+        errorStageComplete,
+        onStageFail,
+        errorStageFail,
+        onStageInfo,
+        onHeartRequest,
+        errorHeartRequest,
+        onPurchaseCash,
+        errorPurchaseCash,
+        onPurchase,
+        onExecuteFunction,
+        errorPurchase,
+        onCheckAd,
+        errorCheckAd,
+        onPlayAd,
+        errorPlayAd,
+        onItemUse,
+        errorItemUse,
+        onAchieveGet,
+        errorAchieveGet,
+        onAchieveComplete,
+        errorAchieveComplete,
+        onAchieveClaim,
+        errorAchieveClaim,
+        onMailGet,
+        errorMailGet,
+        onMailClaim,
+        errorMailClaim,
+        onRewardGet,
+        errorRewardGet,
+        onRewardClaim,
+        errorRewardClaim,
+        onNoticeGet,
+        errorNoticeGet
+    }
+}
