@@ -14,6 +14,7 @@ static class Program
 {
     static int Main()
     {
+        GameServer.Server.Start();
         EngineHost.Start("Title", typeof(Singleton<>).Assembly);
         EngineHost.Frame();
         string line;

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static partial class SceneBuilder
+{
+    static void BuildGameScene()
+    {
+        Add<GameSceneUI>("GameSceneUI");
+    }
+}
