@@ -59,9 +59,16 @@ public class PopupManager : Singleton<PopupManager>
         Destroy(popup);
     }
 
+    /// <summary>
+    /// A popup that this manager did not open (one placed in a scene) is hidden instead.
+    /// </summary>
     public void ClosePopup(PopupNormal popup)
     {
-        ClosePopup(popup.transform.parent.gameObject);
+        GameObject holder = popup.transform.parent == null ? null : popup.transform.parent.gameObject;
+        if (popups_.Contains(holder))
+            ClosePopup(holder);
+        else
+            popup.gameObject.SetActive(false);
     }
 
     public void ClosePopup(string popupName)
@@ -202,6 +209,14 @@ public class PopupManager : Singleton<PopupManager>
         Metadata metadata = new Metadata();
         metadata["exitButtonAction"] = null;
         Open<PopupGemPurchaseBonus>("PopupGemPurchaseBonus", metadata);
+    }
+
+    public PopupGameStart OpenGameStart()
+    {
+        Metadata metadata = new Metadata();
+        metadata["exitButtonAction"] = null;
+        GameObject popup = Open<PopupGameStart>("PopupGameStart", metadata);
+        return popup == null ? null : popup.GetComponentInChildren<PopupGameStart>();
     }
 
     public void OpenMailbox()
