@@ -335,7 +335,6 @@ public class GameSceneUI : MonoBehaviour
         cutScenes.RemoveAt(0);
         PopupManager.instance.OpenCutScene(cutScene, () =>
         {
-            CutSceneManager.SetCutScenePlayed(cutScene);
             PlayCutScenes(cutScenes, then);
         });
     }
@@ -359,15 +358,18 @@ public class GameSceneUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Stage title, stars of the best score so far, item counts and hearts.
+    /// Stage title, stars of the best score so far, item counts and hearts. The popup is opened
+    /// through PopupManager, so its exit button and the back key lead back to the stage map.
     /// </summary>
     private void ShowStartPopup()
     {
+        if (PopupManager.instance == null)
+            return;
+
+        gameStartPopup = PopupManager.instance.OpenGameStart();
         if (gameStartPopup == null)
             return;
 
-        gameStartPopup.gameObject.SetActive(true);
-        gameStartPopup.Init(new Metadata());
         gameStartPopup.SetTitle(bundle.stageNumber);
         gameStartPopup.SetExitButtonNomal();
         gameStartPopup.UpdateDisplay();
@@ -405,7 +407,10 @@ public class GameSceneUI : MonoBehaviour
             ServerManager.instance.GameStageStart(bundle.stageNumber);
 
         if (gameStartPopup != null)
-            gameStartPopup.gameObject.SetActive(false);
+        {
+            PopupManager.instance.ClosePopup(gameStartPopup);
+            gameStartPopup = null;
+        }
 
         PlayManager.SP.StartGamePlay();
 
@@ -528,11 +533,19 @@ public class GameSceneUI : MonoBehaviour
             pausedForExit = true;
         }
 
-        PopupManager.instance.OpenYesOrNo(LoadStageScene, ResumeAfterExitCheck, Singleton<DataManager>.instance.GetVaule(exitCheckMessageKey));
+        PopupManager.instance.OpenYesOrNo(LeaveAfterExitCheck, ResumeAfterExitCheck, Singleton<DataManager>.instance.GetVaule(exitCheckMessageKey));
+    }
+
+    // A button with an action does not close its popup: the answers close the question.
+    private void LeaveAfterExitCheck()
+    {
+        PopupManager.instance.CloseLastPopup();
+        LoadStageScene();
     }
 
     private void ResumeAfterExitCheck()
     {
+        PopupManager.instance.CloseLastPopup();
         if (pausedForExit && PlayManager.SP != null)
             PlayManager.SP.ResumeTime();
         pausedForExit = false;

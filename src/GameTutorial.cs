@@ -142,7 +142,7 @@ public class GameTutorial : MonoBehaviour
         // not close it.
         touchEnableTime = Time.time + 0.5f;
 
-        TextMeshProUGUI messageText = messageBox.transform.GetComponentInChildren<TextMeshProUGUI>();
+        TextMeshProUGUI messageText = messageBox.transform.GetComponentInChildren<TextMeshProUGUI>(true);
         if(messageText != null)
         {
             messageText.text = Singleton<DataManager>.instance.GetVaule(ts.keyword);

@@ -111,10 +111,11 @@ public class PopupCutScene : PopupNormal
         {
             if(finishAction is Action)
             {
-                // finishAction runs before the popup closes, inside the fade callback.
+                // The popup closes before finishAction runs, inside the fade callback, so a popup
+                // that finishAction opens stays open.
                 UIManager.instance.FadeOutIn(() => {
-                    finishAction();
                     PopupManager.instance.CloseLastPopup();
+                    finishAction();
                 });
             }
             else

@@ -28,7 +28,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return gameObject_.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() { return gameObject_.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject_.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject_.GetComponentsInChildren<T>(includeInactive); }
         public T[] GetComponents<T>() { return gameObject_.GetComponents<T>(); }
 

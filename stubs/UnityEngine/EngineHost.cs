@@ -47,26 +47,42 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Calls "Type.Method" on the first active component of that type, with the arguments
-        /// converted to the method's parameter types; what a wired button would do.
+        /// Calls "Type.Method" on the first active component of that type ("Type[2].Method": the third),
+        /// with the arguments
+        /// converted to the method's parameter types (optional ones may be left out); what a wired
+        /// button would do.
         /// </summary>
         public static object Call(string target, params string[] args)
         {
             int dot = target.LastIndexOf('.');
             string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+            int index = 0, bracket = typeName.IndexOf('[');
+            if (bracket > 0)
+            {
+                index = int.Parse(typeName.Substring(bracket + 1).TrimEnd(']'), CultureInfo.InvariantCulture);
+                typeName = typeName.Substring(0, bracket);
+            }
             Component component = Object.FindObjectsOfType(typeof(Component)).Cast<Component>()
-                .FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName);
+                .Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName).Skip(index).FirstOrDefault();
             if (component == null)
                 throw new InvalidOperationException("No active " + typeName);
-            MethodInfo method = Engine.FindMethod(component.GetType(), methodName, args.Length);
+            MethodInfo method = null;
+            for (Type t = component.GetType(); t != null && method == null; t = t.BaseType)
+                method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .Where(m => m.Name == methodName && args.Length <= m.GetParameters().Length
+                        && m.GetParameters().Skip(args.Length).All(p => p.IsOptional))
+                    .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
             if (method == null)
                 throw new MissingMethodException(typeName, methodName);
             ParameterInfo[] parameters = method.GetParameters();
-            object[] values = new object[args.Length];
-            for (int i = 0; i < args.Length; i++)
+            object[] values = new object[parameters.Length];
+            for (int i = 0; i < parameters.Length; i++)
             {
                 Type type = parameters[i].ParameterType;
-                values[i] = type.IsEnum ? Enum.Parse(type, args[i]) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
+                if (args.Length <= i)
+                    values[i] = parameters[i].DefaultValue;
+                else
+                    values[i] = type.IsEnum ? Enum.Parse(type, args[i]) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
             }
             return method.Invoke(component, values);
         }

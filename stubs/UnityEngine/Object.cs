@@ -197,9 +197,9 @@ namespace UnityEngine
             return found == null ? default(T) : (T)found;
         }
 
-        public T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            foreach (GameObject go in SelfAndDescendants(false))
+            foreach (GameObject go in SelfAndDescendants(includeInactive))
                 foreach (Component c in go.components)
                     if (!c.destroyed && c is T)
                         return (T)(object)c;
