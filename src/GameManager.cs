@@ -1341,6 +1341,7 @@ public class GameManager : Singleton<GameManager>
 					else
 					{
 						// 고정 기간 끝
+						fixedTermRemainingTime_ = new DateTime(0);
 						FixedTerm = 0;										// FixedTerm 은 0
 					}
 				}

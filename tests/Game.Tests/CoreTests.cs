@@ -93,6 +93,23 @@ public class CoreTests
     }
 
     [Fact]
+    public void AFixedTermEndingInFeverTimeClearsItsCountdown()
+    {
+        GameRun.Start();
+        EngineHost.Frame();
+        GameManager game = GameManager.instance;
+        game.FeverTime = DateTime.Now.AddMinutes(30).Ticks;
+        game.FixedTerm = DateTime.Now.AddMinutes(40).Ticks;
+        EngineHost.Frame();
+        Assert.InRange(new TimeSpan(game.fixedTermRemainingTime_.Ticks).TotalMinutes, 9.9, 10.1);
+
+        game.FixedTerm = DateTime.Now.AddMinutes(20).Ticks;
+        EngineHost.Frame();
+        Assert.False(game.IsFixedTermItem);
+        Assert.Equal(0L, game.fixedTermRemainingTime_.Ticks);
+    }
+
+    [Fact]
     public void SettingsSaveSoundAndMusicShowCreditsAndReplayOnlyWatchedCutScenes()
     {
         string save = GameRun.Start(null, "{\"cutScenePlayed0\": 1, \"cutScenePlayed1\": 1}");
