@@ -110,6 +110,49 @@ public class CoreTests
     }
 
     [Fact]
+    public void TextsFallBackToEnglishAndAnUnknownKeyReadsAsItself()
+    {
+        GameRun.Start();
+        EngineHost.Frame();
+        string english = DataManager.instance.GetVaule("alert_offline");
+        GameManager.instance.Language = EnumClass.EnumLanguage.korean;
+        Assert.Equal(english, DataManager.instance.GetVaule("alert_offline"));
+        Assert.Equal("no_such_key", DataManager.instance.GetVaule("no_such_key"));
+    }
+
+    [Fact]
+    public void AClearedStageMarksItsChaptersStartAndOnTheTenthItsEnd()
+    {
+        GameRun.Start();
+        CutSceneManager.SetCutScenePlayed(11);
+        Assert.True(CutSceneManager.IsCutScenePlayed(EnumClass.EnumCutScene.chapterStart02));
+        Assert.False(CutSceneManager.IsCutScenePlayed(EnumClass.EnumCutScene.chapterEnd02));
+        Assert.False(CutSceneManager.IsCutScenePlayed(EnumClass.EnumCutScene.chapterStart01));
+
+        CutSceneManager.SetCutScenePlayed(20);
+        Assert.True(CutSceneManager.IsCutScenePlayed(EnumClass.EnumCutScene.chapterEnd02));
+        CutSceneManager.SetCutScenePlayed(101);
+        Assert.False(CutSceneManager.IsCutScenePlayed(EnumClass.EnumCutScene.ending));
+
+        CutSceneManager.InitCutScenePlayed();
+        Assert.False(CutSceneManager.IsCutScenePlayed(EnumClass.EnumCutScene.chapterStart02));
+    }
+
+    [Fact]
+    public void NewBadgesAreKeptAcrossRuns()
+    {
+        string save = GameRun.Start();
+        EngineHost.Frame();
+        GameManager.instance.SetNewHero(2, GameManager.EnumHeroNewIconType.skill);
+        PlayerPrefs.Save();
+
+        GameRun.Start(save);
+        EngineHost.Frame();
+        Assert.True(GameManager.instance.IsNewHero(2, GameManager.EnumHeroNewIconType.skill));
+        Assert.False(GameManager.instance.IsNewHero(2, GameManager.EnumHeroNewIconType.weapon));
+    }
+
+    [Fact]
     public void SettingsSaveSoundAndMusicShowCreditsAndReplayOnlyWatchedCutScenes()
     {
         string save = GameRun.Start(null, "{\"cutScenePlayed0\": 1, \"cutScenePlayed1\": 1}");
