@@ -1,55 +1,12 @@
 using UnityEngine;
-using UnityEngine.UI;
-using TMPro;
 
 /// <summary>
 /// Store row of the item tab (hearts, time items, revive items, 24-hour half heart), bought with
 /// gems. PopupStore fills it; its button needs a child "Button" (with "TutPos" beside it) for the
 /// trial-heart tutorial.
 /// </summary>
-public class StoreItemItem : MonoBehaviour
+public class StoreItemItem : StoreRow
 {
-    private readonly Color fontRed = new Color(239 / 255.0f, 61 / 255.0f, 61 / 255.0f);
-
-    [SerializeField]
-    private TextMeshProUGUI title_;
-    public string Title
-    {
-        set { title_.text = value; }
-    }
-
-    [SerializeField]
-    private TextMeshProUGUI message_;
-    public string Message
-    {
-        set { message_.text = value; }
-    }
-
-    [SerializeField]
-    private Image sprite_;
-    public Sprite ItemSprite
-    {
-        set { sprite_.sprite = value; }
-    }
-
-    [SerializeField]
-    private TextMeshProUGUI price_;
-    /// <summary>
-    /// -1 while the server catalogue has no price for the row (empty text).
-    /// </summary>
-    private int price = -1;
-    public string Price
-    {
-        set
-        {
-            price_.text = value;
-            if (!int.TryParse(value, out price))
-            {
-                price = -1;
-            }
-        }
-    }
-
     private bool trialMode_ = false;
     /// <summary>
     /// The free heart refill of the trial-heart tutorial.
@@ -59,19 +16,15 @@ public class StoreItemItem : MonoBehaviour
         set { trialMode_ = value; }
     }
 
+    protected override bool IsFree
+    {
+        get { return trialMode_; }
+    }
+
     private EnumClass.EnumStoreItemList itemList_;
     public EnumClass.EnumStoreItemList ItemList
     {
         set { itemList_ = value; }
-    }
-
-    /// <summary>
-    /// Red when the player has fewer gems than the price, white otherwise.
-    /// </summary>
-    public void UpdatePriceColor()
-    {
-        bool affordable = trialMode_ || price < 0 || price <= Singleton<GameManager>.instance.GemCount;
-        price_.color = affordable ? Color.white : fontRed;
     }
 
     /// <summary>
@@ -88,10 +41,8 @@ public class StoreItemItem : MonoBehaviour
             return;
         }
 
-        if (!Singleton<ServerManager>.instance.Initialized() || Application.internetReachability == NetworkReachability.NotReachable)
+        if (!IsOnline())
         {
-            Singleton<PopupManager>.instance.OpenMessage(Singleton<DataManager>.instance.GetVaule("alert_offline"),
-                Singleton<PopupManager>.instance.CloseLastPopup);
             return;
         }
 
