@@ -51,6 +51,7 @@ namespace Server
 
         void Start()
         {
+            onFacebookInit();
         }
 
         void Awake()
