@@ -4,6 +4,8 @@
 //   key Escape                press a key for one frame
 //   wait 2                    let seconds pass (frames of 1/30 s)
 //   screen                    print the texts of the active UI
+//   restart                   start the game again on the same save, as after closing it; the server
+//                             stand-in keeps its data
 //   quit                      stop (also at the end of the input)
 using System;
 using System.Globalization;
@@ -45,6 +47,11 @@ static class Program
                         Console.WriteLine("  [" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "]");
                         foreach (string text in EngineHost.Screen())
                             Console.WriteLine("  " + text);
+                        break;
+                    case "restart":
+                        PlayerPrefs.Save();
+                        EngineHost.Start("Title", typeof(Singleton<>).Assembly);
+                        EngineHost.Frame();
                         break;
                     case "quit":
                         Application.Quit();

@@ -976,9 +976,17 @@ public class GameManager : Singleton<GameManager>
         Singleton<UIManager>.instance.UpdateNewIcon();
     }
 
+    /// <summary>
+    /// As IsNewHeartMail, against the count last saved by SetRewardMailCount.
+    /// </summary>
     public bool IsNewRewardMail(int rewardMailCount)
     {
-        return false;
+        if (PlayerPrefs.HasKey(KEY_NEW_ICON_REWARD))
+        {
+            return PlayerPrefs.GetInt(KEY_NEW_ICON_REWARD) != rewardMailCount;
+        }
+
+        return rewardMailCount > 0;
     }
 
     public void SetNoticeMailCreationTime(string creationTime)

@@ -359,10 +359,28 @@ public class PopupStore : PopupNormal
         }
     }
 
+    /// <summary>
+    /// One row per cash item of the server's catalogue, in its order: the ad offer and the gems
+    /// bought with money. The sprite index is the product's value in PurchaseGemRequest.
+    /// </summary>
     public void AddGem()
     {
-        // Only clears the list; no gem rows are created here.
         gemItemList.Clear();
+        foreach (Server.DataCashItem data in Server.System.inst.cashItems)
+        {
+            Transform gemObj = UnityEngine.Object.Instantiate(contentGemItem_).transform;
+            gemObj.SetParent(contentGemParent_);
+            gemObj.localScale = Vector3.one;
+            gemObj.localPosition = Vector3.zero;
+
+            StoreGemItem storeGem = gemObj.GetComponent<StoreGemItem>();
+            EnumClass.PurchaseGemRequest product = (EnumClass.PurchaseGemRequest)System.Enum.Parse(typeof(EnumClass.PurchaseGemRequest), data.dataId);
+            storeGem.Title = data.displayTitle;
+            storeGem.Price = data.displayPrice;
+            storeGem.ItemSprite = gemSprites_[(int)product];
+            storeGem.Product = product;
+            gemItemList.Add(storeGem);
+        }
     }
 
     public void TouchTabButton01()

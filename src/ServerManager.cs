@@ -202,6 +202,7 @@ public class ServerManager : Singleton<ServerManager>
 	}
 	public void onLoginComplete()
 	{
+		this.UpdateBalance();
 		Request.requestShopItem();
 		this.GetReward();
 		// Connect is delayed 0.1 s after login, after the shop and reward requests have been sent.
@@ -232,6 +233,7 @@ public class ServerManager : Singleton<ServerManager>
 	public void onUserConnect()
 	{
 		this.initialized = true;
+		this.CheckAd();
 		// While this always returns false, the post-connect fetch and sync always run here, and
 		// onLinkFacebook is the other entry point.
 		if (!this.IsFacebookLoggedIn())
@@ -706,11 +708,13 @@ public class ServerManager : Singleton<ServerManager>
 			{
 				HeroData clientHero = list[j];
 				// Local heroes are merged into the fetched server list by class name, and a hero
-				// the server does not have gets a new entry. The new entry's type is never set.
+				// the server does not have gets a new entry of its own.
 				Server.Character character = this.fetchCheck.characters.Find((Server.Character obj) => obj.type == clientHero.classType.ToString());
 				if (character == null)
 				{
 					character = new Server.Character();
+					character.owner = Server.System.inst.currentUser.player;
+					character.type = clientHero.classType.ToString();
 					this.fetchCheck.characters.Add(character);
 				}
 				character.level = clientHero.cLevelR;
@@ -877,6 +881,7 @@ public class ServerManager : Singleton<ServerManager>
 	public void onPurchaseCash(object data)
 	{
 		Debug.logger.Log("ServerManager => onPurchaseCash");
+		this.UpdateBalance();
 		this.EndWaitingServer(Singleton<DataManager>.instance.GetVaule("shop_buy_msg_001"), string.Empty, null, null);
 		this.currentGemRequest = PurchaseGemRequest.None;
 		Singleton<GameManager>.instance.SetBuyCount(false);
@@ -896,6 +901,7 @@ public class ServerManager : Singleton<ServerManager>
 	public void onPurchase()
 	{
 		Debug.logger.Log("ServerManager => onPurchase");
+		this.UpdateBalance();
 		string text = string.Empty;
 		string subText = string.Empty;
 		string btnText = string.Empty;
@@ -953,6 +959,7 @@ public class ServerManager : Singleton<ServerManager>
 	public void onExecuteFunction(object data)
 	{
 		Debug.logger.Log("ServerManager => onExecuteFunction");
+		this.UpdateBalance();
 		Server.Response.Function function = data as Server.Response.Function;
 		if (function.function == PurchaseFunctionResult.time_plus.ToString())
 		{
@@ -1078,10 +1085,11 @@ public class ServerManager : Singleton<ServerManager>
 	{
 		this.currentAdsBenefitType = type;
 		this.StartWaitingServer(15f);
-		Request.playAd();
+		Request.playAd(type.ToString());
 	}
 	public void onPlayAd()
 	{
+		this.UpdateBalance();
 		if (this.currentAdsBenefitType == BenefitAdsType.gem)
 		{
 			int num = 0;
@@ -1122,6 +1130,7 @@ public class ServerManager : Singleton<ServerManager>
 	}
 	public void onItemUse(object data)
 	{
+		this.UpdateBalance();
 		string a = data.ToString();
 		if (a == ItemType.Revive.ToString())
 		{
@@ -1321,6 +1330,7 @@ public class ServerManager : Singleton<ServerManager>
 	}
 	public void onRewardClaim(object data)
 	{
+		this.UpdateBalance();
 		this.EndWaitingServer();
 	}
 	public void errorRewardClaim(object data)
@@ -1439,6 +1449,17 @@ public class ServerManager : Singleton<ServerManager>
 	public int GetTimeItemCount()
 	{
 		return Server.System.inst.currentUser.itemTime;
+	}
+	/// <summary>
+	/// The server's gems and items, copied into GameManager for the store, the start popup and the
+	/// battle, which read them there.
+	/// </summary>
+	private void UpdateBalance()
+	{
+		Singleton<GameManager>.instance.GemCount = this.GetGemCount();
+		Singleton<GameManager>.instance.RevivalCount = this.GetReviveItemCount();
+		Singleton<GameManager>.instance.TimerCount = this.GetTimeItemCount();
+		Singleton<UIManager>.instance.UpdateDisplay();
 	}
 	public void StartWaitingServer(float waitingTime = 15f)
 	{

@@ -69,11 +69,16 @@ public class StoreGemItem : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the ad offer reacts here; other products do nothing on tap, and no sound is played.
+    /// Only the ad offer reacts here: it checks the ads again and, when one can be watched, offers
+    /// it as the heart and revive offers do. Other products do nothing on tap, and no sound is
+    /// played.
     /// </summary>
     public void TouchButton() {
         if (product == EnumClass.PurchaseGemRequest.gem_ad) {
             ServerManager.instance.CheckAd();
+            if (ServerManager.instance.cWatchableAds == EnumClass.AdsWatchable.can) {
+                PopupManager.instance.OpenBenefitADS(EnumClass.BenefitAdsType.gem);
+            }
         }
     }
 }

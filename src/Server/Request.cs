@@ -218,9 +218,14 @@ namespace Server
                 reason => System.inst.broadcast(Event.errorCheckAd, reason));
         }
 
-        public static void playAd()
+        /// <summary>
+        /// Plays an ad for the benefit (the BenefitAdsType's name); the server pays gems for a gem ad.
+        /// </summary>
+        public static void playAd(string type)
         {
-            call("playAd", null, result =>
+            IDictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("type", type);
+            call("playAd", param, result =>
             {
                 refreshUser();
                 System.inst.broadcast(Event.onPlayAd);

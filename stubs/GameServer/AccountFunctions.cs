@@ -27,8 +27,8 @@ namespace GameServer
 
         /// <summary>
         /// {userId, userKey}: signs in the user whose username is userId, creating it (with the
-        /// money of the data file and a new Player) on its first sign-in; refuses "WrongUserKey" when
-        /// the key is not the one it was created with.
+        /// money and reward mails of the data file and a new Player) on its first sign-in; refuses
+        /// "WrongUserKey" when the key is not the one it was created with.
         /// </summary>
         private static Dictionary<string, object> SignIn(IDictionary<string, object> parameters)
         {
@@ -39,7 +39,8 @@ namespace GameServer
                 throw new Refusal("InvalidUser");
             }
             ParseUser user = (ParseUser)Records.First("_User", row => Records.Text(row, "username") == userId);
-            if (user == null)
+            bool created = user == null;
+            if (created)
             {
                 user = Records.Create("_User") as ParseUser ?? new ParseUser();
                 user.Username = userId;
@@ -65,6 +66,10 @@ namespace GameServer
                 player["countPlay"] = 0;
                 player.SaveAsync();
                 user["player"] = player;
+            }
+            if (created)
+            {
+                MailFunctions.GiveNewUserRewards(user["player"] as ParseObject);
             }
             user.SaveAsync();
             ParseUser.SetCurrentUser(user);

@@ -151,6 +151,23 @@ namespace GameServer
             return reply;
         }
 
+        /// <summary>
+        /// Delivers the data file's reward mails for a new account (newUser.rewards) to its player.
+        /// </summary>
+        public static void GiveNewUserRewards(ParseObject player)
+        {
+            foreach (Dictionary<string, object> gift in SeedData.NewUserRewards)
+            {
+                ParseObject reward = Records.Create("Reward");
+                reward["owner"] = player;
+                reward["type"] = gift["type"];
+                reward["money"] = gift["money"];
+                reward["status"] = Delivered;
+                reward["revision"] = 0;
+                reward.SaveAsync();
+            }
+        }
+
         private static void SendMail(ParseObject sender, ParseObject owner, int type)
         {
             ParseObject mail = Records.Create("Mail");

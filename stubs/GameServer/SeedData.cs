@@ -37,6 +37,14 @@ namespace GameServer
             get { return Records.ToInt(Setting("newUser", "money")); }
         }
 
+        /// <summary>
+        /// The reward mails ({type, money}) that a new account finds in its mailbox.
+        /// </summary>
+        public static IEnumerable<Dictionary<string, object>> NewUserRewards
+        {
+            get { return ((List<object>)Setting("newUser", "rewards")).Cast<Dictionary<string, object>>(); }
+        }
+
         public static int MinClientVersion
         {
             get { return Records.ToInt(Setting("client", "minVersion")); }

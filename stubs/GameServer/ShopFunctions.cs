@@ -26,7 +26,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The catalogue rows: "shopItems", "funcItems", "cashItems".
+        /// The catalogue rows: "shopItems", "funcItems", "cashItems", each by category, then count.
         /// </summary>
         private static Dictionary<string, object> GetShopItems(IDictionary<string, object> parameters)
         {
@@ -167,8 +167,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Plays an ad to the end and gives its reward: the count of the ad's DataCashItem (data file
-        /// ads.rewardCashItem) in gems. "NoAdAvailable" when the network has none.
+        /// {type}: plays an ad to the end. A "gem" ad gives the count of the ad's DataCashItem (data
+        /// file ads.rewardCashItem) in gems; the client grants the other benefits (a heart, a
+        /// revive), and their ads count as watched with no gems. "NoAdAvailable" when the network
+        /// has none.
         /// </summary>
         private static Dictionary<string, object> PlayAd(IDictionary<string, object> parameters)
         {
@@ -180,8 +182,8 @@ namespace GameServer
             }
             ParseObject reward = Item("DataCashItem", SeedData.AdRewardItem);
             Dictionary<string, object> reply = Reply.Ok();
-            reply["money"] = Records.GiveMoney(user, Records.Int(reward, "count"), "playAd", reward.ObjectId,
-                SeedData.AdRewardItem);
+            int gems = Records.Text(parameters, "type") == "gem" ? Records.Int(reward, "count") : 0;
+            reply["money"] = Records.GiveMoney(user, gems, "playAd", reward.ObjectId, SeedData.AdRewardItem);
             return reply;
         }
 
@@ -197,6 +199,7 @@ namespace GameServer
         {
             return Records.Where(className, row => true)
                 .OrderBy(row => Records.Int(row, "category"))
+                .ThenBy(row => Records.Int(row, "count"))
                 .ThenBy(row => Records.Text(row, "dataId"), StringComparer.Ordinal)
                 .ToList();
         }

@@ -31,7 +31,8 @@ namespace Parse
         }
 
         /// <summary>
-        /// Runs the registered function on the thread pool, as a remote call would complete elsewhere.
+        /// Runs the registered function at once and returns its finished task; what the caller
+        /// continues with it runs later, on the caller's task scheduler, as after a remote call.
         /// The function gets a copy of the parameters (an empty dictionary for null) and its result is
         /// converted to T. An unknown name or an exception thrown by the function faults the task.
         /// </summary>
@@ -52,7 +53,14 @@ namespace Parse
             var arguments = parameters == null
                 ? new Dictionary<string, object>()
                 : new Dictionary<string, object>(parameters);
-            return Task.Run(() => ParseObject.ConvertValue<T>(function(arguments)));
+            try
+            {
+                return Task.FromResult(ParseObject.ConvertValue<T>(function(arguments)));
+            }
+            catch (Exception e)
+            {
+                return Task.FromException<T>(e);
+            }
         }
     }
 }

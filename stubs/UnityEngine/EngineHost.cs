@@ -10,6 +10,10 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// Each step runs on the main thread's task queue (MainThread): what the game continues from the
+    /// server's answers runs at the start of the next step.
+    /// </summary>
     public static class EngineHost
     {
         /// <summary>
@@ -19,23 +23,27 @@ namespace UnityEngine
         public static void Start(string firstScene, params Assembly[] assemblies)
         {
             Engine.Reset();
+            MainThread.Reset();
             SceneManager.Reset();
             Time.Reset();
             Physics.Reset();
             PlayerPrefs.Reload();
             Debug.errors.Clear();
             Application.isQuitting = false;
-            foreach (Assembly assembly in assemblies)
-                foreach (Type type in assembly.GetTypes())
-                    foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                        if (method.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute), false))
-                            method.Invoke(null, null);
-            SceneManager.Load(firstScene);
+            MainThread.Run(() =>
+            {
+                foreach (Assembly assembly in assemblies)
+                    foreach (Type type in assembly.GetTypes())
+                        foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                            if (method.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute), false))
+                                method.Invoke(null, null);
+                SceneManager.Load(firstScene);
+            });
         }
 
         public static void Frame()
         {
-            Engine.Frame();
+            MainThread.Run(Engine.Frame);
         }
 
         /// <summary>Runs frames until that much unscaled time has passed, or the application asks to quit.</summary>
@@ -43,7 +51,7 @@ namespace UnityEngine
         {
             int frames = (int)Math.Ceiling(seconds / Time.FrameSeconds - 0.001);
             for (int i = 0; i < frames && !Application.isQuitting; i++)
-                Engine.Frame();
+                Frame();
         }
 
         /// <summary>
@@ -84,7 +92,9 @@ namespace UnityEngine
                 else
                     values[i] = type.IsEnum ? Enum.Parse(type, args[i]) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
             }
-            return method.Invoke(component, values);
+            object result = null;
+            MainThread.Run(() => result = method.Invoke(component, values));
+            return result;
         }
 
         public static void PressKey(string key)
@@ -111,8 +121,11 @@ namespace UnityEngine
         public static void Quit()
         {
             Application.isQuitting = true;
-            foreach (Component c in Object.FindObjectsOfType(typeof(MonoBehaviour)))
-                Engine.Message(c, "OnApplicationQuit");
+            MainThread.Run(() =>
+            {
+                foreach (Component c in Object.FindObjectsOfType(typeof(MonoBehaviour)))
+                    Engine.Message(c, "OnApplicationQuit");
+            });
             PlayerPrefs.Save();
         }
     }

@@ -1,0 +1,202 @@
+using System.IO;
+using System.Linq;
+using Parse;
+using UnityEngine;
+using Xunit;
+
+public class OnlineTests
+{
+    /// <summary>
+    /// The game started again on the same save, as after closing it; the server keeps its data.
+    /// </summary>
+    static void Restart()
+    {
+        PlayerPrefs.Save();
+        EngineHost.Start("Title", typeof(GameManager).Assembly);
+    }
+
+    static void WaitForLogin()
+    {
+        GameRun.WaitUntil(() => ServerManager.instance.Initialized());
+    }
+
+    static ParseObject ServerUser()
+    {
+        return ParseStore.All("_User").Single();
+    }
+
+    static void Tap(float wait)
+    {
+        EngineHost.Call("GameTutorial.OnPointDownTutorials");
+        EngineHost.Call("GameTutorial.OnPointUpTutorials");
+        EngineHost.Wait(wait);
+    }
+
+    /// <summary>
+    /// A new player's first stage, as example/ plays it: the opening, start, the tutorial's taps
+    /// and one monster sent; the time-out sends the rest and they win.
+    /// </summary>
+    static void ClearStageOne()
+    {
+        GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupCutScene") != null);
+        while (PopupManager.instance.FindPopup("PopupGameStart") == null)
+        {
+            EngineHost.Call("PopupCutScene.ClickNextCutScene");
+            EngineHost.Wait(1.2f);
+        }
+        EngineHost.Call("PopupGameStart.StartGame");
+        EngineHost.Wait(2f);
+        Tap(1f);
+        Tap(1f);
+        Tap(1f);
+        EngineHost.Call("LineTouchPanel[1].onPointDown");
+        EngineHost.Call("LineTouchPanel[1].onPointUp");
+        EngineHost.Wait(1f);
+        Tap(32f);
+        Tap(0f);
+        GameRun.WaitUntil(() => GameRun.Shows("Stage 1 Clear!"), 30f);
+    }
+
+    [Fact]
+    public void TheDeviceAccountLogsInAtEveryStartAndProgressComesBackToASaveWhoseFilesWereDeleted()
+    {
+        string save = GameRun.Start();
+        WaitForLogin();
+        string userId = PlayerPrefs.GetString("user_id");
+        Assert.Equal(userId, ServerUser()["username"]);
+
+        ClearStageOne();
+        GameRun.WaitUntil(() => ParseStore.All("Character").Any());
+        ParseObject score = ParseStore.All("Score").Single();
+        Assert.Equal(1, score["stage"]);
+        Assert.Equal(1, score["countSuccess"]);
+        int heroes = DataBank.heroDatas.Count;
+        Assert.Equal(heroes, ParseStore.All("Character").Count());
+
+        foreach (string file in Directory.GetFiles(save, "*.gd"))
+            File.Delete(file);
+        Restart();
+        WaitForLogin();
+        Assert.Equal(userId, PlayerPrefs.GetString("user_id"));
+        Assert.Single(ParseStore.All("_User"));
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && DataBank.stageDatas.Count == 2);
+        Assert.True(DataBank.stageDatas[0].cCleared);
+        Assert.Equal((double)(int)score["scoreMax"], DataBank.stageDatas[0].cBestScore);
+        Assert.Equal(heroes, DataBank.heroDatas.Count);
+    }
+
+    [Fact]
+    public void ProgressMadeOfflineGoesUpWithEveryHeroWhenTheServerHasLess()
+    {
+        string save = GameRun.Start();
+        WaitForLogin();
+        ClearStageOne();
+        GameRun.WaitUntil(() => ParseStore.All("Character").Any());
+
+        // A new server that knows nothing of this player's clear: the next start sends it up.
+        PlayerPrefs.Save();
+        GameRun.Start(save);
+        WaitForLogin();
+        GameRun.WaitUntil(() => ParseStore.All("Score").Any() && ParseStore.All("Character").Any());
+        Assert.Equal(1, ParseStore.All("Score").Single()["stage"]);
+        Assert.Equal(DataBank.heroDatas.Select(hero => hero.classType.ToString()).OrderBy(type => type),
+            ParseStore.All("Character").Select(row => (string)row["type"]).OrderBy(type => type));
+    }
+
+    [Fact]
+    public void MailboxGivesTheRewardsGemsShowsTheNoticeAndClearsTheNewMailBadge()
+    {
+        GameRun.StartOnStageMap();
+        WaitForLogin();
+        GameManager game = GameManager.instance;
+        GameRun.WaitUntil(() => game.IsNewRewardMail(game.CurrentRewardMailCount) && game.IsNewMail());
+
+        PopupManager.instance.OpenMailbox();
+        GameRun.WaitUntil(() => GameRun.Shows("gemCount_: 1000"));
+        Assert.True(GameRun.Shows("title_: Welcome"));
+        Assert.False(game.IsNewRewardMail(game.CurrentRewardMailCount));
+        Assert.False(game.IsNewMail());
+
+        EngineHost.Call("MailRewardItem.TouchRewardButton");
+        GameRun.WaitUntil(() => game.GemCount == 1000);
+        Assert.Equal(1000, ServerUser()["money"]);
+        Assert.False(GameRun.Shows("gemCount_: 1000"));
+        Assert.False(game.IsNewMail());
+    }
+
+    static void ClaimTheWelcomeGems()
+    {
+        PopupManager.instance.OpenMailbox();
+        GameRun.WaitUntil(() => GameRun.Shows("gemCount_: 1000"));
+        EngineHost.Call("MailRewardItem.TouchRewardButton");
+        GameRun.WaitUntil(() => GameManager.instance.GemCount == 1000);
+        PopupManager.instance.CloseAllPopup();
+    }
+
+    static int ActiveRows<T>() where T : Component
+    {
+        return Object.FindObjectsOfType(typeof(T)).Length;
+    }
+
+    [Fact]
+    public void StoreTabsShowTheirOwnRowsSellWithTheServersGemsAndLeadToTheGemTabWhenShort()
+    {
+        GameRun.StartOnStageMap();
+        WaitForLogin();
+        ClaimTheWelcomeGems();
+        GameManager game = GameManager.instance;
+        game.ConsumeHeart();
+
+        EngineHost.Call("PopupManager.OpenStore", "item");
+        EngineHost.Frame();
+        Assert.Equal(4, ActiveRows<StoreItemItem>());
+        Assert.Equal(0, ActiveRows<StorePackageItem>() + ActiveRows<StoreGemItem>());
+        EngineHost.Call("StoreItemItem[0].TouchButton");         // a heart for 40 gems
+        GameRun.WaitUntil(() => game.HeartCount == 5f && GameRun.Shows("message_: "));
+        Assert.Equal(960, game.GemCount);
+        EngineHost.Call("PopupNormal.TouchOneButton");
+        EngineHost.Call("StoreItemItem[2].TouchButton");         // three revives for 300
+        GameRun.WaitUntil(() => game.RevivalCount == 3);
+        Assert.Equal(660, game.GemCount);
+        Assert.True(GameRun.Shows("gemCount_: 660"));
+        EngineHost.Call("PopupNormal.TouchOneButton");
+
+        EngineHost.Call("PopupStore.TouchTabButton02");
+        Assert.Equal(4, ActiveRows<StorePackageItem>());
+        Assert.Equal(0, ActiveRows<StoreItemItem>());
+        Assert.True(GameRun.Shows("message_: Half-Heart Pass (1h), Revive x1, Extra Time x1"));
+        EngineHost.Call("StorePackageItem[0].TouchButton");      // the starter package for 300
+        GameRun.WaitUntil(() => game.TimerCount == 1);
+        Assert.Equal(4, game.RevivalCount);
+        Assert.Equal(360, game.GemCount);
+        Assert.True(game.IsFixedTermItem);
+        EngineHost.Call("PopupNormal.TouchOneButton");
+
+        EngineHost.Call("StorePackageItem[1].TouchButton");      // the hall of fame for 5000
+        GameRun.WaitUntil(() => GameRun.Shows("Not enough gems"));
+        EngineHost.Call("PopupNormal.TouchOneButton");
+        EngineHost.Frame();
+        Assert.Equal(0, ActiveRows<StorePackageItem>());
+        Assert.Equal(ParseStore.All("DataCashItem").Count(), ActiveRows<StoreGemItem>());
+        Assert.True(GameRun.Shows("title_: 1,650 Gems") && GameRun.Shows("price_: $4.99"));
+        Assert.Equal(360, ServerUser()["money"]);
+    }
+
+    [Fact]
+    public void TheGemTabsAdRowOffersAnAdThatPaysItsGemsOnTheServer()
+    {
+        GameRun.StartOnStageMap();
+        WaitForLogin();
+        GameRun.WaitUntil(() => ServerManager.instance.cWatchableAds == EnumClass.AdsWatchable.can);
+
+        EngineHost.Call("PopupManager.OpenStore", "gem");
+        EngineHost.Frame();
+        EngineHost.Call("StoreGemItem[8].TouchButton");
+        Assert.True(GameRun.Shows("priceTmp_: Watch an ad"));
+        Assert.True(GameRun.Shows("Watch a short video to get free gems?"));
+        EngineHost.Call("PopupNormal.TouchRightButton");
+        GameRun.WaitUntil(() => GameRun.Shows("You got 20 gems!"));
+        Assert.Equal(20, ServerUser()["money"]);
+        Assert.Equal(20, GameManager.instance.GemCount);
+    }
+}
