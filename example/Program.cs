@@ -50,6 +50,9 @@ static class Program
                         break;
                     case "restart":
                         PlayerPrefs.Save();
+                        // A new process starts with the game's saved lists empty until it loads them.
+                        DataBank.stageDatas.Clear();
+                        DataBank.heroDatas.Clear();
                         EngineHost.Start("Title", typeof(Singleton<>).Assembly);
                         EngineHost.Frame();
                         break;

@@ -13,10 +13,13 @@ public class FriendProfilesControl : MonoBehaviour
 	/// </summary>
 	private Dictionary<int, FriendProfiles> friendProfilesContainer = new Dictionary<int, FriendProfiles>();
 
+	/// <summary>
+	/// Friends already synced (at the start, before the map) are placed as the map loads.
+	/// </summary>
 	IEnumerator Start()
 	{
 		Debug.Log ("FriendProfilesControl => Start");
-		yield break;
+		yield return StartCoroutine(CheckFriends());
 	}
 
 	/// <summary>

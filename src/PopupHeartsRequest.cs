@@ -340,9 +340,10 @@ public class PopupHeartsRequest : PopupNormal
             {
                 if (itemList_[i].Friend != null)
                 {
-                    // In-game friends are requested through their linked social-network id, not
-                    // their server record.
+                    // In-game friends are requested through their linked social-network id and
+                    // through their server record.
                     facebookRequestList.Add(itemList_[i].Friend.friendee.facebookId);
+                    serverRequestList.Add(itemList_[i].Friend);
                 }
                 else if (itemList_[i].FBFriend != null)
                 {
@@ -352,6 +353,7 @@ public class PopupHeartsRequest : PopupNormal
         }
 
         RequestHeartToFacebook();
+        RequestHeart();
     }
 
     private void RequestHeartToFacebook()

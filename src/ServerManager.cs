@@ -69,6 +69,7 @@ public class ServerManager : Singleton<ServerManager>
 		}
 	}
 	private FetchCheck fetchCheck = null;
+	private List<Server.Friend> friends = new List<Server.Friend>();
 	private List<FBFriend> fbFriends = new List<FBFriend>();
 	public List<FBFriend> cFbFriends
 	{
@@ -234,8 +235,8 @@ public class ServerManager : Singleton<ServerManager>
 	{
 		this.initialized = true;
 		this.CheckAd();
-		// While this always returns false, the post-connect fetch and sync always run here, and
-		// onLinkFacebook is the other entry point.
+		// A linked player's fetch and sync run from onLinkFacebook, after the link that follows
+		// every login.
 		if (!this.IsFacebookLoggedIn())
 		{
 			this.initializing = false;
@@ -271,7 +272,7 @@ public class ServerManager : Singleton<ServerManager>
 	public void FacebookLogin()
 	{
 		this.StartWaitingServer(180f);
-		Request.link();
+		Request.link(true);
 	}
 	public void onLinkFacebook()
 	{
@@ -280,6 +281,7 @@ public class ServerManager : Singleton<ServerManager>
 		this.GetReward();
 		this.GetNotice();
 		this.GetMail();
+		Request.getFriends();
 		if (!this.syncingDatas)
 		{
 			this.StartWaitingServer(180f);
@@ -297,6 +299,7 @@ public class ServerManager : Singleton<ServerManager>
 	}
 	public void onUnlinkFacebook()
 	{
+		this.friends.Clear();
 		this.fbFriends.Clear();
 		if (!this.syncingDatas)
 		{
@@ -309,7 +312,7 @@ public class ServerManager : Singleton<ServerManager>
 	}
 	public bool IsFacebookLoggedIn()
 	{
-        return false;
+		return this.IsLoggedIn() && !string.IsNullOrEmpty(Server.System.inst.currentUser.player.facebookId);
 	}
 	private IEnumerator SyncPlayData()
 	{
@@ -776,7 +779,17 @@ public class ServerManager : Singleton<ServerManager>
 	}
 	public List<Server.Friend> GetDDDFriendsList()
 	{
-		return null;
+		return this.friends;
+	}
+	/// <summary>
+	/// The friends are in: the other receivers of this message (the stage map, the heart request
+	/// popup) read them from here.
+	/// </summary>
+	public void onFriendSyncComplete(Server.Response.FriendGet respFriend)
+	{
+		this.friends = respFriend.friends;
+		this.fbFriends.Clear();
+		this.fbFriends.AddRange(respFriend.fbFriends);
 	}
 	public void RequestHeart(Friend friend)
 	{

@@ -85,10 +85,10 @@ namespace Server{
         System.inst.broadcast(Event.onStageInfo, new StageInfo());
         return;
       }
-      // The list holds only the current user's player, so the friend count logged below is always
-      // 1.
+      // The user's own player and its friends' players.
       List<ParseObject> players = new List<ParseObject>();
       players.Add(user.player);
+      players.AddRange(Singleton<ServerManager>.instance.GetDDDFriendsList().Select(friend => friend.friendee));
       Debug.logger.Log("ServerProcess => getStageInfo friend : " + players.Count);
       StageInfo res = new StageInfo();
       // On iOS each player is queried one by one and the results go to ServerManager rather than

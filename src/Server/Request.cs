@@ -66,10 +66,27 @@ namespace Server
                 reason => System.inst.broadcast(Event.errorUserConnect, reason));
         }
 
-        public static void link()
+        /// <summary>
+        /// Links the account to Facebook: signIn signs in to Facebook first (the Account button);
+        /// without it (after every login) the sign-in of an earlier link is used.
+        /// </summary>
+        public static void link(bool signIn = false)
         {
-            call("link", null, result => System.inst.broadcast(Event.onLinkFacebook),
+            IDictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("signIn", signIn);
+            call("link", param, result => System.inst.broadcast(Event.onLinkFacebook),
                 reason => System.inst.broadcast(Event.errorLinkFacebook, reason));
+        }
+
+        /// <summary>
+        /// The linked player's friends who play (Friend rows) and the Facebook friends who don't,
+        /// answered as onFriendSyncComplete.
+        /// </summary>
+        public static void getFriends()
+        {
+            call("getFriends", null, result => System.inst.broadcast(Event.onFriendSyncComplete,
+                new FriendGet(toObjects<Friend>(result["friends"]), ((IEnumerable)result["graph"]).Cast<object>().Select(entry => new FBFriend(entry)))),
+                reason => { });
         }
 
         public static void unlink()

@@ -61,6 +61,16 @@ namespace Server
 				notices = new List<Notice>(_notices);
 			}
 		}
+		public class FriendGet
+		{
+			public List<Friend> friends;
+			public List<FBFriend> fbFriends;
+			public FriendGet(IEnumerable<Friend> _friends, IEnumerable<FBFriend> _fbFriends)
+			{
+				friends = new List<Friend>(_friends);
+				fbFriends = new List<FBFriend>(_fbFriends);
+			}
+		}
 		public class SyncScore
 		{
 			public List<Score> scores;

@@ -9,8 +9,8 @@ namespace GameServer
 {
     /// <summary>
     /// Accounts: sign-in of a device account (found or created by its id and key, with its Player),
-    /// the game's login and version check, connect, logout, and Facebook link/unlink (nothing can be
-    /// linked here: there is no Facebook).
+    /// the game's login and version check, connect, logout, and Facebook link/unlink (through the
+    /// Facebook stand-in, FacebookFunctions).
     /// </summary>
     internal static class AccountFunctions
     {
@@ -125,16 +125,38 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Linking needs a Facebook sign-in, which does not exist here: always "FacebookUnavailable".
+        /// {signIn}: links the user and its player to its Facebook account (answered as
+        /// "facebookId"). With signIn it signs in to Facebook first (the Account button); without
+        /// (after every login) the user must still be signed in from an earlier link, as Facebook
+        /// keeps its session, else "FacebookNotSignedIn". The player becomes its Facebook friends'
+        /// friend.
         /// </summary>
         private static Dictionary<string, object> Link(IDictionary<string, object> parameters)
         {
-            Records.SessionUser();
-            throw new Refusal("FacebookUnavailable");
+            ParseUser user = Records.SessionUser();
+            ParseObject player = Records.PlayerOf(user);
+            string facebookId = Records.Text(user, "facebookId");
+            if (string.IsNullOrEmpty(facebookId))
+            {
+                if (Records.Text(parameters, "signIn") != bool.TrueString)
+                {
+                    throw new Refusal("FacebookNotSignedIn");
+                }
+                facebookId = FacebookFunctions.SignIn(user);
+            }
+            user["facebookId"] = facebookId;
+            player["facebookId"] = facebookId;
+            player.SaveAsync();
+            Records.SaveChanged(user);
+            FacebookFunctions.MakeFriends(player);
+            Dictionary<string, object> reply = Reply.Ok();
+            reply["facebookId"] = facebookId;
+            return reply;
         }
 
         /// <summary>
-        /// Removes the Facebook id from the user and its player; "NotLinked" when there is none.
+        /// Removes the Facebook id from the user and its player, which signs it out of Facebook;
+        /// "NotLinked" when there is none.
         /// </summary>
         private static Dictionary<string, object> Unlink(IDictionary<string, object> parameters)
         {

@@ -14,8 +14,8 @@ namespace GameServer
     {
         // Mail.type holds the number of the game's Server.MailType, Mail.status and Reward.status
         // the number of Server.MailStatus.
-        private const int HeartSend = 0;
-        private const int HeartRequest = 1;
+        internal const int HeartSend = 0;
+        internal const int HeartRequest = 1;
         private const int Delivered = 0;
         private const int Claimed = 1;
 
@@ -168,7 +168,7 @@ namespace GameServer
             }
         }
 
-        private static void SendMail(ParseObject sender, ParseObject owner, int type)
+        public static void SendMail(ParseObject sender, ParseObject owner, int type)
         {
             ParseObject mail = Records.Create("Mail");
             mail["owner"] = owner;

@@ -42,7 +42,23 @@ namespace GameServer
         /// </summary>
         public static IEnumerable<Dictionary<string, object>> NewUserRewards
         {
-            get { return ((List<object>)Setting("newUser", "rewards")).Cast<Dictionary<string, object>>(); }
+            get { return Entries("newUser", "rewards"); }
+        }
+
+        /// <summary>
+        /// The Facebook friends who play the game: {id, name, stage, mail, scores: [{stage, score}]}.
+        /// </summary>
+        public static IEnumerable<Dictionary<string, object>> FacebookFriends
+        {
+            get { return Entries("facebook", "friends"); }
+        }
+
+        /// <summary>
+        /// The Facebook friends who don't play, as the graph answers them: {id, name, picture}.
+        /// </summary>
+        public static IEnumerable<Dictionary<string, object>> FacebookGraph
+        {
+            get { return Entries("facebook", "graph"); }
         }
 
         public static int MinClientVersion
@@ -64,7 +80,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Saves every catalogue row and notice of the file that the store does not hold yet.
+        /// Saves every catalogue row, notice and Facebook friend's player of the file that the store
+        /// does not hold yet.
         /// </summary>
         public static void Seed()
         {
@@ -88,6 +105,7 @@ namespace GameServer
                     Save("Notice", row);
                 }
             }
+            FacebookFunctions.Seed();
         }
 
         private static void Save(string className, Dictionary<string, object> fields)
@@ -108,6 +126,16 @@ namespace GameServer
                 throw new InvalidDataException(FileName + " has no list \"" + key + "\".");
             }
             return ((List<object>)rows).Cast<Dictionary<string, object>>();
+        }
+
+        public static IEnumerable<Dictionary<string, object>> Entries(object list)
+        {
+            return ((List<object>)list).Cast<Dictionary<string, object>>();
+        }
+
+        private static IEnumerable<Dictionary<string, object>> Entries(string section, string key)
+        {
+            return Entries(Setting(section, key));
         }
 
         private static object Setting(string section, string key)

@@ -30,6 +30,7 @@ namespace GameServer
                 ShopFunctions.Register();
                 MailFunctions.Register();
                 AchieveFunctions.Register();
+                FacebookFunctions.Register();
             }
         }
 

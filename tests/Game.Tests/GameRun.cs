@@ -24,7 +24,7 @@ static class GameRun
         ParseStore.Clear();
         ParseUser.SetCurrentUser(null);
         GameServer.Server.Start();
-        EngineHost.Start("Title", typeof(GameManager).Assembly);
+        Launch();
         return save;
     }
 
@@ -56,5 +56,61 @@ static class GameRun
         for (float waited = 0f; !done() && waited < seconds; waited += Time.FrameSeconds)
             EngineHost.Frame();
         Assert.True(done(), "still waiting; the screen shows:\n" + string.Join("\n", EngineHost.Screen()));
+    }
+
+    /// <summary>
+    /// The game started again on the same save, as after closing it; the server keeps its data.
+    /// </summary>
+    public static void Restart()
+    {
+        PlayerPrefs.Save();
+        Launch();
+    }
+
+    /// <summary>
+    /// The game's start in a new process, whose saved lists are empty until they are loaded.
+    /// </summary>
+    static void Launch()
+    {
+        DataBank.stageDatas.Clear();
+        DataBank.heroDatas.Clear();
+        EngineHost.Start("Title", typeof(GameManager).Assembly);
+    }
+
+    public static void WaitForLogin()
+    {
+        GameRun.WaitUntil(() => ServerManager.instance.Initialized());
+    }
+
+    static void Tap(float wait)
+    {
+        EngineHost.Call("GameTutorial.OnPointDownTutorials");
+        EngineHost.Call("GameTutorial.OnPointUpTutorials");
+        EngineHost.Wait(wait);
+    }
+
+    /// <summary>
+    /// A new player's first stage, as example/ plays it: the opening, start, the tutorial's taps
+    /// and one monster sent; the time-out sends the rest and they win.
+    /// </summary>
+    public static void ClearStageOne()
+    {
+        GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupCutScene") != null);
+        while (PopupManager.instance.FindPopup("PopupGameStart") == null)
+        {
+            EngineHost.Call("PopupCutScene.ClickNextCutScene");
+            EngineHost.Wait(1.2f);
+        }
+        EngineHost.Call("PopupGameStart.StartGame");
+        EngineHost.Wait(2f);
+        Tap(1f);
+        Tap(1f);
+        Tap(1f);
+        EngineHost.Call("LineTouchPanel[1].onPointDown");
+        EngineHost.Call("LineTouchPanel[1].onPointUp");
+        EngineHost.Wait(1f);
+        Tap(32f);
+        Tap(0f);
+        GameRun.WaitUntil(() => GameRun.Shows("Stage 1 Clear!"), 30f);
     }
 }

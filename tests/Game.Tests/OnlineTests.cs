@@ -6,108 +6,64 @@ using Xunit;
 
 public class OnlineTests
 {
-    /// <summary>
-    /// The game started again on the same save, as after closing it; the server keeps its data.
-    /// </summary>
-    static void Restart()
-    {
-        PlayerPrefs.Save();
-        EngineHost.Start("Title", typeof(GameManager).Assembly);
-    }
-
-    static void WaitForLogin()
-    {
-        GameRun.WaitUntil(() => ServerManager.instance.Initialized());
-    }
-
     static ParseObject ServerUser()
     {
         return ParseStore.All("_User").Single();
-    }
-
-    static void Tap(float wait)
-    {
-        EngineHost.Call("GameTutorial.OnPointDownTutorials");
-        EngineHost.Call("GameTutorial.OnPointUpTutorials");
-        EngineHost.Wait(wait);
-    }
-
-    /// <summary>
-    /// A new player's first stage, as example/ plays it: the opening, start, the tutorial's taps
-    /// and one monster sent; the time-out sends the rest and they win.
-    /// </summary>
-    static void ClearStageOne()
-    {
-        GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupCutScene") != null);
-        while (PopupManager.instance.FindPopup("PopupGameStart") == null)
-        {
-            EngineHost.Call("PopupCutScene.ClickNextCutScene");
-            EngineHost.Wait(1.2f);
-        }
-        EngineHost.Call("PopupGameStart.StartGame");
-        EngineHost.Wait(2f);
-        Tap(1f);
-        Tap(1f);
-        Tap(1f);
-        EngineHost.Call("LineTouchPanel[1].onPointDown");
-        EngineHost.Call("LineTouchPanel[1].onPointUp");
-        EngineHost.Wait(1f);
-        Tap(32f);
-        Tap(0f);
-        GameRun.WaitUntil(() => GameRun.Shows("Stage 1 Clear!"), 30f);
     }
 
     [Fact]
     public void TheDeviceAccountLogsInAtEveryStartAndProgressComesBackToASaveWhoseFilesWereDeleted()
     {
         string save = GameRun.Start();
-        WaitForLogin();
+        GameRun.WaitForLogin();
         string userId = PlayerPrefs.GetString("user_id");
         Assert.Equal(userId, ServerUser()["username"]);
 
-        ClearStageOne();
+        GameRun.ClearStageOne();
         GameRun.WaitUntil(() => ParseStore.All("Character").Any());
-        ParseObject score = ParseStore.All("Score").Single();
+        ParseObject score = ParseStore.All("Score").Single(row => row["player"] == ServerUser()["player"]);
         Assert.Equal(1, score["stage"]);
         Assert.Equal(1, score["countSuccess"]);
-        int heroes = DataBank.heroDatas.Count;
-        Assert.Equal(heroes, ParseStore.All("Character").Count());
+        Assert.Equal(DataBank.heroDatas.Count, ParseStore.All("Character").Count());
 
         foreach (string file in Directory.GetFiles(save, "*.gd"))
             File.Delete(file);
-        Restart();
-        WaitForLogin();
+        GameRun.Restart();
+        GameRun.WaitForLogin();
         Assert.Equal(userId, PlayerPrefs.GetString("user_id"));
         Assert.Single(ParseStore.All("_User"));
         GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && DataBank.stageDatas.Count == 2);
         Assert.True(DataBank.stageDatas[0].cCleared);
         Assert.Equal((double)(int)score["scoreMax"], DataBank.stageDatas[0].cBestScore);
-        Assert.Equal(heroes, DataBank.heroDatas.Count);
+        foreach (ParseObject character in ParseStore.All("Character"))
+            Assert.Contains(DataBank.heroDatas, hero => hero.classType.ToString() == (string)character["type"]
+                && hero.cLevelR == (int)character["level"]);
     }
 
     [Fact]
     public void ProgressMadeOfflineGoesUpWithEveryHeroWhenTheServerHasLess()
     {
         string save = GameRun.Start();
-        WaitForLogin();
-        ClearStageOne();
+        GameRun.WaitForLogin();
+        GameRun.ClearStageOne();
         GameRun.WaitUntil(() => ParseStore.All("Character").Any());
+        string[] heroes = DataBank.heroDatas.Select(hero => hero.classType.ToString()).OrderBy(type => type).ToArray();
 
         // A new server that knows nothing of this player's clear: the next start sends it up.
         PlayerPrefs.Save();
         GameRun.Start(save);
-        WaitForLogin();
-        GameRun.WaitUntil(() => ParseStore.All("Score").Any() && ParseStore.All("Character").Any());
-        Assert.Equal(1, ParseStore.All("Score").Single()["stage"]);
-        Assert.Equal(DataBank.heroDatas.Select(hero => hero.classType.ToString()).OrderBy(type => type),
-            ParseStore.All("Character").Select(row => (string)row["type"]).OrderBy(type => type));
+        GameRun.WaitForLogin();
+        ParseObject player = (ParseObject)ServerUser()["player"];
+        GameRun.WaitUntil(() => ParseStore.All("Score").Any(row => row["player"] == player) && ParseStore.All("Character").Any());
+        Assert.Equal(1, ParseStore.All("Score").Single(row => row["player"] == player)["stage"]);
+        Assert.Equal(heroes, ParseStore.All("Character").Select(row => (string)row["type"]).OrderBy(type => type));
     }
 
     [Fact]
     public void MailboxGivesTheRewardsGemsShowsTheNoticeAndClearsTheNewMailBadge()
     {
         GameRun.StartOnStageMap();
-        WaitForLogin();
+        GameRun.WaitForLogin();
         GameManager game = GameManager.instance;
         GameRun.WaitUntil(() => game.IsNewRewardMail(game.CurrentRewardMailCount) && game.IsNewMail());
 
@@ -142,7 +98,7 @@ public class OnlineTests
     public void StoreTabsShowTheirOwnRowsSellWithTheServersGemsAndLeadToTheGemTabWhenShort()
     {
         GameRun.StartOnStageMap();
-        WaitForLogin();
+        GameRun.WaitForLogin();
         ClaimTheWelcomeGems();
         GameManager game = GameManager.instance;
         game.ConsumeHeart();
@@ -186,7 +142,7 @@ public class OnlineTests
     public void TheGemTabsAdRowOffersAnAdThatPaysItsGemsOnTheServer()
     {
         GameRun.StartOnStageMap();
-        WaitForLogin();
+        GameRun.WaitForLogin();
         GameRun.WaitUntil(() => ServerManager.instance.cWatchableAds == EnumClass.AdsWatchable.can);
 
         EngineHost.Call("PopupManager.OpenStore", "gem");
