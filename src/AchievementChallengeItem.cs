@@ -183,6 +183,9 @@ public class AchievementChallengeItem : MonoBehaviour
 			default:
 				break;
 		}
+
+		// Claims the step the row shows: the one after the claimed steps (its stars).
+		ServerManager.instance.ClaimAchieve(AchievementData.GetAchieveId(achievement, currentStep_));
 	}
 
 }

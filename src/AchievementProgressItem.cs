@@ -94,8 +94,7 @@ public class AchievementProgressItem : MonoBehaviour
             return;
         }
 
-		// Throws on a null or unknown type string; types not listed below fall through with no
-		// action.
+		// Throws on a null or unknown type string.
 		EnumClass.AchievementType achievement = (EnumClass.AchievementType)Enum.Parse(typeof(EnumClass.AchievementType), this.AchievementType);
 		switch (achievement) {
 			case EnumClass.AchievementType.achievement_dialog:      //대사집
@@ -105,6 +104,9 @@ public class AchievementProgressItem : MonoBehaviour
 			case EnumClass.AchievementType.achievement_campaign:    //완전정복
 				break;
 		}
+
+		// A progress achievement has a single step.
+		ServerManager.instance.ClaimAchieve(AchievementData.GetAchieveId(achievement, 0));
 	}
 
 }

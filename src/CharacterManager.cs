@@ -23,8 +23,9 @@ public static class CharacterManager
     }
 
     /// <summary>
-    /// Records the heroes usable in the stage and the monsters that appear in it. Works on stage
-    /// entries as authored (skins) and as copied (infos).
+    /// Records the heroes usable in the stage and the monsters that appear in it; one met for the
+    /// first time gets its new badge. Works on stage entries as authored (skins) and as copied
+    /// (infos).
     /// </summary>
     public static void SetAppearanceForStage(StageInfoBundle bundle)
     {
@@ -41,7 +42,10 @@ public static class CharacterManager
 
             string id = ((int)info.classType).ToString();
             if (!heroes.Contains(id))
+            {
                 heroes.Add(id);
+                Singleton<GameManager>.instance.SetNewHero((int)info.classType, GameManager.EnumHeroNewIconType.hero);
+            }
         }
 
         foreach (StageMonsterInfo monsterInfo in bundle.GetStageMonsterInfoList())
@@ -53,7 +57,10 @@ public static class CharacterManager
                 continue;
 
             if (!monsters.Contains(info.keyword))
+            {
                 monsters.Add(info.keyword);
+                Singleton<GameManager>.instance.SetNewMonster(GetMonsterIndex(info.keyword));
+            }
         }
 
         Save(KEY_HERO_APPEARANCE, heroes);
@@ -68,6 +75,14 @@ public static class CharacterManager
     public static bool IsMonsterAppeared(string keyword)
     {
         return Load(KEY_MONSTER_APPEARANCE).Contains(keyword);
+    }
+
+    /// <summary>
+    /// A monster kind's index for its new badge: its place in EnumClass.MonsterList.
+    /// </summary>
+    public static int GetMonsterIndex(string keyword)
+    {
+        return (int)System.Enum.Parse(typeof(EnumClass.MonsterList), keyword);
     }
 
     /// <summary>

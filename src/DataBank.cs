@@ -16,14 +16,52 @@ public class AchievementData
 													// false : 본인의 달성률을 유지함.
 
 	public AchievementInfomation[] achievementInfomation_;
+
+	/// <summary>
+	/// The count so far, kept in PlayerPrefs under ACHIEVEMENT_COUNT and the type's name.
+	/// </summary>
+	public int Count
+	{
+		get { return PlayerPrefs.GetInt("ACHIEVEMENT_COUNT" + achievementType_, 0); }
+		set { PlayerPrefs.SetInt("ACHIEVEMENT_COUNT" + achievementType_, value); }
+	}
+
+	/// <summary>
+	/// The server's id of a step: the type's name and the step's number from 1, for example
+	/// "warriorKillSlime_2" (ServerManager.onAchieveGet reads it back).
+	/// </summary>
+	public static string GetAchieveId(EnumClass.AchievementType type, int step)
+	{
+		return type + "_" + (step + 1);
+	}
 }
 
-public class AchievementDataList : MonoBehaviour
+/// <summary>
+/// The achievements (Resources/AchievementDataList), one AchievementData per type that is counted.
+/// </summary>
+public class AchievementDataList : Singleton<AchievementDataList>
 {
 	public List<AchievementData> achievementDataList_;
 
 	void Awake()
 	{
+		achievementDataList_ = JsonManager.JsonDeserialize<List<AchievementData>>(Resources.Load<TextAsset>("AchievementDataList").text);
+	}
+
+	public AchievementData GetAchievementData(EnumClass.AchievementType type)
+	{
+		return achievementDataList_.Find(data => data.achievementType_ == type);
+	}
+
+	/// <summary>
+	/// Null for a type or step that is not in the list.
+	/// </summary>
+	public AchievementInfomation GetAchievementInfomation(EnumClass.AchievementType type, int step)
+	{
+		AchievementData data = GetAchievementData(type);
+		if (data == null || data.achievementInfomation_.Length <= step)
+			return null;
+		return data.achievementInfomation_[step];
 	}
 }
 

@@ -941,8 +941,25 @@ public class PlayManager : MonoBehaviour
 	}
 
 
+	/// <summary>
+	/// Counts one for the achievement; each step whose goal the count reaches is completed on the
+	/// server and lights the badge of the achievement's group.
+	/// </summary>
 	public void AddAchievementCount(EnumClass.AchievementType type)
 	{
+		AchievementData data = Singleton<AchievementDataList>.instance.GetAchievementData(type);
+		if (data == null)
+			return;
+
+		data.Count++;
+		for (int step = 0; step < data.achievementInfomation_.Length; step++)
+		{
+			if (data.achievementInfomation_[step].completeCount_ == data.Count)
+			{
+				Singleton<ServerManager>.instance.CompleteAchieve(AchievementData.GetAchieveId(type, step));
+				Singleton<GameManager>.instance.SetNewAchievement((GameManager.EnumAchievementNewIconType)data.achievementGroup_);
+			}
+		}
 	}
 
 	public enum PlaceType { none, place, replace }

@@ -233,6 +233,20 @@ public class PopupManager : Singleton<PopupManager>
         Open<PopupSetting>("PopupSetting", metadata);
     }
 
+    public void OpenAchievement()
+    {
+        Metadata metadata = new Metadata();
+        metadata["exitButtonAction"] = null;
+        Open<PopupAchievement>("PopupAchievement", metadata);
+    }
+
+    public void OpenCharacterInfo()
+    {
+        Metadata metadata = new Metadata();
+        metadata["exitButtonAction"] = null;
+        Open<PopupCharacterInfo>("PopupCharacterInfo", metadata);
+    }
+
     /// <summary>
     /// Offers an ad for the benefit; yes plays it through the server, whose answer grants it.
     /// </summary>

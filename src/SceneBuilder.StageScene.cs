@@ -147,6 +147,8 @@ public static partial class SceneBuilder
         Add<Button>("SettingButton", ui.transform);                 // PopupManager.OpenSetting
         Add<Button>("MailboxButton", ui.transform);                 // PopupManager.OpenMailbox
         Add<Button>("StoreButton", ui.transform);                   // PopupManager.OpenStore(gem)
+        Add<Button>("AchievementButton", ui.transform);             // PopupManager.OpenAchievement
+        Add<Button>("CharacterInfoButton", ui.transform);           // PopupManager.OpenCharacterInfo
 
         GameObject hearts = Make("HeartPanel", ui.transform);
         hearts.AddComponent<RectTransform>();

@@ -1168,6 +1168,11 @@ public class ServerManager : Singleton<ServerManager>
 				str = str.Substring(0, str.Length - 2);
 			}
 			AchievementType achievementType = (AchievementType)Enum.Parse(typeof(AchievementType), str);
+			AchievementInfomation information = Singleton<AchievementDataList>.instance.GetAchievementInfomation(achievementType, num);
+			if (information != null)
+			{
+				information.status_ = (AchieveStatus)achieve.status;
+			}
 		}
 	}
 	public void errorAchieveGet(object data)
@@ -1205,7 +1210,13 @@ public class ServerManager : Singleton<ServerManager>
 			text = text.Substring(0, text.Length - 2);
 		}
 		AchievementType achievementType = (AchievementType)Enum.Parse(typeof(AchievementType), text);
+		AchievementInfomation information = Singleton<AchievementDataList>.instance.GetAchievementInfomation(achievementType, num);
+		if (information != null)
+		{
+			information.status_ = AchieveStatus.Claimed;
+		}
 		this.EndWaitingServer();
+		Singleton<UIManager>.instance.UpdateDisplay();
 	}
 	public void errorAchieveClaim(object data)
 	{

@@ -7,7 +7,7 @@ namespace GameServer
 {
     /// <summary>
     /// Achievements: one Achieve row per player and achievement id, completed by the client and
-    /// then claimed once.
+    /// then claimed once for the reward of the DataAchieve row of that id.
     /// </summary>
     internal static class AchieveFunctions
     {
@@ -55,13 +55,19 @@ namespace GameServer
         }
 
         /// <summary>
-        /// {id}: claims a completed achievement once ("AchieveNotCompleted", "AlreadyClaimed");
-        /// answers "id".
+        /// {id}: claims a completed achievement once ("AchieveNotCompleted", "AlreadyClaimed") and
+        /// gives its DataAchieve's rewardCount gems ("InvalidAchieve" without one); answers "id".
         /// </summary>
         private static Dictionary<string, object> ClaimAchieve(IDictionary<string, object> parameters)
         {
-            ParseObject player = Records.PlayerOf(Records.SessionUser());
+            ParseUser user = Records.SessionUser();
+            ParseObject player = Records.PlayerOf(user);
             string id = Id(parameters);
+            ParseObject data = Records.First("DataAchieve", stored => Records.Text(stored, "id") == id);
+            if (data == null)
+            {
+                throw new Refusal("InvalidAchieve");
+            }
             ParseObject row = Row(player, id);
             if (row == null)
             {
@@ -73,6 +79,7 @@ namespace GameServer
             }
             row["status"] = Claimed;
             row.SaveAsync();
+            Records.GiveMoney(user, Records.Int(data, "rewardCount"), "claimAchieve", id, Records.Text(data, "rewardItem"));
             Dictionary<string, object> reply = Reply.Ok();
             reply["id"] = id;
             return reply;

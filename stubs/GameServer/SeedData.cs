@@ -13,7 +13,8 @@ namespace GameServer
 {
     /// <summary>
     /// The server's data file, GameServerData.json (copied to GameServer/ beside the program): the
-    /// catalogue rows (DataShopItem, DataFuncItem, DataCashItem), the notices, and the server's
+    /// catalogue rows (DataShopItem, DataFuncItem, DataCashItem), the notices, the achievements
+    /// (DataAchieve, keyed by "id": goal "condition", reward "rewardCount"), and the server's
     /// settings (what a new account starts with, the oldest client version accepted, the ads).
     /// </summary>
     internal static class SeedData
@@ -56,7 +57,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Saves every catalogue row and notice of the file that the store does not hold yet.
+        /// Saves every catalogue row, notice and achievement of the file that the store does not hold
+        /// yet.
         /// </summary>
         public static void Seed()
         {
@@ -78,6 +80,14 @@ namespace GameServer
                 if (Records.First("Notice", stored => Equals(stored["date"], date)) == null)
                 {
                     Save("Notice", row);
+                }
+            }
+            foreach (Dictionary<string, object> row in Rows(file, "DataAchieve"))
+            {
+                object id = row["id"];
+                if (Records.First("DataAchieve", stored => Equals(stored["id"], id)) == null)
+                {
+                    Save("DataAchieve", row);
                 }
             }
         }
