@@ -13,7 +13,8 @@ namespace GameServer
 {
     /// <summary>
     /// The server's data file, GameServerData.json (copied to GameServer/ beside the program): the
-    /// catalogue rows (DataShopItem, DataFuncItem, DataCashItem), the notices, and the server's
+    /// catalogue rows (DataShopItem, DataFuncItem, DataCashItem), the notices, the achievements
+    /// (DataAchieve, keyed by "id": goal "condition", reward "rewardCount"), and the server's
     /// settings (what a new account starts with, the oldest client version accepted, the ads).
     /// </summary>
     internal static class SeedData
@@ -80,8 +81,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Saves every catalogue row, notice and Facebook friend's player of the file that the store
-        /// does not hold yet.
+        /// Saves every catalogue row, notice, achievement and Facebook friend's player of the file
+        /// that the store does not hold yet.
         /// </summary>
         public static void Seed()
         {
@@ -103,6 +104,14 @@ namespace GameServer
                 if (Records.First("Notice", stored => Equals(stored["date"], date)) == null)
                 {
                     Save("Notice", row);
+                }
+            }
+            foreach (Dictionary<string, object> row in Rows(file, "DataAchieve"))
+            {
+                object id = row["id"];
+                if (Records.First("DataAchieve", stored => Equals(stored["id"], id)) == null)
+                {
+                    Save("DataAchieve", row);
                 }
             }
             FacebookFunctions.Seed();
