@@ -162,10 +162,20 @@ public static partial class SceneBuilder
         return prefab;
     }
 
+    /// <summary>
+    /// The text rises and fades in a clip of this length, at whose end an event removes it.
+    /// </summary>
+    const float FLOATING_TEXT_TIME = 1f;
+
     static GameObject FloatingTextPrefab()
     {
         GameObject prefab = Resources.Load<GameObject>("FloatingText");
-        prefab.AddComponent<FloatingText>();
+        FloatingText floatingText = prefab.AddComponent<FloatingText>();
+        Discard(floatingText.animator.gameObject);
+        floatingText.animator = prefab.AddComponent<Animator>();
+        AnimationClip clip = new AnimationClip { name = "FloatingText", length = FLOATING_TEXT_TIME };
+        clip.AddEvent(new AnimationEvent { functionName = "Destroy", time = FLOATING_TEXT_TIME });
+        floatingText.animator.clips.Add(clip);
         return prefab;
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not the real engine): cameras, assets, audio, animation, particles and
-// physics. No pixels and no sound: these keep the values set on them; rigidbodies move by their
-// velocity and overlapping colliders send trigger messages.
+// physics. No pixels and no sound: these keep the values set on them; animators play their clips'
+// lengths and events, rigidbodies move by their velocity and overlapping colliders send trigger
+// messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -116,14 +117,60 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) { lastPlayedOneShot = clip; }
     }
 
+    /// <summary>At time (seconds into its clip), functionName is sent to the animator's object.</summary>
+    public class AnimationEvent
+    {
+        public string functionName;
+        public float time;
+    }
+
+    /// <summary>A clip's length and its events; no curves.</summary>
+    public class AnimationClip : Object
+    {
+        public float length { get; set; }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            events = events.Append(evt).ToArray();
+        }
+    }
+
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
+        /// <summary>
+        /// The clips of the states (what the animator's controller holds), each state named as its
+        /// clip; the first is the default state. A state without a clip only keeps its name.
+        /// </summary>
+        public List<AnimationClip> clips = new List<AnimationClip>();
+        float stateTime;
+
         public float speed { get; set; } = 1f;
         public string currentState { get; private set; }
 
-        public void Play(string stateName) { currentState = stateName; }
+        public void Play(string stateName) { currentState = stateName; stateTime = 0f; }
+
+        /// <summary>
+        /// A frame of the state's clip at the animator's speed: the events it passes are sent. Once
+        /// its length is run, the clip holds its last frame.
+        /// </summary>
+        internal void Advance(float deltaTime)
+        {
+            if (clips.Count == 0)
+                return;
+            if (currentState == null)
+                currentState = clips[0].name;
+            AnimationClip clip = clips.Find(c => c.name == currentState);
+            if (clip == null)
+                return;
+            float from = stateTime;
+            stateTime += deltaTime * speed;
+            foreach (AnimationEvent evt in clip.events)
+                if (from <= evt.time && evt.time < stateTime)
+                    gameObject.SendMessage(evt.functionName);
+        }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
 

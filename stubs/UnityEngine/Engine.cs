@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not the real engine): the runtime behind the stand-in's API. It keeps
-// the live objects, calls the life-cycle messages by reflection, runs invokes and coroutines, destroys
-// at the end of the frame, fills serialized fields with blank placeholders and clones for Instantiate.
+// the live objects, calls the life-cycle messages by reflection, runs invokes, coroutines and animators,
+// destroys at the end of the frame, fills serialized fields with blank placeholders and clones for
+// Instantiate.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -228,7 +229,7 @@ namespace UnityEngine
                     Message(b, message);
         }
 
-        /// <summary>One frame: start, fixed update and physics, update, invokes, coroutines, late update, destroy.</summary>
+        /// <summary>One frame: start, fixed update and physics, update, invokes, coroutines, animators, late update, destroy.</summary>
         internal static void Frame()
         {
             frame++;
@@ -262,6 +263,12 @@ namespace UnityEngine
             foreach (Coroutine co in coroutines.ToArray())
                 if (co.lastStepFrame != frame)
                     Step(co);
+
+            foreach (GameObject go in objects.ToArray())
+                if (go.activeInHierarchy)
+                    foreach (Animator animator in go.components.OfType<Animator>().ToArray())
+                        if (animator.enabled && !animator.destroyed)
+                            animator.Advance(Time.deltaTime);
 
             Each("LateUpdate");
 

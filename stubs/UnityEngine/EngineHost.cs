@@ -22,6 +22,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Time.Reset();
             Physics.Reset();
+            Random.InitState(0);
             PlayerPrefs.Reload();
             Debug.errors.Clear();
             Application.isQuitting = false;
