@@ -387,21 +387,32 @@ public class GameSceneUI : MonoBehaviour
 
     /// <summary>
     /// The start button: spends a heart (consumeHeart), tells the server, closes the popup and
-    /// starts the battle.
+    /// starts the battle. Without a heart to spend nothing starts (false): the heart charging popup
+    /// opens and the heart panel takes its heart-lack path.
     /// </summary>
-    public void StartPlay(bool consumeHeart)
+    public bool StartPlay(bool consumeHeart)
     {
         if (!prepared || playStarted)
-            return;
-        playStarted = true;
+            return false;
 
-        if (consumeHeart)
+        if (consumeHeart && GameManager.instance != null)
         {
-            if (GameHeartPanel.SP != null)
+            GameManager gameManager = GameManager.instance;
+            // The drain starts from the heart still there, so it comes first, for a heart that
+            // ConsumeHeart will spend (one, or half with a fixed-term item).
+            bool spendable = 1f <= gameManager.HeartCount || (0f < gameManager.HeartCount && gameManager.IsFixedTermItem);
+            if (spendable && GameHeartPanel.SP != null)
                 GameHeartPanel.SP.ConsumeHeart();
-            if (GameManager.instance != null)
-                GameManager.instance.ConsumeHeart();
+
+            if (!gameManager.ConsumeHeart())
+            {
+                PopupManager.instance.OpenHeartCharging2();
+                if (GameHeartPanel.SP != null)
+                    GameHeartPanel.SP.CheckHeartLack();
+                return false;
+            }
         }
+        playStarted = true;
 
         if (IsNormalMode() && ServerManager.instance != null)
             ServerManager.instance.GameStageStart(bundle.stageNumber);
@@ -420,6 +431,7 @@ public class GameSceneUI : MonoBehaviour
         // The start popup turned the back key off; during play it asks whether to leave.
         if (GameManager.instance != null)
             GameManager.instance.isBackButtonEnable_ = true;
+        return true;
     }
 
     //------------------------------------------------------------------------------------------

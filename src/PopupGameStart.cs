@@ -221,8 +221,17 @@ public class PopupGameStart : PopupNormal
 
         button.GetComponent<Button>().interactable = false;
 
-        GameSceneUI.SP.StartPlay(true);
+        bool started = GameSceneUI.SP.StartPlay(true);
         SoundManager.instance.PlaySound(EnumClass.EffectSound.ui_button);
+        if (!started)
+        {
+            // Nothing started (no heart to spend): the popup works again.
+            isGameStart_ = false;
+            GameManager.instance.isBackButtonEnable_ = true;
+            button.interactable = true;
+            SetExitButtonNomal();
+            yield break;
+        }
         yield return new WaitForSeconds(1f);
 
         // After one second the flag clears, so a later exit loads the stage scene again.

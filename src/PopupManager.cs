@@ -78,17 +78,23 @@ public class PopupManager : Singleton<PopupManager>
             ClosePopup(popup);
     }
 
+    /// <summary>
+    /// Leaves the top popup the way its exit does (PopupExit), which then closes it.
+    /// </summary>
     public void CloseLastPopup()
     {
         GameObject popup = LastPopup;
         if (popup != null)
-            ClosePopup(popup);
+            popup.GetComponentInChildren<PopupNormal>().PopupExit(() => ClosePopup(popup));
     }
 
+    /// <summary>
+    /// Closes every popup as it is (a scene is being left).
+    /// </summary>
     public void CloseAllPopup()
     {
         while (0 < PopupCount)
-            CloseLastPopup();
+            ClosePopup(LastPopup);
     }
 
     /// <summary>

@@ -46,6 +46,7 @@ public static partial class SceneBuilder
         LineTouchManager lineTouchManager = BuildLines(canvas);
         GameTimer gameTimer = BuildTimer(canvas);
         Add<GameScorePanel>("GameScorePanel", canvas);
+        BuildHeartPanel(canvas);
         Add<SkillPanel>("SkillPanel", canvas);
         FloatingTextManager floatingTextManager = Add<FloatingTextManager>("FloatingTextManager", canvas);
         floatingTextManager.floatingTextPrefab = FloatingTextPrefab();
@@ -177,6 +178,22 @@ public static partial class SceneBuilder
         clip.AddEvent(new AnimationEvent { functionName = "Destroy", time = FLOATING_TEXT_TIME });
         floatingText.animator.clips.Add(clip);
         return prefab;
+    }
+
+    /// <summary>
+    /// The start popup: its stars start empty, as the animation that fills them expects.
+    /// </summary>
+    static GameObject GameStartPrefab()
+    {
+        GameObject prefab = Resources.Load<GameObject>("PopupGameStart");
+        EmptyStars(prefab.AddComponent<PopupGameStart>());
+        return prefab;
+    }
+
+    static void EmptyStars(Component owner)
+    {
+        for (int i = 1; i <= 3; i++)
+            ((Image)GetField(owner, "starOn" + i)).fillAmount = 0f;
     }
 
     static GameObject DropItemPrefab()

@@ -148,7 +148,18 @@ public static partial class SceneBuilder
         Add<Button>("MailboxButton", ui.transform);                 // PopupManager.OpenMailbox
         Add<Button>("StoreButton", ui.transform);                   // PopupManager.OpenStore(gem)
 
-        GameObject hearts = Make("HeartPanel", ui.transform);
+        BuildHeartPanel(ui.transform);
+
+        ui.SetActive(true);
+        return ui;
+    }
+
+    /// <summary>
+    /// The hearts, with the plus button and the spot the heart-lack help points at.
+    /// </summary>
+    static void BuildHeartPanel(Transform parent)
+    {
+        GameObject hearts = Make("HeartPanel", parent);
         hearts.AddComponent<RectTransform>();
         GameHeartPanel heartPanel = hearts.AddComponent<GameHeartPanel>();
         Image[] heartImages = new Image[5];                     // GameManager.HEART_COUNT_MAX
@@ -165,9 +176,6 @@ public static partial class SceneBuilder
         plusButton.transform.localPosition = new Vector3(180f, 0f, 0f);
         Add<RectTransform>("TutPos", hearts.transform).localPosition = plusButton.transform.localPosition;
         hearts.SetActive(true);
-
-        ui.SetActive(true);
-        return ui;
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -14,6 +15,54 @@ public class BattleTests
     {
         DataBank.heroDatas.Clear();
         DataBank.stageDatas.Clear();
+    }
+
+    [Fact]
+    public void AStageStartsFromItsPopupForAHeartAndWithoutOneOffersHeartsInstead()
+    {
+        GameRun.StartOnStageMap();
+        EnterStage(0);
+        Assert.True(GameRun.Shows("title_: Stage 1"));
+        Assert.True(GameRun.Shows("revivalCount_: 0") && GameRun.Shows("timerCount_: 0"));
+        PopupGameStart popup = Object.FindObjectOfType<PopupGameStart>();
+        Assert.All(new[] { "starOn1", "starOn2", "starOn3" }, star => Assert.Equal(0f, Field<Image>(popup, star).fillAmount));
+        Assert.Equal(1f, Field<Image>(popup, "heart").fillAmount);
+
+        StartBattle();
+        Assert.Equal(4f, GameManager.instance.HeartCount);
+        Assert.Null(PopupManager.instance.FindPopup("PopupGameStart"));
+        LeaveStage();
+
+        // The popup's own exit button and the back key lead back to the map as well.
+        EngineHost.Call("StageButton[0].TouchButton");
+        WaitForStartPopup();
+        EngineHost.Call("PopupGameStart.ExitGame");
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene"));
+        EngineHost.Call("StageButton[0].TouchButton");
+        WaitForStartPopup();
+        EngineHost.PressKey("Escape");
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene"));
+
+        for (int play = 0; play < 4; play++)
+        {
+            EngineHost.Call("StageButton[0].TouchButton");
+            WaitForStartPopup();
+            StartBattle();
+            LeaveStage();
+        }
+        Assert.Equal(0f, GameManager.instance.HeartCount);
+
+        EngineHost.Call("StageButton[0].TouchButton");
+        WaitForStartPopup();
+        EngineHost.Call("PopupGameStart.StartGame");
+        EngineHost.Wait(1f);
+        // No battle: the heart charging popup and the trial tutorial instead, and the start
+        // button can be pressed again.
+        Assert.True(GameRun.Shows("timeText: 30"));
+        Assert.NotNull(PopupManager.instance.FindPopup("PopupHeartCharging2"));
+        Assert.True(GameRun.Shows("You are out of hearts."));
+        Assert.True(Field<Button>(Object.FindObjectOfType<PopupGameStart>(), "button").interactable);
+        Assert.Equal(0f, GameManager.instance.HeartCount);
     }
 
     [Fact]
@@ -43,6 +92,11 @@ public class BattleTests
         Assert.False(GameRun.Shows("No hero in this lane!"));
     }
 
+    static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+    }
+
     static void EnterStage(int index)
     {
         EngineHost.Call("StageButton[" + index + "].TouchButton");
@@ -69,6 +123,14 @@ public class BattleTests
         EngineHost.Call("PopupGameStart.StartGame");
         EngineHost.Wait(1f);
         Touch();
+    }
+
+    static void LeaveStage()
+    {
+        EngineHost.PressKey("Escape");
+        EngineHost.Frame();
+        EngineHost.Call("PopupNormal.TouchRightButton");
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene"));
     }
 
     /// <summary>
