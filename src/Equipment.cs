@@ -169,6 +169,10 @@ public class EquipmentInfo : ItemInfo
 		set { equipEffectList = value; }
 	}
 
+	protected EquipmentInfo()
+	{
+	}
+
 	/// <summary>
 	/// Deep-copies the effect list so each copy's effects can take their own owner; prefab
 	/// references stay shared.

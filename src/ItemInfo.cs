@@ -12,6 +12,12 @@ public class ItemInfo {
 
 	
 	/// <summary>
+	/// Blank, as authored data starts before its values are read in.
+	/// </summary>
+	protected ItemInfo(){
+	}
+
+	/// <summary>
 	/// Copies fields one by one; the sprite is a shared reference, not a copy.
 	/// </summary>
 	public ItemInfo(ItemInfo origin){

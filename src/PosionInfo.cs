@@ -6,6 +6,10 @@ public class PosionInfo : ItemInfo
 {
 	List<PosionEffect>	posionEffectList;
 	
+	protected PosionInfo()
+	{
+	}
+
 	/// <summary>
 	/// Each effect is cloned, so the new info never shares effect objects with origin. Throws if
 	/// origin's list is null.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -30,10 +29,9 @@ public class SkillInfo : ItemInfo
     private List<SkillEffect> skillEffectList;
 
     /// <summary>
-    /// An empty skill, as the inspector would make one (ItemInfo itself can only be copied, so the
-    /// item part starts from a blank instance).
+    /// An empty skill, as the inspector would make one.
     /// </summary>
-    public SkillInfo() : base((ItemInfo)RuntimeHelpers.GetUninitializedObject(typeof(ItemInfo)))
+    public SkillInfo()
     {
         itemType = Item.ItemType.Skill;
         keyword = string.Empty;

@@ -4,10 +4,14 @@ using UnityEngine;
 /// <summary>
 /// The stage definitions (Resources/StageInfoList): one child "StageInfo0001", "StageInfo0002",
 /// ... with a StageInitialInfo per stage. Kept across scene loads from LevelDesign on.
-/// The file holds the hero and monster kinds ("heroes", "monsters": HeroInfo / MonsterInfo values)
+/// The file holds the hero and monster kinds ("heroes", "monsters": HeroInfo / MonsterInfo values),
+/// the items ("weapons", "armors", "skills", "posions": the item's info values and its "effects")
 /// and the stages ("stages": a StageInfoBundle each, plus the keywords of the skins its entries
 /// use: "heroSkins" in the order warrior, wizard, druid, archer, thief, "monsterSkins" in the
-/// order monster1 .. monster6; an empty keyword leaves the entry without a skin).
+/// order monster1 .. monster6; "heroItems" and "monsterItems" in the same orders, each naming the
+/// entry's "weapon", "armor", "skill" and (monsters) "posion"; an empty keyword leaves the entry
+/// without a skin). The weapon, armor and skill skins are also SkinManager's lists, which lives on
+/// the same object.
 /// </summary>
 public class StageInfoList : MonoBehaviour
 {
@@ -18,7 +22,39 @@ public class StageInfoList : MonoBehaviour
     {
         public HeroInfo[] heroes;
         public MonsterInfo[] monsters;
+        public EquipmentDefinition[] weapons;
+        public EquipmentDefinition[] armors;
+        public SkillDefinition[] skills;
+        public PosionDefinition[] posions;
         public StageDefinition[] stages;
+    }
+
+    // An item's info with its effects, which become the skin's effect components.
+    [System.Serializable]
+    class EquipmentDefinition : EquipmentInfo
+    {
+        public EquipEffect[] effects;
+    }
+
+    [System.Serializable]
+    class SkillDefinition : SkillInfo
+    {
+        public SkillEffect[] effects;
+    }
+
+    [System.Serializable]
+    class PosionDefinition : PosionInfo
+    {
+        public PosionEffect[] effects;
+    }
+
+    [System.Serializable]
+    class ItemKeywords
+    {
+        public string weapon;
+        public string armor;
+        public string skill;
+        public string posion;
     }
 
     [System.Serializable]
@@ -27,6 +63,8 @@ public class StageInfoList : MonoBehaviour
         public StageInfoBundle bundle;
         public string[] heroSkins;
         public string[] monsterSkins;
+        public ItemKeywords[] heroItems;
+        public ItemKeywords[] monsterItems;
     }
 
     // Every unit has a solid body (the battle's triggers need one on each side) of this size.
@@ -36,6 +74,10 @@ public class StageInfoList : MonoBehaviour
     private readonly List<StageInitialInfo> stageInfos_ = new List<StageInitialInfo>();
     private readonly Dictionary<string, HeroSkin> heroSkins_ = new Dictionary<string, HeroSkin>();
     private readonly Dictionary<string, MonsterSkin> monsterSkins_ = new Dictionary<string, MonsterSkin>();
+    private readonly Dictionary<string, EquipmentSkin> weaponSkins_ = new Dictionary<string, EquipmentSkin>();
+    private readonly Dictionary<string, EquipmentSkin> armorSkins_ = new Dictionary<string, EquipmentSkin>();
+    private readonly Dictionary<string, SkillSkin> skillSkins_ = new Dictionary<string, SkillSkin>();
+    private readonly Dictionary<string, PosionSkin> posionSkins_ = new Dictionary<string, PosionSkin>();
 
     void Awake()
     {
@@ -62,6 +104,31 @@ public class StageInfoList : MonoBehaviour
             skin.monsterInfo = monsterInfo;
             monsterSkins_.Add(monsterInfo.keyword, skin);
         }
+
+        foreach (EquipmentDefinition weapon in definitions.weapons)
+            weaponSkins_.Add(weapon.keyword, MakeEquipmentSkin("WeaponSkin_", weapon));
+        foreach (EquipmentDefinition armor in definitions.armors)
+            armorSkins_.Add(armor.keyword, MakeEquipmentSkin("ArmorSkin_", armor));
+
+        foreach (SkillDefinition skillInfo in definitions.skills)
+        {
+            SkillSkin skin = MakeItemSkin<SkillSkin, SkillEffectSkin, SkillEffect>("SkillSkin_", skillInfo, skillInfo.effects, (effectSkin, effect) => effectSkin.skillEffect = effect);
+            skin.skillInfo = skillInfo;
+            skillSkins_.Add(skillInfo.keyword, skin);
+        }
+
+        foreach (PosionDefinition posionInfo in definitions.posions)
+        {
+            PosionSkin skin = MakeItemSkin<PosionSkin, PosionEffectSkin, PosionEffect>("PosionSkin_", posionInfo, posionInfo.effects, (effectSkin, effect) => effectSkin.posionEffect = effect);
+            skin.posionInfo = posionInfo;
+            posionSkins_.Add(posionInfo.keyword, skin);
+        }
+
+        // Saved hero data names its equipment and skill by keyword.
+        SkinManager skinManager = gameObject.AddComponent<SkinManager>();
+        skinManager.weaponSkinList.AddRange(weaponSkins_.Values);
+        skinManager.armorSkinList.AddRange(armorSkins_.Values);
+        skinManager.skillSkinList.AddRange(skillSkins_.Values);
 
         foreach (StageDefinition definition in definitions.stages)
         {
@@ -93,6 +160,26 @@ public class StageInfoList : MonoBehaviour
         return prefab;
     }
 
+    /// <summary>
+    /// An item's skin object, with the item's picture and one effect component per effect.
+    /// </summary>
+    static T MakeItemSkin<T, TEffectSkin, TEffect>(string prefix, ItemInfo info, TEffect[] effects, System.Action<TEffectSkin, TEffect> setEffect)
+        where T : Component where TEffectSkin : Component
+    {
+        info.profileSprite = new Sprite { name = info.keyword };
+        GameObject skinObject = Resources.Load<GameObject>(prefix + info.keyword);
+        foreach (TEffect effect in effects)
+            setEffect(skinObject.AddComponent<TEffectSkin>(), effect);
+        return skinObject.AddComponent<T>();
+    }
+
+    static EquipmentSkin MakeEquipmentSkin(string prefix, EquipmentDefinition info)
+    {
+        EquipmentSkin skin = MakeItemSkin<EquipmentSkin, EquipEffectSkin, EquipEffect>(prefix, info, info.effects, (effectSkin, effect) => effectSkin.equipEffect = effect);
+        skin.equipmentInfo = info;
+        return skin;
+    }
+
     void AttachSkins(ref StageInfoBundle bundle, StageDefinition definition)
     {
         string[] heroes = definition.heroSkins ?? new string[0];
@@ -110,16 +197,58 @@ public class StageInfoList : MonoBehaviour
         bundle.monster4Info.monsterSkin = FindSkin(monsterSkins_, monsters, 3);
         bundle.monster5Info.monsterSkin = FindSkin(monsterSkins_, monsters, 4);
         bundle.monster6Info.monsterSkin = FindSkin(monsterSkins_, monsters, 5);
+
+        ItemKeywords[] heroItems = definition.heroItems ?? new ItemKeywords[0];
+        ItemKeywords[] monsterItems = definition.monsterItems ?? new ItemKeywords[0];
+
+        AttachItems(ref bundle.warriorInfo, heroItems, 0);
+        AttachItems(ref bundle.wizardInfo, heroItems, 1);
+        AttachItems(ref bundle.druidInfo, heroItems, 2);
+        AttachItems(ref bundle.archerInfo, heroItems, 3);
+        AttachItems(ref bundle.thiefInfo, heroItems, 4);
+
+        AttachItems(ref bundle.monster1Info, monsterItems, 0);
+        AttachItems(ref bundle.monster2Info, monsterItems, 1);
+        AttachItems(ref bundle.monster3Info, monsterItems, 2);
+        AttachItems(ref bundle.monster4Info, monsterItems, 3);
+        AttachItems(ref bundle.monster5Info, monsterItems, 4);
+        AttachItems(ref bundle.monster6Info, monsterItems, 5);
+    }
+
+    void AttachItems(ref StageHeroInfo entry, ItemKeywords[] items, int index)
+    {
+        if (index < items.Length && items[index] != null)
+        {
+            entry.weaponSkin = FindSkin(weaponSkins_, items[index].weapon);
+            entry.armorSkin = FindSkin(armorSkins_, items[index].armor);
+            entry.skillSkin = FindSkin(skillSkins_, items[index].skill);
+        }
+    }
+
+    void AttachItems(ref StageMonsterInfo entry, ItemKeywords[] items, int index)
+    {
+        if (index < items.Length && items[index] != null)
+        {
+            entry.weaponSkin = FindSkin(weaponSkins_, items[index].weapon);
+            entry.armorSkin = FindSkin(armorSkins_, items[index].armor);
+            entry.skillSkin = FindSkin(skillSkins_, items[index].skill);
+            entry.posionSkin = FindSkin(posionSkins_, items[index].posion);
+        }
     }
 
     static T FindSkin<T>(Dictionary<string, T> skins, string[] keywords, int index) where T : Component
     {
-        if (keywords.Length <= index || string.IsNullOrEmpty(keywords[index]))
+        return keywords.Length <= index ? null : FindSkin(skins, keywords[index]);
+    }
+
+    static T FindSkin<T>(Dictionary<string, T> skins, string keyword) where T : Component
+    {
+        if (string.IsNullOrEmpty(keyword))
             return null;
 
         T skin;
-        if (!skins.TryGetValue(keywords[index], out skin))
-            Debug.LogError("StageInfoList: no skin \"" + keywords[index] + "\".");
+        if (!skins.TryGetValue(keyword, out skin))
+            Debug.LogError("StageInfoList: no skin \"" + keyword + "\".");
         return skin;
     }
 

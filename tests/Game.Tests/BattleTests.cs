@@ -66,6 +66,44 @@ public class BattleTests
     }
 
     [Fact]
+    public void MonstersDropTheirItemsForTheHeroesCastTheirSkillsAndAPickedUpWeaponIsWornNextTime()
+    {
+        GameRun.StartOnStageMap();
+        ClearStageOneAndEnterStageTwo();
+        StartBattle();
+        GameHero warrior = Hero("Warrior");
+        Assert.Null(warrior.cWeapon);
+
+        // The slimes up to the potion carrier go to the warrior, who picks the potion up after the
+        // fight.
+        SendCarrierTo(0, 0, 0);
+        GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() != null, 20f);
+        float hp = warrior.cHpGauge.cCurHP;
+        Assert.True(hp < warrior.cHpGauge.cMaxHP);
+        GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() == null);
+        Assert.True(hp < warrior.cHpGauge.cCurHP);
+        SendAll(0, 4);
+
+        // The lizards slam with their skill when it is ready; the warrior takes the sword.
+        SendCarrierTo(1, 0, 3);
+        GameRun.WaitUntil(() => GameRun.Shows("skillNameText: Ground Slam"), 20f);
+        GameRun.WaitUntil(() => GameRun.Shows("itemAcquireText: Knight Sword"), 20f);
+        Assert.Equal("wpn_0001", warrior.cWeapon.keyword);
+        WaitForResult();
+
+        EngineHost.Call("GameResultPanel.LoadRetryStage");
+        WaitForStartPopup();
+        Assert.Equal("wpn_0001", Hero("Warrior").cWeapon?.keyword);
+
+        // The wizard cannot use the sword: it is lost.
+        StartBattle();
+        SendCarrierTo(1, 1, 3);
+        GameRun.WaitUntil(() => GameRun.Shows("This hero cannot use that item"), 30f);
+        GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() == null);
+        Assert.Null(Hero("Wizard").cWeapon);
+    }
+
+    [Fact]
     public void FloatingTextsGoAwayAfterTheirClipButWaitWhileTheGameIsPaused()
     {
         GameRun.StartOnStageMap();
@@ -95,6 +133,11 @@ public class BattleTests
     static T Field<T>(object target, string name)
     {
         return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+    }
+
+    static GameHero Hero(string classType)
+    {
+        return Object.FindObjectsOfType(typeof(GameHero)).Cast<GameHero>().First(hero => hero.name == classType + "Hero");
     }
 
     static void EnterStage(int index)
@@ -156,5 +199,59 @@ public class BattleTests
         EngineHost.Call("LineTouchPanel[" + lane + "].onPointUp");
         EngineHost.Frame();
         Touch();
+    }
+
+    static int Waiting(int panel)
+    {
+        return int.Parse(MonsterStatePanelGroup.SP.monsterStatePanelList[panel].countText.text.Substring(1));
+    }
+
+    /// <summary>
+    /// The panel's monsters one by one, into the lanes 0 .. lanes - 1 in turn.
+    /// </summary>
+    static void SendAll(int panel, int lanes, float interval = 2f)
+    {
+        for (int k = 0; 0 < Waiting(panel); k++)
+        {
+            Send(panel, k % lanes);
+            EngineHost.Wait(interval);
+        }
+    }
+
+    /// <summary>
+    /// The panel's monsters before its item carrier go to otherLane, the carrier to lane.
+    /// </summary>
+    static void SendCarrierTo(int panel, int lane, int otherLane)
+    {
+        EngineHost.Call("MonsterStatePanel[" + panel + "].onSelect");
+        while (!MonsterStatePanelGroup.SP.IsSelectedNextMonsterHasItem())
+        {
+            Send(panel, otherLane);
+            EngineHost.Wait(2f);
+        }
+        Send(panel, lane);
+    }
+
+    static void WaitForResult()
+    {
+        for (float waited = 0f; !GameRun.Shows("resultTitleText") && waited < 120f; waited += 1f)
+        {
+            EngineHost.Wait(1f);
+            Touch();
+        }
+        Assert.True(GameRun.Shows("resultTitleText"));
+    }
+
+    static void ClearStageOneAndEnterStageTwo()
+    {
+        EnterStage(0);
+        StartBattle();
+        SendAll(0, 3);
+        WaitForResult();
+        GameResultPanel result = Object.FindObjectOfType<GameResultPanel>();
+        GameRun.WaitUntil(() => Field<GameObject>(result, "nextButton").activeSelf);
+        EngineHost.Call("GameResultPanel.LoadNextStage");
+        EngineHost.Frame();
+        WaitForStartPopup();
     }
 }
