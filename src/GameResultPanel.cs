@@ -218,6 +218,7 @@ public class GameResultPanel : MonoBehaviour
     public void Show(ResultType result)
     {
         resultType = result;
+        proposeState = GetProposeState();
         Singleton<SoundManager>.instance.PauseBGM();
         if (result == ResultType.Lose)
         {
@@ -246,6 +247,7 @@ public class GameResultPanel : MonoBehaviour
         var scoreItem = ParseObject.Create<Score>();
         // Stage data is indexed from zero, while stage numbers start at 1.
         scoreItem.scoreMax = (int)DataBank.GetSatageData(stageInfoBundle.stageNumber - 1).cBestScore;
+        ClearRankingItems();
         AddRankingItem(scoreItem);
     }
     
@@ -457,6 +459,15 @@ public class GameResultPanel : MonoBehaviour
         // Next is offered only after a win, and only when the following stage exists.
         if (resultType.Equals(ResultType.Win) && StageInfoList.SP.isExistInfo(stageInfoBundle.stageNumber + 1))
             nextButton.SetActive(true);
+
+        // After a loss: revive and skip, as their own conditions decide.
+        if (resultType.Equals(ResultType.Lose))
+        {
+            SetReviveButton();
+            SetJumpButton();
+        }
+
+        SetProposeButton();
     }
 
     private void SetReviveButton()
@@ -1003,6 +1014,12 @@ public class GameResultPanel : MonoBehaviour
 
     private void ClearRankingItems()
     {
+        foreach (ResultRankingItem item in rankingItemList)
+        {
+            if (item != null)
+                Destroy(item.gameObject);
+        }
+        rankingItemList.Clear();
     }
 
     #endregion Public methods

@@ -295,6 +295,23 @@ public static partial class SceneBuilder
         GameObject go = resultPanel.gameObject;
         // The stars' particle spot.
         EmptyChild("Particle", go.transform);
+        EmptyStars(resultPanel);
+        // The buttons show once the experience has filled up.
+        resultPanel.HideButtons();
+        // A button's price shows with it; the offer button has its text and one icon per offer.
+        Under(resultPanel, "reviveButton", "reviveItemImage", "reviveItemCount");
+        Under(resultPanel, "jumpButton", "jumpItemImage");
+        GameObject proposeButton = (GameObject)GetField(resultPanel, "proposeButton");
+        Add<TextMeshProUGUI>("Text", proposeButton.transform);
+        List<GameObject> proposeIcons = new List<GameObject>();
+        for (GameResultPanel.E_PROPOSE propose = 0; propose < GameResultPanel.E_PROPOSE._END; propose++)
+        {
+            GameObject icon = EmptyChild("Icon" + propose, proposeButton.transform);
+            if (propose == GameResultPanel.E_PROPOSE._JUMP)
+                Add<TextMeshProUGUI>("Count", icon.transform);
+            proposeIcons.Add(icon);
+        }
+        SetField(resultPanel, "proposeIcons", proposeIcons);
 
         List<Image> faces = new List<Image>();
         List<Image> expFills = new List<Image>();

@@ -4,7 +4,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The battle as a new player meets it.
+/// The battle as a new player meets it: entering a stage from the map, playing stages 1 and 2 with
+/// their items and skills, the result after a loss, and the floating texts.
 /// </summary>
 public class BattleTests
 {
@@ -101,6 +102,46 @@ public class BattleTests
         GameRun.WaitUntil(() => GameRun.Shows("This hero cannot use that item"), 30f);
         GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() == null);
         Assert.Null(Hero("Wizard").cWeapon);
+    }
+
+    [Fact]
+    public void AfterALossTheResultOffersARevivalAndASkipForGemsWithOneBestScoreRow()
+    {
+        GameRun.StartOnStageMap();
+        ClearStageOneAndEnterStageTwo();
+        StartBattle();
+        SendAll(0, 4);
+        SendAll(1, 4);
+        WaitForResult();
+        Assert.Contains("resultTitleText: Stage 2 Clear!", EngineHost.Screen());
+        GameResultPanel result = Object.FindObjectOfType<GameResultPanel>();
+        Assert.Equal(0f, Field<Image>(result, "starOn3").fillAmount);
+
+        // Stage 2 again, in the test mode (the stage's own levels), every monster at the wizard.
+        EngineHost.Call("GameResultPanel.LoadStageScene");
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && GameRun.Shows("Challenge mode"));
+        EngineHost.Call("StageSceneUI.ChangeMode");
+        GameRun.WaitUntil(() => GameRun.Shows("Test mode"));
+        EnterStage(1);
+        StartBattle();
+        SendAll(0, 1, 0f);
+        SendAll(1, 1, 0f);
+        WaitForResult();
+        Assert.Contains("resultTitleText: Stage 2 Failed", EngineHost.Screen());
+        result = Object.FindObjectOfType<GameResultPanel>();
+        GameRun.WaitUntil(() => Field<GameObject>(result, "retryButton").activeSelf);
+        Assert.True(Field<GameObject>(result, "reviveButton").activeSelf);
+        Assert.True(Field<GameObject>(result, "passButton").activeSelf);
+        Assert.Single(EngineHost.Screen(), line => line == "nameText: Best Score");
+
+        // Gems come from the server; offline there are none.
+        EngineHost.Call("GameResultPanel.TryReviveRetry");
+        EngineHost.Frame();
+        Assert.True(GameRun.Shows("Not enough gems to revive."));
+        EngineHost.Call("PopupGemLack.TouchExitButton");
+        EngineHost.Call("GameResultPanel.TryStageJump");
+        EngineHost.Frame();
+        Assert.True(GameRun.Shows("Not enough gems to skip this stage."));
     }
 
     [Fact]
