@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The battle as a new player meets it: entering a stage from the map, playing stages 1 and 2 with
+/// The battle as a new player meets it: entering a stage from the map, playing stages 1 to 3 with
 /// their items and skills, the result after a loss, and the floating texts.
 /// </summary>
 public class BattleTests
@@ -67,7 +67,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void MonstersDropTheirItemsForTheHeroesCastTheirSkillsAndAPickedUpWeaponIsWornNextTime()
+    public void MonstersDropItemsForTheHeroesWhoWearThemNextStageAndSkillsAreCastWhenReady()
     {
         GameRun.StartOnStageMap();
         ClearStageOneAndEnterStageTwo();
@@ -85,23 +85,31 @@ public class BattleTests
         Assert.True(hp < warrior.cHpGauge.cCurHP);
         SendAll(0, 4);
 
-        // The lizards slam with their skill when it is ready; the warrior takes the sword.
         SendCarrierTo(1, 0, 3);
-        GameRun.WaitUntil(() => GameRun.Shows("skillNameText: Ground Slam"), 20f);
         GameRun.WaitUntil(() => GameRun.Shows("itemAcquireText: Knight Sword"), 20f);
         Assert.Equal("wpn_0001", warrior.cWeapon.keyword);
+        SendAll(1, 4);
         WaitForResult();
+        NextStage();
 
-        EngineHost.Call("GameResultPanel.LoadRetryStage");
-        WaitForStartPopup();
+        // Stage 3: the warrior wears the sword, the thief the daggers the stage gives him.
         Assert.Equal("wpn_0001", Hero("Warrior").cWeapon?.keyword);
+        Assert.Equal("wpn_0002", Hero("Thief").cWeapon?.keyword);
 
-        // The wizard cannot use the sword: it is lost.
+        // The wizard learns Fire Storm; the archer's vest, taken to the warrior, is lost.
         StartBattle();
-        SendCarrierTo(1, 1, 3);
+        SendCarrierTo(0, 1, 2);
+        GameRun.WaitUntil(() => GameRun.Shows("itemAcquireText: Fire Storm"), 20f);
+        Assert.Equal("skl_0001", Hero("Wizard").cSkill.keyword);
+        SendCarrierTo(1, 0, 3);
         GameRun.WaitUntil(() => GameRun.Shows("This hero cannot use that item"), 30f);
         GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() == null);
-        Assert.Null(Hero("Wizard").cWeapon);
+        Assert.Null(Hero("Warrior").cArmor);
+
+        // No one has cast a skill yet; the slimes left (without skills) give the wizard enemies.
+        Assert.False(GameRun.Shows("skillNameText"));
+        SendAll(0, 5);
+        GameRun.WaitUntil(() => GameRun.Shows("skillNameText: Fire Storm"), 20f);
     }
 
     [Fact]
@@ -117,7 +125,8 @@ public class BattleTests
         GameResultPanel result = Object.FindObjectOfType<GameResultPanel>();
         Assert.Equal(0f, Field<Image>(result, "starOn3").fillAmount);
 
-        // Stage 2 again, in the test mode (the stage's own levels), every monster at the wizard.
+        // Stage 2 again, in the test mode (the stage's own levels), every monster at the wizard. It
+        // was cleared before, so skipping it is offered.
         EngineHost.Call("GameResultPanel.LoadStageScene");
         GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && GameRun.Shows("Challenge mode"));
         EngineHost.Call("StageSceneUI.ChangeMode");
@@ -289,6 +298,11 @@ public class BattleTests
         StartBattle();
         SendAll(0, 3);
         WaitForResult();
+        NextStage();
+    }
+
+    static void NextStage()
+    {
         GameResultPanel result = Object.FindObjectOfType<GameResultPanel>();
         GameRun.WaitUntil(() => Field<GameObject>(result, "nextButton").activeSelf);
         EngineHost.Call("GameResultPanel.LoadNextStage");
