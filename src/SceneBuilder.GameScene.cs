@@ -46,6 +46,7 @@ public static partial class SceneBuilder
         LineTouchManager lineTouchManager = BuildLines(canvas);
         GameTimer gameTimer = BuildTimer(canvas);
         Add<GameScorePanel>("GameScorePanel", canvas);
+        BuildHeartPanel(canvas);
         Add<SkillPanel>("SkillPanel", canvas);
         FloatingTextManager floatingTextManager = Add<FloatingTextManager>("FloatingTextManager", canvas);
         floatingTextManager.floatingTextPrefab = FloatingTextPrefab();
@@ -162,11 +163,37 @@ public static partial class SceneBuilder
         return prefab;
     }
 
+    /// <summary>
+    /// The text rises and fades in a clip of this length, at whose end an event removes it.
+    /// </summary>
+    const float FLOATING_TEXT_TIME = 1f;
+
     static GameObject FloatingTextPrefab()
     {
         GameObject prefab = Resources.Load<GameObject>("FloatingText");
-        prefab.AddComponent<FloatingText>();
+        FloatingText floatingText = prefab.AddComponent<FloatingText>();
+        Discard(floatingText.animator.gameObject);
+        floatingText.animator = prefab.AddComponent<Animator>();
+        AnimationClip clip = new AnimationClip { name = "FloatingText", length = FLOATING_TEXT_TIME };
+        clip.AddEvent(new AnimationEvent { functionName = "Destroy", time = FLOATING_TEXT_TIME });
+        floatingText.animator.clips.Add(clip);
         return prefab;
+    }
+
+    /// <summary>
+    /// The start popup: its stars start empty, as the animation that fills them expects.
+    /// </summary>
+    static GameObject GameStartPrefab()
+    {
+        GameObject prefab = Resources.Load<GameObject>("PopupGameStart");
+        EmptyStars(prefab.AddComponent<PopupGameStart>());
+        return prefab;
+    }
+
+    static void EmptyStars(Component owner)
+    {
+        for (int i = 1; i <= 3; i++)
+            ((Image)GetField(owner, "starOn" + i)).fillAmount = 0f;
     }
 
     static GameObject DropItemPrefab()
@@ -268,6 +295,23 @@ public static partial class SceneBuilder
         GameObject go = resultPanel.gameObject;
         // The stars' particle spot.
         EmptyChild("Particle", go.transform);
+        EmptyStars(resultPanel);
+        // The buttons show once the experience has filled up.
+        resultPanel.HideButtons();
+        // A button's price shows with it; the offer button has its text and one icon per offer.
+        Under(resultPanel, "reviveButton", "reviveItemImage", "reviveItemCount");
+        Under(resultPanel, "jumpButton", "jumpItemImage");
+        GameObject proposeButton = (GameObject)GetField(resultPanel, "proposeButton");
+        Add<TextMeshProUGUI>("Text", proposeButton.transform);
+        List<GameObject> proposeIcons = new List<GameObject>();
+        for (GameResultPanel.E_PROPOSE propose = 0; propose < GameResultPanel.E_PROPOSE._END; propose++)
+        {
+            GameObject icon = EmptyChild("Icon" + propose, proposeButton.transform);
+            if (propose == GameResultPanel.E_PROPOSE._JUMP)
+                Add<TextMeshProUGUI>("Count", icon.transform);
+            proposeIcons.Add(icon);
+        }
+        SetField(resultPanel, "proposeIcons", proposeIcons);
 
         List<Image> faces = new List<Image>();
         List<Image> expFills = new List<Image>();

@@ -1,0 +1,312 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The battle as a new player meets it: entering a stage from the map, playing stages 1 to 3 with
+/// their items and skills, the result after a loss, and the floating texts.
+/// </summary>
+public class BattleTests
+{
+    /// <summary>
+    /// A new player: no progress kept from an earlier run in this process.
+    /// </summary>
+    public BattleTests()
+    {
+        DataBank.heroDatas.Clear();
+        DataBank.stageDatas.Clear();
+    }
+
+    [Fact]
+    public void AStageStartsFromItsPopupForAHeartAndWithoutOneOffersHeartsInstead()
+    {
+        GameRun.StartOnStageMap();
+        EnterStage(0);
+        Assert.True(GameRun.Shows("title_: Stage 1"));
+        Assert.True(GameRun.Shows("revivalCount_: 0") && GameRun.Shows("timerCount_: 0"));
+        PopupGameStart popup = Object.FindObjectOfType<PopupGameStart>();
+        Assert.All(new[] { "starOn1", "starOn2", "starOn3" }, star => Assert.Equal(0f, Field<Image>(popup, star).fillAmount));
+        Assert.Equal(1f, Field<Image>(popup, "heart").fillAmount);
+
+        StartBattle();
+        Assert.Equal(4f, GameManager.instance.HeartCount);
+        Assert.Null(PopupManager.instance.FindPopup("PopupGameStart"));
+        LeaveStage();
+
+        // The popup's own exit button and the back key lead back to the map as well.
+        EngineHost.Call("StageButton[0].TouchButton");
+        WaitForStartPopup();
+        EngineHost.Call("PopupGameStart.ExitGame");
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene"));
+        EngineHost.Call("StageButton[0].TouchButton");
+        WaitForStartPopup();
+        EngineHost.PressKey("Escape");
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene"));
+
+        for (int play = 0; play < 4; play++)
+        {
+            EngineHost.Call("StageButton[0].TouchButton");
+            WaitForStartPopup();
+            StartBattle();
+            LeaveStage();
+        }
+        Assert.Equal(0f, GameManager.instance.HeartCount);
+
+        EngineHost.Call("StageButton[0].TouchButton");
+        WaitForStartPopup();
+        EngineHost.Call("PopupGameStart.StartGame");
+        EngineHost.Wait(1f);
+        // No battle: the heart charging popup and the trial tutorial instead, and the start
+        // button can be pressed again.
+        Assert.True(GameRun.Shows("timeText: 30"));
+        Assert.NotNull(PopupManager.instance.FindPopup("PopupHeartCharging2"));
+        Assert.True(GameRun.Shows("You are out of hearts."));
+        Assert.True(Field<Button>(Object.FindObjectOfType<PopupGameStart>(), "button").interactable);
+        Assert.Equal(0f, GameManager.instance.HeartCount);
+    }
+
+    [Fact]
+    public void MonstersDropItemsForTheHeroesWhoWearThemNextStageAndSkillsAreCastWhenReady()
+    {
+        GameRun.StartOnStageMap();
+        ClearStageOneAndEnterStageTwo();
+        StartBattle();
+        GameHero warrior = Hero("Warrior");
+        Assert.Null(warrior.cWeapon);
+
+        // The slimes up to the potion carrier go to the warrior, who picks the potion up after the
+        // fight.
+        SendCarrierTo(0, 0, 0);
+        GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() != null, 20f);
+        float hp = warrior.cHpGauge.cCurHP;
+        Assert.True(hp < warrior.cHpGauge.cMaxHP);
+        GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() == null);
+        Assert.True(hp < warrior.cHpGauge.cCurHP);
+        SendAll(0, 4);
+
+        SendCarrierTo(1, 0, 3);
+        GameRun.WaitUntil(() => GameRun.Shows("itemAcquireText: Knight Sword"), 20f);
+        Assert.Equal("wpn_0001", warrior.cWeapon.keyword);
+        SendAll(1, 4);
+        WaitForResult();
+        NextStage();
+
+        // Stage 3: the warrior wears the sword, the thief the daggers the stage gives him.
+        Assert.Equal("wpn_0001", Hero("Warrior").cWeapon?.keyword);
+        Assert.Equal("wpn_0002", Hero("Thief").cWeapon?.keyword);
+
+        // The wizard learns Fire Storm; the archer's vest, taken to the warrior, is lost.
+        StartBattle();
+        SendCarrierTo(0, 1, 2);
+        GameRun.WaitUntil(() => GameRun.Shows("itemAcquireText: Fire Storm"), 20f);
+        Assert.Equal("skl_0001", Hero("Wizard").cSkill.keyword);
+        SendCarrierTo(1, 0, 3);
+        GameRun.WaitUntil(() => GameRun.Shows("This hero cannot use that item"), 30f);
+        GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() == null);
+        Assert.Null(Hero("Warrior").cArmor);
+
+        // No one has cast a skill yet; the slimes left (without skills) give the wizard enemies.
+        Assert.False(GameRun.Shows("skillNameText"));
+        SendAll(0, 5);
+        GameRun.WaitUntil(() => GameRun.Shows("skillNameText: Fire Storm"), 20f);
+    }
+
+    [Fact]
+    public void AfterALossTheResultOffersARevivalAndASkipForGemsWithOneBestScoreRow()
+    {
+        GameRun.StartOnStageMap();
+        ClearStageOneAndEnterStageTwo();
+        StartBattle();
+        SendAll(0, 4);
+        SendAll(1, 4);
+        WaitForResult();
+        Assert.Contains("resultTitleText: Stage 2 Clear!", EngineHost.Screen());
+        GameResultPanel result = Object.FindObjectOfType<GameResultPanel>();
+        Assert.Equal(0f, Field<Image>(result, "starOn3").fillAmount);
+
+        // Stage 2 again, in the test mode (the stage's own levels), every monster at the wizard. It
+        // was cleared before, so skipping it is offered.
+        EngineHost.Call("GameResultPanel.LoadStageScene");
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && GameRun.Shows("Challenge mode"));
+        EngineHost.Call("StageSceneUI.ChangeMode");
+        GameRun.WaitUntil(() => GameRun.Shows("Test mode"));
+        EnterStage(1);
+        StartBattle();
+        SendAll(0, 1, 0f);
+        SendAll(1, 1, 0f);
+        WaitForResult();
+        Assert.Contains("resultTitleText: Stage 2 Failed", EngineHost.Screen());
+        result = Object.FindObjectOfType<GameResultPanel>();
+        GameRun.WaitUntil(() => Field<GameObject>(result, "retryButton").activeSelf);
+        Assert.True(Field<GameObject>(result, "reviveButton").activeSelf);
+        Assert.True(Field<GameObject>(result, "passButton").activeSelf);
+        Assert.Single(EngineHost.Screen(), line => line == "nameText: Best Score");
+
+        // Gems come from the server; offline there are none.
+        EngineHost.Call("GameResultPanel.TryReviveRetry");
+        EngineHost.Frame();
+        Assert.True(GameRun.Shows("Not enough gems to revive."));
+        EngineHost.Call("PopupGemLack.TouchExitButton");
+        EngineHost.Call("GameResultPanel.TryStageJump");
+        EngineHost.Frame();
+        Assert.True(GameRun.Shows("Not enough gems to skip this stage."));
+    }
+
+    [Fact]
+    public void FloatingTextsGoAwayAfterTheirClipButWaitWhileTheGameIsPaused()
+    {
+        GameRun.StartOnStageMap();
+        EnterStage(0);
+        StartBattle();
+        Send(0, 0);
+        EngineHost.Wait(1f);
+        Touch();
+
+        // Lane 4 has no hero.
+        EngineHost.Call("LineTouchPanel[4].onPointDown");
+        EngineHost.Frame();
+        Assert.True(GameRun.Shows("No hero in this lane!"));
+        EngineHost.Wait(1.1f);
+        Assert.False(GameRun.Shows("No hero in this lane!"));
+
+        // While the question whether to leave is up, the battle and its texts wait.
+        EngineHost.Call("LineTouchPanel[4].onPointDown");
+        EngineHost.PressKey("Escape");
+        EngineHost.Wait(3f);
+        Assert.True(GameRun.Shows("No hero in this lane!"));
+        EngineHost.Call("PopupNormal.TouchLeftButton");
+        EngineHost.Wait(1.1f);
+        Assert.False(GameRun.Shows("No hero in this lane!"));
+    }
+
+    static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+    }
+
+    static GameHero Hero(string classType)
+    {
+        return Object.FindObjectsOfType(typeof(GameHero)).Cast<GameHero>().First(hero => hero.name == classType + "Hero");
+    }
+
+    static void EnterStage(int index)
+    {
+        EngineHost.Call("StageButton[" + index + "].TouchButton");
+        WaitForStartPopup();
+    }
+
+    /// <summary>
+    /// Watches the cut scenes that come first.
+    /// </summary>
+    static void WaitForStartPopup()
+    {
+        GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupGameStart") != null || PopupManager.instance.FindPopup("PopupCutScene") != null, 30f);
+        while (PopupManager.instance.FindPopup("PopupCutScene") != null)
+        {
+            EngineHost.Call("PopupCutScene.ClickNextCutScene");
+            EngineHost.Wait(1.2f);
+        }
+        GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupGameStart") != null);
+        EngineHost.Wait(0.5f);
+    }
+
+    static void StartBattle()
+    {
+        EngineHost.Call("PopupGameStart.StartGame");
+        EngineHost.Wait(1f);
+        Touch();
+    }
+
+    static void LeaveStage()
+    {
+        EngineHost.PressKey("Escape");
+        EngineHost.Frame();
+        EngineHost.Call("PopupNormal.TouchRightButton");
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene"));
+    }
+
+    /// <summary>
+    /// Touches the tutorial steps that a touch hides.
+    /// </summary>
+    static void Touch()
+    {
+        GameTutorial tutorial = GameTutorial.SP;
+        while (tutorial.IsTutorialShown() && tutorial.tutorialSetList[tutorial.GetCurrentTutorialSet()].useTouchHide)
+        {
+            EngineHost.Wait(0.6f);
+            EngineHost.Call("GameTutorial.OnPointUpTutorials");
+        }
+        EngineHost.Frame();
+    }
+
+    static void Send(int panel, int lane)
+    {
+        // A tutorial step that has just shown ignores touches for a moment.
+        GameRun.WaitUntil(() => GameTutorial.SP.touchEnableTime <= Time.time);
+        EngineHost.Call("MonsterStatePanel[" + panel + "].onSelect");
+        EngineHost.Call("LineTouchPanel[" + lane + "].onPointDown");
+        EngineHost.Call("LineTouchPanel[" + lane + "].onPointUp");
+        EngineHost.Frame();
+        Touch();
+    }
+
+    static int Waiting(int panel)
+    {
+        return int.Parse(MonsterStatePanelGroup.SP.monsterStatePanelList[panel].countText.text.Substring(1));
+    }
+
+    /// <summary>
+    /// The panel's monsters one by one, into the lanes 0 .. lanes - 1 in turn.
+    /// </summary>
+    static void SendAll(int panel, int lanes, float interval = 2f)
+    {
+        for (int k = 0; 0 < Waiting(panel); k++)
+        {
+            Send(panel, k % lanes);
+            EngineHost.Wait(interval);
+        }
+    }
+
+    /// <summary>
+    /// The panel's monsters before its item carrier go to otherLane, the carrier to lane.
+    /// </summary>
+    static void SendCarrierTo(int panel, int lane, int otherLane)
+    {
+        EngineHost.Call("MonsterStatePanel[" + panel + "].onSelect");
+        while (!MonsterStatePanelGroup.SP.IsSelectedNextMonsterHasItem())
+        {
+            Send(panel, otherLane);
+            EngineHost.Wait(2f);
+        }
+        Send(panel, lane);
+    }
+
+    static void WaitForResult()
+    {
+        for (float waited = 0f; !GameRun.Shows("resultTitleText") && waited < 120f; waited += 1f)
+        {
+            EngineHost.Wait(1f);
+            Touch();
+        }
+        Assert.True(GameRun.Shows("resultTitleText"));
+    }
+
+    static void ClearStageOneAndEnterStageTwo()
+    {
+        EnterStage(0);
+        StartBattle();
+        SendAll(0, 3);
+        WaitForResult();
+        NextStage();
+    }
+
+    static void NextStage()
+    {
+        GameResultPanel result = Object.FindObjectOfType<GameResultPanel>();
+        GameRun.WaitUntil(() => Field<GameObject>(result, "nextButton").activeSelf);
+        EngineHost.Call("GameResultPanel.LoadNextStage");
+        EngineHost.Frame();
+        WaitForStartPopup();
+    }
+}
