@@ -155,4 +155,32 @@ public class OnlineTests
         Assert.Equal(20, ServerUser()["money"]);
         Assert.Equal(20, GameManager.instance.GemCount);
     }
+
+    [Fact]
+    public void TheHeartLackOffersAnAdForAHeartThatGivesNoGems()
+    {
+        GameRun.StartOnStageMap();
+        GameRun.WaitForLogin();
+        GameRun.WaitUntil(() => ServerManager.instance.cWatchableAds == EnumClass.AdsWatchable.can);
+        GameManager game = GameManager.instance;
+        while (game.ConsumeHeart())
+            EngineHost.Frame();
+
+        EngineHost.Call("StageButton[0].TouchButton");
+        GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupCutScene") != null);
+        while (PopupManager.instance.FindPopup("PopupGameStart") == null)
+        {
+            EngineHost.Call("PopupCutScene.ClickNextCutScene");
+            EngineHost.Wait(1.2f);
+        }
+        EngineHost.Call("PopupGameStart.StartGame");
+        GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupHeartCharging2") != null);
+        EngineHost.Call("PopupHeartCharging2.ShowAds");
+        EngineHost.Call("PopupNormal.TouchRightButton");
+        GameRun.WaitUntil(() => GameRun.Shows("You got 1 heart!"));
+        EngineHost.Call("PopupNormal.TouchOneButton");
+        Assert.Equal(1f, game.HeartCount);
+        Assert.Equal(0, ServerUser()["money"]);
+        Assert.Equal(0, game.GemCount);
+    }
 }
