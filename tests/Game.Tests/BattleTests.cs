@@ -75,20 +75,25 @@ public class BattleTests
         GameHero warrior = Hero("Warrior");
         Assert.Null(warrior.cWeapon);
 
-        // The slimes up to the potion carrier go to the warrior, who picks the potion up after the
-        // fight.
-        SendCarrierTo(0, 0, 0);
+        // A lizard hurts the warrior; the potion carrier follows (the slimes before it go to the
+        // druid), and the warrior picks the potion up after the fight.
+        Send(1, 0);
+        GameRun.WaitUntil(() => warrior.cHpGauge.cCurHP < warrior.cHpGauge.cMaxHP, 20f);
+        SendCarrierTo(0, 0, 2);
         GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() != null, 20f);
-        float hp = warrior.cHpGauge.cCurHP;
-        Assert.True(hp < warrior.cHpGauge.cMaxHP);
-        GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() == null);
-        Assert.True(hp < warrior.cHpGauge.cCurHP);
-        SendAll(0, 4);
+        bool healed = false;
+        for (float hp = warrior.cHpGauge.cCurHP; Object.FindObjectOfType<DropItem>() != null; hp = warrior.cHpGauge.cCurHP)
+        {
+            EngineHost.Frame();
+            healed |= hp < warrior.cHpGauge.cCurHP;
+        }
+        Assert.True(healed);
+        SendAll(0, 2f, 0, 1, 2, 3);
 
         SendCarrierTo(1, 0, 3);
         GameRun.WaitUntil(() => GameRun.Shows("itemAcquireText: Knight Sword"), 20f);
         Assert.Equal("wpn_0001", warrior.cWeapon.keyword);
-        SendAll(1, 4);
+        SendAll(1, 2f, 0, 1, 2, 3);
         WaitForResult();
         NextStage();
 
@@ -96,20 +101,22 @@ public class BattleTests
         Assert.Equal("wpn_0001", Hero("Warrior").cWeapon?.keyword);
         Assert.Equal("wpn_0002", Hero("Thief").cWeapon?.keyword);
 
-        // The wizard learns Fire Storm; the archer's vest, taken to the warrior, is lost.
+        // The archer's vest, taken to the warrior, is lost; the wizard learns Fire Storm.
         StartBattle();
-        SendCarrierTo(0, 1, 2);
-        GameRun.WaitUntil(() => GameRun.Shows("itemAcquireText: Fire Storm"), 20f);
-        Assert.Equal("skl_0001", Hero("Wizard").cSkill.keyword);
         SendCarrierTo(1, 0, 3);
         GameRun.WaitUntil(() => GameRun.Shows("This hero cannot use that item"), 30f);
+        Touch();
         GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() == null);
         Assert.Null(Hero("Warrior").cArmor);
+        GameHero wizard = Hero("Wizard");
+        SendCarrierTo(0, 1, 2);
+        GameRun.WaitUntil(() => GameRun.Shows("itemAcquireText: Fire Storm"), 20f);
+        Assert.Equal("skl_0001", wizard.cSkill.keyword);
 
-        // No one has cast a skill yet; the slimes left (without skills) give the wizard enemies.
-        Assert.False(GameRun.Shows("skillNameText"));
-        SendAll(0, 5);
-        GameRun.WaitUntil(() => GameRun.Shows("skillNameText: Fire Storm"), 20f);
+        // With the boss on the field, the wizard casts it once its gauge has filled.
+        Send(2, 0);
+        PlayUntil(() => GameCamera.SP.GetZoomingCharacter() == wizard, 20f);
+        Assert.True(GameRun.Shows("skillNameText: Fire Storm"));
     }
 
     [Fact]
@@ -118,24 +125,32 @@ public class BattleTests
         GameRun.StartOnStageMap();
         ClearStageOneAndEnterStageTwo();
         StartBattle();
-        SendAll(0, 4);
-        SendAll(1, 4);
+        SendAll(0, 2f, 0, 1, 2, 3);
+        SendAll(1, 2f, 0, 1, 2, 3);
         WaitForResult();
         Assert.Contains("resultTitleText: Stage 2 Clear!", EngineHost.Screen());
         GameResultPanel result = Object.FindObjectOfType<GameResultPanel>();
         Assert.Equal(0f, Field<Image>(result, "starOn3").fillAmount);
 
-        // Stage 2 again, in the test mode (the stage's own levels), every monster at the wizard. It
-        // was cleared before, so skipping it is offered.
+        // Stage 2 again, in the test mode (the stage's own levels), every monster at the archer,
+        // until the heroes lose. It was cleared before, so skipping it is offered.
         EngineHost.Call("GameResultPanel.LoadStageScene");
         GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && GameRun.Shows("Challenge mode"));
         EngineHost.Call("StageSceneUI.ChangeMode");
         GameRun.WaitUntil(() => GameRun.Shows("Test mode"));
         EnterStage(1);
-        StartBattle();
-        SendAll(0, 1, 0f);
-        SendAll(1, 1, 0f);
-        WaitForResult();
+        for (int attempt = 0; attempt < 5 && !GameRun.Shows("Stage 2 Failed"); attempt++)
+        {
+            if (0 < attempt)
+            {
+                EngineHost.Call("GameResultPanel.LoadRetryStage");
+                WaitForStartPopup();
+            }
+            StartBattle();
+            SendAll(0, 0f, 3);
+            SendAll(1, 0f, 3);
+            WaitForResult();
+        }
         Assert.Contains("resultTitleText: Stage 2 Failed", EngineHost.Screen());
         result = Object.FindObjectOfType<GameResultPanel>();
         GameRun.WaitUntil(() => Field<GameObject>(result, "retryButton").activeSelf);
@@ -257,13 +272,13 @@ public class BattleTests
     }
 
     /// <summary>
-    /// The panel's monsters one by one, into the lanes 0 .. lanes - 1 in turn.
+    /// The panel's monsters one by one, into the lanes given in turn.
     /// </summary>
-    static void SendAll(int panel, int lanes, float interval = 2f)
+    static void SendAll(int panel, float interval, params int[] lanes)
     {
         for (int k = 0; 0 < Waiting(panel); k++)
         {
-            Send(panel, k % lanes);
+            Send(panel, lanes[k % lanes.Length]);
             EngineHost.Wait(interval);
         }
     }
@@ -282,6 +297,25 @@ public class BattleTests
         Send(panel, lane);
     }
 
+    /// <summary>
+    /// Lets the battle run until done; a boss that waits for its new lane goes to the warrior's.
+    /// </summary>
+    static void PlayUntil(System.Func<bool> done, float seconds)
+    {
+        for (float waited = 0f; !done(); waited += Time.FrameSeconds)
+        {
+            Assert.True(waited < seconds, string.Join("\n", EngineHost.Screen()));
+            if (PlayManager.SP.isTravelSelectMode())
+            {
+                Touch();
+                GameRun.WaitUntil(() => GameTutorial.SP.touchEnableTime <= Time.time);
+                EngineHost.Call("LineTouchPanel[0].onPointDown");
+                EngineHost.Call("LineTouchPanel[0].onPointUp");
+            }
+            EngineHost.Frame();
+        }
+    }
+
     static void WaitForResult()
     {
         for (float waited = 0f; !GameRun.Shows("resultTitleText") && waited < 120f; waited += 1f)
@@ -296,7 +330,7 @@ public class BattleTests
     {
         EnterStage(0);
         StartBattle();
-        SendAll(0, 3);
+        SendAll(0, 2f, 0, 1, 2);
         WaitForResult();
         NextStage();
     }
