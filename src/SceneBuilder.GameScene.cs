@@ -181,12 +181,22 @@ public static partial class SceneBuilder
     }
 
     /// <summary>
-    /// The start popup: its stars start empty, as the animation that fills them expects.
+    /// The popups around a stage's start: the start popup, its stars empty as the animation that
+    /// fills them expects, and the heart charging popups, whose charging button holds the spot the
+    /// trial-heart tutorial points at.
     /// </summary>
-    static GameObject GameStartPrefab()
+    static List<GameObject> StartPopupPrefabs()
     {
-        GameObject prefab = Resources.Load<GameObject>("PopupGameStart");
-        EmptyStars(prefab.AddComponent<PopupGameStart>());
+        GameObject gameStart = Resources.Load<GameObject>("PopupGameStart");
+        EmptyStars(gameStart.AddComponent<PopupGameStart>());
+        return new List<GameObject> { gameStart, HeartChargingPrefab<PopupHeartCharging>(), HeartChargingPrefab<PopupHeartCharging2>() };
+    }
+
+    static GameObject HeartChargingPrefab<T>() where T : PopupNormal
+    {
+        GameObject prefab = Resources.Load<GameObject>(typeof(T).Name);
+        T popup = prefab.AddComponent<T>();
+        EmptyChild("TutPos", ((Button)GetField(popup, "heartChargingButton_")).transform);
         return prefab;
     }
 
