@@ -64,6 +64,11 @@ public class BattleTests
         Assert.True(GameRun.Shows("You are out of hearts."));
         Assert.True(Field<Button>(Object.FindObjectOfType<PopupGameStart>(), "button").interactable);
         Assert.Equal(0f, GameManager.instance.HeartCount);
+
+        // The tutorial goes on in the heart charging popup of the heart panel's plus button.
+        EngineHost.Call("GameHeartPanel.ShowHeartChargingPopup");
+        EngineHost.Wait(1f);
+        Assert.True(GameRun.Shows("Touch here to get hearts."));
     }
 
     [Fact]
