@@ -32,14 +32,13 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject_.GetComponentsInChildren<T>(includeInactive); }
         public T[] GetComponents<T>() { return gameObject_.GetComponents<T>(); }
 
+        /// <summary>The first component of the type on this object or its parents (never added).</summary>
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null)
-                    return found;
-            }
+                foreach (Component c in t.gameObject.components)
+                    if (!c.destroyed && c is T)
+                        return (T)(object)c;
             return default(T);
         }
 

@@ -1,3 +1,4 @@
+using Parse;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -69,6 +70,12 @@ public class BattleTests
         EngineHost.Call("GameHeartPanel.ShowHeartChargingPopup");
         EngineHost.Wait(1f);
         Assert.True(GameRun.Shows("Touch here to get hearts."));
+        EngineHost.Call("PopupHeartCharging.ShowStorePopup");
+        EngineHost.Wait(1f);
+        Assert.True(GameRun.Shows("Touch here to buy the item."));
+        EngineHost.Call("StoreItemItem.TouchButton");               // the trial's free refill
+        Assert.Equal(5f, GameManager.instance.HeartCount);
+        Assert.True(TutorialManager.IsTutorialPlayed(TutorialManager.TutorialKind.TrialHeart));
     }
 
     [Fact]
@@ -171,6 +178,95 @@ public class BattleTests
         EngineHost.Call("GameResultPanel.TryStageJump");
         EngineHost.Frame();
         Assert.True(GameRun.Shows("Not enough gems to skip this stage."));
+    }
+
+    [Fact]
+    public void AfterALossHeroesReviveWithAnItemGemsOrAnAdAndTheStageIsSkippedForGems()
+    {
+        GameRun.StartOnStageMap();
+        GameRun.WaitForLogin();
+        GameRun.ClaimTheWelcomeGems();
+        EngineHost.Call("PopupManager.OpenStore", "package");
+        EngineHost.Frame();
+        EngineHost.Call("StorePackageItem[0].TouchButton");         // one revive in the starter package
+        GameRun.WaitUntil(() => GameManager.instance.RevivalCount == 1);
+        PopupManager.instance.CloseAllPopup();
+        ClearStageOneAndEnterStageTwo();
+        StartBattle();
+        SendAll(0, 2f, 0, 1, 2, 3);
+        SendAll(1, 2f, 0, 1, 2, 3);
+        WaitForResult();
+        ParseObject user = ParseStore.All("_User").Single();
+        EngineHost.Call("GameResultPanel.LoadStageScene");
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && GameRun.Shows("Challenge mode"));
+        EngineHost.Call("StageSceneUI.ChangeMode");
+        GameRun.WaitUntil(() => GameRun.Shows("Test mode"));
+        EnterStage(1);
+        StartBattle();
+        SendAll(0, 0f, 3);
+        SendAll(1, 0f, 3);
+        WaitForResult();
+
+        LoseStageTwoInTestMode();
+        Revive("GameResultPanel.TryReviveRetry", "PopupUseItemConfirm.TouchOneButton");
+        Assert.Equal(0, user["itemRevive"]);
+        Assert.Equal(1700, user["money"]);
+
+        LoseStageTwoInTestMode();
+        int price = int.Parse(Field<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<GameResultPanel>(), "reviveItemCount").text);
+        Revive("GameResultPanel.TryReviveRetry", "PopupUseItemConfirm.TouchOneButton", "PopupNormal.TouchOneButton");
+        Assert.Equal(1700 - price, user["money"]);
+
+        // The ad button's offer.
+        LoseStageTwoInTestMode();
+        Revive("GameResultPanel.ShowBenefitAdsPopup", "PopupNormal.TouchRightButton", "PopupNormal.TouchOneButton");
+        Assert.Equal(1700 - price, user["money"]);
+
+        LoseStageTwoInTestMode();
+        EngineHost.Call("GameResultPanel.TryStageJump");
+        EngineHost.Call("PopupUseItemConfirm.TouchOneButton");
+        GameRun.WaitUntil(() => GameRun.Shows("Stage skipped!"));
+        EngineHost.Call("PopupNormal.TouchOneButton");
+        GameRun.WaitUntil(() => GameRun.Shows("resultTitleText: Stage 2 Clear!"));
+        NextStage();
+        Assert.True(GameRun.Shows("title_: Stage 3"));
+        Assert.True((int)user["money"] < 1700 - price);
+        Assert.Equal(user["money"], GameManager.instance.GemCount);
+    }
+
+    /// <summary>
+    /// Stage 2 again, every monster at the archer, until the heroes lose (the last result may be one).
+    /// </summary>
+    static void LoseStageTwoInTestMode()
+    {
+        for (int attempt = 0; attempt < 5 && !GameRun.Shows("Stage 2 Failed"); attempt++)
+        {
+            EngineHost.Call("GameResultPanel.LoadRetryStage");
+            WaitForStartPopup();
+            StartBattle();
+            SendAll(0, 0f, 3);
+            SendAll(1, 0f, 3);
+            WaitForResult();
+        }
+        Assert.True(GameRun.Shows("resultTitleText: Stage 2 Failed"));
+        GameResultPanel result = Object.FindObjectOfType<GameResultPanel>();
+        GameRun.WaitUntil(() => Field<GameObject>(result, "retryButton").activeSelf);
+    }
+
+    /// <summary>
+    /// Presses the revive and its answers; the result goes and the heroes fight again.
+    /// </summary>
+    static void Revive(params string[] buttons)
+    {
+        foreach (string button in buttons)
+        {
+            GameRun.WaitUntil(() => Object.FindObjectsOfType(typeof(Component)).Any(c => c.GetType().Name == button.Split('.')[0]));
+            EngineHost.Call(button);
+            EngineHost.Frame();
+        }
+        GameRun.WaitUntil(() => !GameRun.Shows("resultTitleText") && Object.FindObjectsOfType(typeof(GameHero)).Cast<GameHero>().Any(hero => !hero.cIsDead));
+        WaitForResult();
+        Assert.Single(EngineHost.Screen(), line => line == "nameText: Best Score");
     }
 
     [Fact]

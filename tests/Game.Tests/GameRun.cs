@@ -113,4 +113,16 @@ static class GameRun
         Tap(0f);
         GameRun.WaitUntil(() => GameRun.Shows("Stage 1 Clear!"), 30f);
     }
+
+    /// <summary>
+    /// A new account's 2,000 gems, from the reward in its mailbox.
+    /// </summary>
+    public static void ClaimTheWelcomeGems()
+    {
+        PopupManager.instance.OpenMailbox();
+        GameRun.WaitUntil(() => GameRun.Shows("gemCount_: 2000"));
+        EngineHost.Call("MailRewardItem.TouchRewardButton");
+        GameRun.WaitUntil(() => GameManager.instance.GemCount == 2000);
+        PopupManager.instance.CloseAllPopup();
+    }
 }

@@ -68,25 +68,16 @@ public class OnlineTests
         GameRun.WaitUntil(() => game.IsNewRewardMail(game.CurrentRewardMailCount) && game.IsNewMail());
 
         PopupManager.instance.OpenMailbox();
-        GameRun.WaitUntil(() => GameRun.Shows("gemCount_: 1000"));
+        GameRun.WaitUntil(() => GameRun.Shows("gemCount_: 2000"));
         Assert.True(GameRun.Shows("title_: Welcome"));
         Assert.False(game.IsNewRewardMail(game.CurrentRewardMailCount));
         Assert.False(game.IsNewMail());
 
         EngineHost.Call("MailRewardItem.TouchRewardButton");
-        GameRun.WaitUntil(() => game.GemCount == 1000);
-        Assert.Equal(1000, ServerUser()["money"]);
-        Assert.False(GameRun.Shows("gemCount_: 1000"));
+        GameRun.WaitUntil(() => game.GemCount == 2000);
+        Assert.Equal(2000, ServerUser()["money"]);
+        Assert.False(GameRun.Shows("gemCount_: 2000"));
         Assert.False(game.IsNewMail());
-    }
-
-    static void ClaimTheWelcomeGems()
-    {
-        PopupManager.instance.OpenMailbox();
-        GameRun.WaitUntil(() => GameRun.Shows("gemCount_: 1000"));
-        EngineHost.Call("MailRewardItem.TouchRewardButton");
-        GameRun.WaitUntil(() => GameManager.instance.GemCount == 1000);
-        PopupManager.instance.CloseAllPopup();
     }
 
     static int ActiveRows<T>() where T : Component
@@ -99,7 +90,7 @@ public class OnlineTests
     {
         GameRun.StartOnStageMap();
         GameRun.WaitForLogin();
-        ClaimTheWelcomeGems();
+        GameRun.ClaimTheWelcomeGems();
         GameManager game = GameManager.instance;
         game.ConsumeHeart();
 
@@ -109,12 +100,12 @@ public class OnlineTests
         Assert.Equal(0, ActiveRows<StorePackageItem>() + ActiveRows<StoreGemItem>());
         EngineHost.Call("StoreItemItem[0].TouchButton");         // a heart for 40 gems
         GameRun.WaitUntil(() => game.HeartCount == 5f && GameRun.Shows("message_: "));
-        Assert.Equal(960, game.GemCount);
+        Assert.Equal(1960, game.GemCount);
         EngineHost.Call("PopupNormal.TouchOneButton");
         EngineHost.Call("StoreItemItem[2].TouchButton");         // three revives for 300
         GameRun.WaitUntil(() => game.RevivalCount == 3);
-        Assert.Equal(660, game.GemCount);
-        Assert.True(GameRun.Shows("gemCount_: 660"));
+        Assert.Equal(1660, game.GemCount);
+        Assert.True(GameRun.Shows("gemCount_: 1,660"));
         EngineHost.Call("PopupNormal.TouchOneButton");
 
         EngineHost.Call("PopupStore.TouchTabButton02");
@@ -124,7 +115,7 @@ public class OnlineTests
         EngineHost.Call("StorePackageItem[0].TouchButton");      // the starter package for 300
         GameRun.WaitUntil(() => game.TimerCount == 1);
         Assert.Equal(4, game.RevivalCount);
-        Assert.Equal(360, game.GemCount);
+        Assert.Equal(1360, game.GemCount);
         Assert.True(game.IsFixedTermItem);
         EngineHost.Call("PopupNormal.TouchOneButton");
 
@@ -135,7 +126,7 @@ public class OnlineTests
         Assert.Equal(0, ActiveRows<StorePackageItem>());
         Assert.Equal(ParseStore.All("DataCashItem").Count(), ActiveRows<StoreGemItem>());
         Assert.True(GameRun.Shows("title_: 1,650 Gems") && GameRun.Shows("price_: $4.99"));
-        Assert.Equal(360, ServerUser()["money"]);
+        Assert.Equal(1360, ServerUser()["money"]);
     }
 
     [Fact]
