@@ -144,28 +144,10 @@ public class BattleTests
         GameResultPanel result = Object.FindObjectOfType<GameResultPanel>();
         Assert.Equal(0f, Field<Image>(result, "starOn3").fillAmount);
 
-        // Stage 2 again, in the test mode (the stage's own levels), every monster at the archer,
-        // until the heroes lose. It was cleared before, so skipping it is offered.
-        EngineHost.Call("GameResultPanel.LoadStageScene");
-        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && GameRun.Shows("Challenge mode"));
-        EngineHost.Call("StageSceneUI.ChangeMode");
-        GameRun.WaitUntil(() => GameRun.Shows("Test mode"));
-        EnterStage(1);
-        for (int attempt = 0; attempt < 5 && !GameRun.Shows("Stage 2 Failed"); attempt++)
-        {
-            if (0 < attempt)
-            {
-                EngineHost.Call("GameResultPanel.LoadRetryStage");
-                WaitForStartPopup();
-            }
-            StartBattle();
-            SendAll(0, 0f, 3);
-            SendAll(1, 0f, 3);
-            WaitForResult();
-        }
-        Assert.Contains("resultTitleText: Stage 2 Failed", EngineHost.Screen());
+        // Stage 2 again until the heroes lose. It was cleared before, so skipping it is offered.
+        EnterStageTwoInTestMode();
+        LoseStageTwo(false);
         result = Object.FindObjectOfType<GameResultPanel>();
-        GameRun.WaitUntil(() => Field<GameObject>(result, "retryButton").activeSelf);
         Assert.True(Field<GameObject>(result, "reviveButton").activeSelf);
         Assert.True(Field<GameObject>(result, "passButton").activeSelf);
         Assert.Single(EngineHost.Screen(), line => line == "nameText: Best Score");
@@ -197,32 +179,24 @@ public class BattleTests
         SendAll(1, 2f, 0, 1, 2, 3);
         WaitForResult();
         ParseObject user = ParseStore.All("_User").Single();
-        EngineHost.Call("GameResultPanel.LoadStageScene");
-        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && GameRun.Shows("Challenge mode"));
-        EngineHost.Call("StageSceneUI.ChangeMode");
-        GameRun.WaitUntil(() => GameRun.Shows("Test mode"));
-        EnterStage(1);
-        StartBattle();
-        SendAll(0, 0f, 3);
-        SendAll(1, 0f, 3);
-        WaitForResult();
+        EnterStageTwoInTestMode();
 
-        LoseStageTwoInTestMode();
+        LoseStageTwo(false);
         Revive("GameResultPanel.TryReviveRetry", "PopupUseItemConfirm.TouchOneButton");
         Assert.Equal(0, user["itemRevive"]);
         Assert.Equal(1700, user["money"]);
 
-        LoseStageTwoInTestMode();
+        LoseStageTwo(true);
         int price = int.Parse(Field<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<GameResultPanel>(), "reviveItemCount").text);
         Revive("GameResultPanel.TryReviveRetry", "PopupUseItemConfirm.TouchOneButton", "PopupNormal.TouchOneButton");
         Assert.Equal(1700 - price, user["money"]);
 
         // The ad button's offer.
-        LoseStageTwoInTestMode();
+        LoseStageTwo(true);
         Revive("GameResultPanel.ShowBenefitAdsPopup", "PopupNormal.TouchRightButton", "PopupNormal.TouchOneButton");
         Assert.Equal(1700 - price, user["money"]);
 
-        LoseStageTwoInTestMode();
+        LoseStageTwo(true);
         EngineHost.Call("GameResultPanel.TryStageJump");
         EngineHost.Call("PopupUseItemConfirm.TouchOneButton");
         GameRun.WaitUntil(() => GameRun.Shows("Stage skipped!"));
@@ -235,14 +209,30 @@ public class BattleTests
     }
 
     /// <summary>
-    /// Stage 2 again, every monster at the archer, until the heroes lose (the last result may be one).
+    /// From a result, stage 2 in the test mode (the stage's own levels).
     /// </summary>
-    static void LoseStageTwoInTestMode()
+    static void EnterStageTwoInTestMode()
+    {
+        EngineHost.Call("GameResultPanel.LoadStageScene");
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && GameRun.Shows("Challenge mode"));
+        EngineHost.Call("StageSceneUI.ChangeMode");
+        GameRun.WaitUntil(() => GameRun.Shows("Test mode"));
+        EnterStage(1);
+    }
+
+    /// <summary>
+    /// Stage 2, every monster at the archer, until the heroes lose (the result shown may be a loss
+    /// already); retry: from a result.
+    /// </summary>
+    static void LoseStageTwo(bool retry)
     {
         for (int attempt = 0; attempt < 5 && !GameRun.Shows("Stage 2 Failed"); attempt++)
         {
-            EngineHost.Call("GameResultPanel.LoadRetryStage");
-            WaitForStartPopup();
+            if (retry || 0 < attempt)
+            {
+                EngineHost.Call("GameResultPanel.LoadRetryStage");
+                WaitForStartPopup();
+            }
             StartBattle();
             SendAll(0, 0f, 3);
             SendAll(1, 0f, 3);
