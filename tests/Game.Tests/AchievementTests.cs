@@ -165,14 +165,10 @@ public class AchievementTests
     [Fact]
     public void RosterShowsTheHeroesAndMonstersMetAndTheirBadgesUntilSelected()
     {
-        // Warrior, wizard and druid were met, and the wizard picked up a weapon; stage 1 meets the
-        // slime, then the player goes to the stage map.
-        GameRun.Start(null, "{\"HERO_APPEARANCE\": \"0,1,2\", \"NEW_ICON_HERO\": \"{\\\"1weapon\\\": \\\"newIconOn\\\"}\"}");
-        GameRun.WaitUntil(() => GameRun.SceneIs("GameScene") && PopupManager.instance.FindPopup("PopupCutScene") != null);
-        PopupManager.instance.CloseAllPopup();
-        EngineHost.PressKey("Escape");
-        EngineHost.Frame();
-        EngineHost.Call("PopupNormal.TouchRightButton");
+        // A new player's first stage meets its heroes and monsters.
+        GameRun.Start();
+        GameRun.ClearStageOne();
+        EngineHost.Call("GameResultPanel.LoadStageScene");
         GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && UIManager.instance.FadeType == UIManager.EnumFadeType.none);
         EngineHost.Call("PopupManager.OpenCharacterInfo");
         EngineHost.Frame();
@@ -181,12 +177,12 @@ public class AchievementTests
         // Warrior, wizard, druid, archer, thief; slime, lizard, troll.
         Assert.Equal(8, slots.Length);
         Assert.Equal(new[] { true, true, true, false, false, true, false, false }, slots.Select(slot => slot.IsAppearance));
-        Assert.Equal(new[] { false, true, false, false, false, true, false, false }, Enumerable.Range(0, 8).Select(badge));
+        Assert.Equal(new[] { true, true, true, false, false, true, false, false }, Enumerable.Range(0, 8).Select(badge));
 
         EngineHost.Call("CharacterInfoItem[1].TouchButton");
         Assert.True(GameRun.Shows("nameText_: Wizard"));
         Assert.False(badge(1));
-        Assert.False(GameManager.instance.IsNewHero(1, GameManager.EnumHeroNewIconType.weapon));
+        Assert.False(GameManager.instance.IsNewHero(1, GameManager.EnumHeroNewIconType.hero));
 
         EngineHost.Call("CharacterInfoItem[5].TouchButton");
         Assert.True(GameRun.Shows("nameText_: Slime"));

@@ -10,15 +10,6 @@ using Xunit;
 /// </summary>
 public class BattleTests
 {
-    /// <summary>
-    /// A new player: no progress kept from an earlier run in this process.
-    /// </summary>
-    public BattleTests()
-    {
-        DataBank.heroDatas.Clear();
-        DataBank.stageDatas.Clear();
-    }
-
     [Fact]
     public void AStageStartsFromItsPopupForAHeartAndWithoutOneOffersHeartsInstead()
     {
@@ -107,6 +98,16 @@ public class BattleTests
         Assert.Equal("wpn_0001", warrior.cWeapon.keyword);
         SendAll(1, 2f, 0, 1, 2, 3);
         WaitForResult();
+
+        // The sword is new on the warrior until the roster shows him selected.
+        int warriorIndex = (int)global::Hero.ClassType.Warrior;
+        Assert.True(GameManager.instance.IsNewHero(warriorIndex, GameManager.EnumHeroNewIconType.weapon));
+        EngineHost.Call("PopupManager.OpenCharacterInfo");
+        EngineHost.Frame();
+        EngineHost.Call("CharacterInfoItem[" + warriorIndex + "].TouchButton");
+        Assert.True(GameRun.Shows("nameText_: Warrior"));
+        Assert.False(GameManager.instance.IsNewHero(warriorIndex, GameManager.EnumHeroNewIconType.weapon));
+        PopupManager.instance.CloseLastPopup();
         NextStage();
 
         // Stage 3: the warrior wears the sword, the thief the daggers the stage gives him.
