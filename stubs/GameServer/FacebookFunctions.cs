@@ -48,15 +48,12 @@ namespace GameServer
                 player.SaveAsync();
                 foreach (Dictionary<string, object> played in SeedData.Entries(friend["scores"]))
                 {
-                    ParseObject score = Records.Create("Score");
-                    score["player"] = player;
-                    score["stage"] = played["stage"];
+                    ParseObject score = PlayFunctions.ScoreRow(player, Records.ToInt(played["stage"]));
                     score["scoreMax"] = played["score"];
                     score["scoreTotal"] = played["score"];
                     score["countTry"] = 1;
                     score["countSuccess"] = 1;
                     score["countTryFirstClear"] = 1;
-                    score["revision"] = 0;
                     score.SaveAsync();
                 }
             }

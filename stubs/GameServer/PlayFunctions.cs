@@ -193,7 +193,7 @@ namespace GameServer
         /// <summary>
         /// The player's Score row of the stage; a new one with zero counts when there is none.
         /// </summary>
-        private static ParseObject ScoreRow(ParseObject player, int stage)
+        public static ParseObject ScoreRow(ParseObject player, int stage)
         {
             ParseObject row = Records.First("Score",
                 stored => Records.Same(stored["player"], player) && Records.Int(stored, "stage") == stage);
