@@ -151,9 +151,7 @@ public class AchievementTests
         Assert.False(GameRun.Shows("Down to the Wire"));
 
         // The next start (the same server) shows the claimed step as claimed.
-        PlayerPrefs.Save();
-        ParseUser.SetCurrentUser(null);
-        EngineHost.Start("Title", typeof(GameManager).Assembly);
+        GameRun.Restart();
         GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && UIManager.instance.FadeType == UIManager.EnumFadeType.none);
         GameRun.WaitUntil(() => Data(AchievementType.clearWithTimeZero).achievementInfomation_[0].status_ == Server.AchieveStatus.Claimed);
         EngineHost.Call("PopupManager.OpenAchievement");

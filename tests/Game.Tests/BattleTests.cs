@@ -28,25 +28,25 @@ public class BattleTests
 
         // The popup's own exit button and the back key lead back to the map as well.
         EngineHost.Call("StageButton[0].TouchButton");
-        WaitForStartPopup();
+        GameRun.WaitForStartPopup();
         EngineHost.Call("PopupGameStart.ExitGame");
         GameRun.WaitUntil(() => GameRun.SceneIs("StageScene"));
         EngineHost.Call("StageButton[0].TouchButton");
-        WaitForStartPopup();
+        GameRun.WaitForStartPopup();
         EngineHost.PressKey("Escape");
         GameRun.WaitUntil(() => GameRun.SceneIs("StageScene"));
 
         for (int play = 0; play < 4; play++)
         {
             EngineHost.Call("StageButton[0].TouchButton");
-            WaitForStartPopup();
+            GameRun.WaitForStartPopup();
             StartBattle();
             LeaveStage();
         }
         Assert.Equal(0f, GameManager.instance.HeartCount);
 
         EngineHost.Call("StageButton[0].TouchButton");
-        WaitForStartPopup();
+        GameRun.WaitForStartPopup();
         EngineHost.Call("PopupGameStart.StartGame");
         EngineHost.Wait(1f);
         // No battle: the heart charging popup and the trial tutorial instead, and the start
@@ -232,7 +232,7 @@ public class BattleTests
             if (retry || 0 < attempt)
             {
                 EngineHost.Call("GameResultPanel.LoadRetryStage");
-                WaitForStartPopup();
+                GameRun.WaitForStartPopup();
             }
             StartBattle();
             SendAll(0, 0f, 3);
@@ -300,22 +300,7 @@ public class BattleTests
     static void EnterStage(int index)
     {
         EngineHost.Call("StageButton[" + index + "].TouchButton");
-        WaitForStartPopup();
-    }
-
-    /// <summary>
-    /// Watches the cut scenes that come first.
-    /// </summary>
-    static void WaitForStartPopup()
-    {
-        GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupGameStart") != null || PopupManager.instance.FindPopup("PopupCutScene") != null, 30f);
-        while (PopupManager.instance.FindPopup("PopupCutScene") != null)
-        {
-            EngineHost.Call("PopupCutScene.ClickNextCutScene");
-            EngineHost.Wait(1.2f);
-        }
-        GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupGameStart") != null);
-        EngineHost.Wait(0.5f);
+        GameRun.WaitForStartPopup();
     }
 
     static void StartBattle()
@@ -433,6 +418,6 @@ public class BattleTests
         GameRun.WaitUntil(() => Field<GameObject>(result, "nextButton").activeSelf);
         EngineHost.Call("GameResultPanel.LoadNextStage");
         EngineHost.Frame();
-        WaitForStartPopup();
+        GameRun.WaitForStartPopup();
     }
 }

@@ -95,12 +95,7 @@ static class GameRun
     /// </summary>
     public static void ClearStageOne()
     {
-        GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupCutScene") != null);
-        while (PopupManager.instance.FindPopup("PopupGameStart") == null)
-        {
-            EngineHost.Call("PopupCutScene.ClickNextCutScene");
-            EngineHost.Wait(1.2f);
-        }
+        WaitForStartPopup();
         EngineHost.Call("PopupGameStart.StartGame");
         EngineHost.Wait(2f);
         Tap(1f);
@@ -124,5 +119,20 @@ static class GameRun
         EngineHost.Call("MailRewardItem.TouchRewardButton");
         GameRun.WaitUntil(() => GameManager.instance.GemCount == 2000);
         PopupManager.instance.CloseAllPopup();
+    }
+
+    /// <summary>
+    /// Watches the cut scenes that come first.
+    /// </summary>
+    public static void WaitForStartPopup()
+    {
+        WaitUntil(() => PopupManager.instance.FindPopup("PopupGameStart") != null || PopupManager.instance.FindPopup("PopupCutScene") != null, 30f);
+        while (PopupManager.instance.FindPopup("PopupCutScene") != null)
+        {
+            EngineHost.Call("PopupCutScene.ClickNextCutScene");
+            EngineHost.Wait(1.2f);
+        }
+        WaitUntil(() => PopupManager.instance.FindPopup("PopupGameStart") != null);
+        EngineHost.Wait(0.5f);
     }
 }

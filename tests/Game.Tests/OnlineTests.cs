@@ -158,12 +158,7 @@ public class OnlineTests
             EngineHost.Frame();
 
         EngineHost.Call("StageButton[0].TouchButton");
-        GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupCutScene") != null);
-        while (PopupManager.instance.FindPopup("PopupGameStart") == null)
-        {
-            EngineHost.Call("PopupCutScene.ClickNextCutScene");
-            EngineHost.Wait(1.2f);
-        }
+        GameRun.WaitForStartPopup();
         EngineHost.Call("PopupGameStart.StartGame");
         GameRun.WaitUntil(() => PopupManager.instance.FindPopup("PopupHeartCharging2") != null);
         EngineHost.Call("PopupHeartCharging2.ShowAds");
