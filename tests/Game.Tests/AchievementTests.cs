@@ -65,6 +65,16 @@ public class AchievementTests
         return UnityEngine.Object.FindObjectsOfType(typeof(AchievementChallengeItem)).Cast<AchievementChallengeItem>().Single(row => row.AchievementType == type.ToString());
     }
 
+    /// <summary>
+    /// The row's reward button, pressed as the host presses buttons (the server's answer comes on
+    /// the main thread).
+    /// </summary>
+    static void Claim(AchievementType type)
+    {
+        int row = Array.IndexOf(UnityEngine.Object.FindObjectsOfType(typeof(AchievementChallengeItem)), ChallengeRow(type));
+        EngineHost.Call("AchievementChallengeItem[" + row + "].TouchRewardButton");
+    }
+
     static int ServerStatus(string achieveId)
     {
         ParseObject row = ParseStore.All("Achieve").SingleOrDefault(achieve => (string)achieve["achieveId"] == achieveId);
@@ -102,14 +112,14 @@ public class AchievementTests
         GameRun.Start();
         GameRun.WaitUntil(() => GameRun.SceneIs("GameScene") && ServerManager.instance.Initialized());
         for (int i = 0; i < 6; i++)
-            PlayManager.SP.AddAchievementCount(AchievementType.clearWithTime30);
-        PlayManager.SP.AddAchievementCount(AchievementType.tutorialSummon);
+            EngineHost.Call("PlayManager.AddAchievementCount", "clearWithTime30");
+        EngineHost.Call("PlayManager.AddAchievementCount", "tutorialSummon");
         EngineHost.Wait(1f);
         Assert.Equal(6, Data(AchievementType.clearWithTime30).Count);
         Assert.Equal(new[] { "clearWithTime30_1", "clearWithTime30_2" }, ParseStore.All("Achieve").Select(row => (string)row["achieveId"]).OrderBy(id => id));
         Assert.False(GameManager.instance.IsNewAchievement(GameManager.EnumAchievementNewIconType.progress));
 
-        PlayManager.SP.AddAchievementCount(AchievementType.clearStage02);
+        EngineHost.Call("PlayManager.AddAchievementCount", "clearStage02");
         EngineHost.Wait(1f);
         Assert.Equal((int)Server.AchieveStatus.Completed, ServerStatus("clearStage02_1"));
         Assert.True(GameManager.instance.IsNewAchievement(GameManager.EnumAchievementNewIconType.progress));
@@ -131,7 +141,7 @@ public class AchievementTests
         Assert.False(GameRun.Shows("First Steps"));
 
         int gems = ServerManager.instance.GetGemCount();
-        ChallengeRow(AchievementType.clearWithTimeZero).TouchRewardButton();
+        Claim(AchievementType.clearWithTimeZero);
         GameRun.WaitUntil(() => ServerManager.instance.GetGemCount() == gems + 10);
         EngineHost.Frame();
         Assert.Equal((int)Server.AchieveStatus.Claimed, ServerStatus("clearWithTimeZero_1"));
@@ -139,9 +149,9 @@ public class AchievementTests
         Assert.False(GameRun.Shows("Claim"));
 
         // Its next step and an unfinished row have no claim; the server refuses them.
-        ChallengeRow(AchievementType.clearWithTimeZero).TouchRewardButton();
+        Claim(AchievementType.clearWithTimeZero);
         EngineHost.Wait(1f);
-        ChallengeRow(AchievementType.warriorKillSlime).TouchRewardButton();
+        Claim(AchievementType.warriorKillSlime);
         EngineHost.Wait(1f);
         Assert.Equal(gems + 10, ServerManager.instance.GetGemCount());
 
