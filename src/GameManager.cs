@@ -678,6 +678,8 @@ public class GameManager : Singleton<GameManager>
             HeartTimer = 0;
             heartRemainingTime_ = new DateTime(0);
         }
+
+        Singleton<UIManager>.instance.UpdateDisplay();
     }
 
 	/// <summary>

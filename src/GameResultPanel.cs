@@ -219,6 +219,8 @@ public class GameResultPanel : MonoBehaviour
     {
         resultType = result;
         proposeState = GetProposeState();
+        if (proposeState == E_PROPOSE._AD)
+            Singleton<GameManager>.instance.SetAdsReviveShowed(stageInfoBundle.stageNumber);
         Singleton<SoundManager>.instance.PauseBGM();
         if (result == ResultType.Lose)
         {
@@ -595,6 +597,7 @@ public class GameResultPanel : MonoBehaviour
             {
                 adsButton.SetActive(true);
                 devilMessageText.text = Singleton<DataManager>.instance.GetVaule("advertise_devil_001");
+                Singleton<GameManager>.instance.SetAdsReviveShowed(stageInfoBundle.stageNumber);
             }
         }
         else if(CheckSkipState())

@@ -11,4 +11,12 @@ public class KVButton : MonoBehaviour
     {
         SP = this;
     }
+
+    /// <summary>
+    /// Shown as the saved developer toggle says, as DummyManager shows its dummy objects.
+    /// </summary>
+    void Start()
+    {
+        gameObject.SetActive(Singleton<GameManager>.instance.visibleDummy);
+    }
 }

@@ -276,7 +276,8 @@ public class PopupManager : Singleton<PopupManager>
     }
 
     /// <summary>
-    /// A cut scene watched to its end is marked played, then onFinish runs.
+    /// A cut scene watched to its end is marked played, a new replay the first time, then onFinish
+    /// runs.
     /// </summary>
     public void OpenCutScene(EnumClass.EnumCutScene cutScene, Action onFinish)
     {
@@ -284,6 +285,8 @@ public class PopupManager : Singleton<PopupManager>
         metadata["EnumCutScene"] = cutScene;
         metadata["FinishAction"] = (Action)(() =>
         {
+            if (!CutSceneManager.IsCutScenePlayed(cutScene))
+                GameManager.instance.SetNewReplay();
             CutSceneManager.SetCutScenePlayed(cutScene);
             if (onFinish != null)
                 onFinish();

@@ -96,6 +96,7 @@ public class PopupSetting : PopupNormal
 		replayNewIcon_.enabled = GameManager.instance.IsNewReplay();
 		
 		SetText();
+		SetFacebookText();
 
 		// The sound icons must reflect the saved toggles before the player sees them.
 		SetSFXImage();

@@ -145,10 +145,16 @@ public static partial class SceneBuilder
         Add<Button>("ModeButton", ui.transform);                    // StageSceneUI.ChangeMode
         Add<Button>("VersionButton", ui.transform);                 // StageSceneUI.SetVisibleVersionInfoPanel(true)
         Add<Button>("SettingButton", ui.transform);                 // PopupManager.OpenSetting
-        Add<Button>("MailboxButton", ui.transform);                 // PopupManager.OpenMailbox
+        Transform mailboxButton = Add<Button>("MailboxButton", ui.transform).transform;  // PopupManager.OpenMailbox
         Add<Button>("StoreButton", ui.transform);                   // PopupManager.OpenStore(gem)
         Add<Button>("AchievementButton", ui.transform);             // PopupManager.OpenAchievement
         Add<Button>("CharacterInfoButton", ui.transform);           // PopupManager.OpenCharacterInfo
+        // The badges, on the mailbox and on the menu (achievements, roster and replay).
+        stageSceneUI.mailNewIcon.name = "MailNewIcon";
+        stageSceneUI.mailNewIcon.AddComponent<Text>().text = "New";
+        stageSceneUI.mailNewIcon.transform.SetParent(mailboxButton, false);
+        stageSceneUI.menuNewIcon.name = "MenuNewIcon";
+        stageSceneUI.menuNewIcon.AddComponent<Text>().text = "New";
 
         BuildHeartPanel(ui.transform);
 

@@ -1613,6 +1613,7 @@ public class ServerManager : Singleton<ServerManager>
 	}
 	public void PrintErrorMessage(string func, string res)
 	{
+		Debug.logger.Log("ServerManager => " + func + " : " + res);
 	}
 
 	private IEnumerator CheckFetchTexture()

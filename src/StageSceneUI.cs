@@ -13,6 +13,8 @@ public class StageSceneUI : MonoBehaviour
     public GameObject versionInfoPanel;
     public GameObject dataResetButton;
     public Text modeText;
+    public GameObject mailNewIcon;
+    public GameObject menuNewIcon;
 
     public enum playMode
     {
@@ -28,6 +30,25 @@ public class StageSceneUI : MonoBehaviour
     void Start()
     {
         RefreshUIForMode();
+        Singleton<UIManager>.instance.AddUpdateNewIcon(UpdateNewIcon);
+        UpdateNewIcon();
+    }
+
+    void OnDestroy()
+    {
+        if (Singleton<UIManager>.instance == null)
+            return;
+        Singleton<UIManager>.instance.RemoveUpdateNewIcon(UpdateNewIcon);
+    }
+
+    /// <summary>
+    /// The mailbox badge shows new mail; the menu's badge a new hero, monster, achievement or
+    /// replay.
+    /// </summary>
+    void UpdateNewIcon()
+    {
+        mailNewIcon.SetActive(Singleton<GameManager>.instance.IsNewMail());
+        menuNewIcon.SetActive(Singleton<GameManager>.instance.IsNewMenu());
     }
 
     public bool IsSkillInfoPanelActive()

@@ -69,8 +69,8 @@ public class StoreGemItem : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the ad offer reacts here: it checks the ads again and, when one can be watched, offers
-    /// it as the heart and revive offers do. Other products do nothing on tap, and no sound is
+    /// The ad offer checks the ads again and, when one can be watched, offers it as the heart and
+    /// revive offers do. Other products are bought with money through the server. No sound is
     /// played.
     /// </summary>
     public void TouchButton() {
@@ -79,6 +79,9 @@ public class StoreGemItem : MonoBehaviour {
             if (ServerManager.instance.cWatchableAds == EnumClass.AdsWatchable.can) {
                 PopupManager.instance.OpenBenefitADS(EnumClass.BenefitAdsType.gem);
             }
+        }
+        else {
+            ServerManager.instance.PurchaseGem(product);
         }
     }
 }

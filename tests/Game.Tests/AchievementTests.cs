@@ -171,6 +171,29 @@ public class AchievementTests
     }
 
     [Fact]
+    public void TheMapsMenuBadgeShowsTheNewHeroesMonstersAndReplaysUntilTheirPopupsShowThem()
+    {
+        // The opening and chapter 1's start bring the first stage's heroes and monster and two
+        // replays.
+        GameRun.Start();
+        GameRun.WaitForStartPopup();
+        EngineHost.PressKey("Escape");
+        GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && GameRun.Shows("MenuNewIcon: New"));
+
+        EngineHost.Call("PopupManager.OpenCharacterInfo");
+        EngineHost.Frame();
+        foreach (int slot in new[] { 0, 1, 2, 5 })
+            EngineHost.Call("CharacterInfoItem[" + slot + "].TouchButton");
+        PopupManager.instance.CloseLastPopup();
+        Assert.True(GameRun.Shows("MenuNewIcon: New"));
+
+        EngineHost.Call("PopupManager.OpenSetting");
+        EngineHost.Frame();
+        EngineHost.Call("PopupSetting.TouchTabButton03");
+        Assert.False(GameRun.Shows("MenuNewIcon"));
+    }
+
+    [Fact]
     public void RosterShowsTheHeroesAndMonstersMetAndTheirBadgesUntilSelected()
     {
         // A new player's first stage meets its heroes and monsters.

@@ -65,13 +65,13 @@ public class OnlineTests
         GameRun.StartOnStageMap();
         GameRun.WaitForLogin();
         GameManager game = GameManager.instance;
-        GameRun.WaitUntil(() => game.IsNewRewardMail(game.CurrentRewardMailCount) && game.IsNewMail());
+        GameRun.WaitUntil(() => game.IsNewRewardMail(game.CurrentRewardMailCount) && GameRun.Shows("MailNewIcon: New"));
 
         PopupManager.instance.OpenMailbox();
         GameRun.WaitUntil(() => GameRun.Shows("gemCount_: 2000"));
         Assert.True(GameRun.Shows("title_: Welcome"));
         Assert.False(game.IsNewRewardMail(game.CurrentRewardMailCount));
-        Assert.False(game.IsNewMail());
+        Assert.False(GameRun.Shows("MailNewIcon"));
 
         EngineHost.Call("MailRewardItem.TouchRewardButton");
         GameRun.WaitUntil(() => game.GemCount == 2000);
@@ -145,6 +145,25 @@ public class OnlineTests
         GameRun.WaitUntil(() => GameRun.Shows("You got 20 gems!"));
         Assert.Equal(20, ServerUser()["money"]);
         Assert.Equal(20, GameManager.instance.GemCount);
+    }
+
+    [Fact]
+    public void AGemTabsPaidRowBuysThroughTheStoreAndGetsNoGemsUnlessPaid()
+    {
+        GameRun.StartOnStageMap();
+        GameRun.WaitForLogin();
+        EngineHost.Call("PopupManager.OpenStore", "gem");
+        EngineHost.Frame();
+        EngineHost.Call("StoreGemItem[0].TouchButton");
+        GameRun.WaitUntil(() => GameRun.Shows("Something went wrong. / billing check fail"));
+        Assert.Equal(0, GameManager.instance.GemCount);
+
+        EngineHost.Call("PopupNormal.TouchOneButton");
+        StoreGemItem row = Object.FindObjectOfType<StoreGemItem>();
+        GameServer.Billing.ApproveNextPurchase(row.Product.ToString());
+        EngineHost.Call("StoreGemItem[0].TouchButton");
+        GameRun.WaitUntil(() => 0 < GameManager.instance.GemCount);
+        Assert.Equal(ServerUser()["money"], GameManager.instance.GemCount);
     }
 
     [Fact]
