@@ -1,8 +1,9 @@
-// Stand-in of Facebook's sign-in and friend list, as the game's server sees them, written for this
-// project; it is not Facebook. The sign-in is accepted at once, and the friends are the data file's
-// (GameServerData.json, "facebook").
+// Stand-in of Facebook's sign-in and friend list, as the game's server sees them, and of its pictures'
+// addresses, written for this project; it is not Facebook. The sign-in is accepted at once, the
+// friends are the data file's (GameServerData.json, "facebook"), and a picture is a blank image.
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 using Parse;
 
 namespace GameServer
@@ -10,13 +11,29 @@ namespace GameServer
     /// <summary>
     /// The Facebook side of accounts: the id a user signs in with, its friends who play the game
     /// (seeded Player rows with Score rows, made the player's friends when it links) and those who
-    /// don't (the graph entries {id, name, picture: {data: {url}}}).
+    /// don't (the graph entries {id, name, picture: {data: {url}}}), and the pictures' addresses.
     /// </summary>
     internal static class FacebookFunctions
     {
         public static void Register()
         {
             Server.Register("getFriends", GetFriends);
+            UnityEngine.WWW.answer = Picture;
+        }
+
+        /// <summary>
+        /// The answer at a picture's address, https://graph.facebook.com/{id}/picture: asked with
+        /// "redirect=false", the JSON {data: {url}} that gives that address; else the picture, a
+        /// blank image (no text). Null at any other address.
+        /// </summary>
+        private static string Picture(string url)
+        {
+            string address = url.Split('?')[0];
+            if (!address.StartsWith("https://graph.facebook.com/") || !address.EndsWith("/picture"))
+            {
+                return null;
+            }
+            return url.Contains("redirect=false") ? JsonConvert.SerializeObject(new { data = new { url = address } }) : string.Empty;
         }
 
         /// <summary>

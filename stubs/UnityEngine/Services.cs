@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not the real engine): time, application, screen, input, PlayerPrefs,
 // Resources, Debug, WWW and the attributes and enums that src uses. No network: a WWW finishes at
-// once with an offline answer.
+// once with an offline answer, or with a stand-in's (Facebook's pictures).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -296,18 +296,27 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>No network here: the request is done at once, with an error, no text and a blank texture.</summary>
+    /// <summary>
+    /// No network here: the request is done at once, with a blank texture and the text that a stand-in
+    /// serves at the address (answer), or else with an error and no text.
+    /// </summary>
     public class WWW
     {
+        /// <summary>The text that a stand-in serves at an address, null where none does (set by it).</summary>
+        internal static Func<string, string> answer = url => null;
+
+        readonly string answered;
+
         public WWW(string url)
         {
             this.url = url;
+            answered = answer(url);
         }
 
         public string url { get; private set; }
         public bool isDone { get { return true; } }
-        public string error { get { return "offline: " + url; } }
-        public string text { get { return string.Empty; } }
+        public string error { get { return answered == null ? "offline: " + url : null; } }
+        public string text { get { return answered ?? string.Empty; } }
         public Texture2D texture { get { return new Texture2D { name = url }; } }
 
         public static string EscapeURL(string s)
