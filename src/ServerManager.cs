@@ -634,10 +634,10 @@ public class ServerManager : Singleton<ServerManager>
 			{
 				StageData stageData = list[k];
 				int stageNumber = stageData.cIndex + 1;
-				// A zero local best score is replaced by the stage's three-star value, both for
-				// the upload and in local data.
+				// A zero local best score of a stage that is uploaded (below) is replaced by the
+				// stage's three-star value, both for the upload and in local data.
 				int num3 = (int)stageData.cBestScore;
-				if (num3 == 0)
+				if (num3 == 0 && (stageData.cCleared || k < list.Count - 1))
 				{
 					StageInitialInfo stageInfo2 = StageInfoList.SP.GetStageInfo(stageNumber);
 					if (stageInfo2 != null)

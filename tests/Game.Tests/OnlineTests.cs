@@ -41,7 +41,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void ProgressMadeOfflineGoesUpWithEveryHeroWhenTheServerHasLess()
+    public void ProgressMadeOfflineGoesUpWithEveryHeroWhenTheServerHasLessAndTheUnplayedStageGetsNoScore()
     {
         string save = GameRun.Start();
         GameRun.WaitForLogin();
@@ -57,6 +57,7 @@ public class OnlineTests
         GameRun.WaitUntil(() => ParseStore.All("Score").Any(row => row["player"] == player) && ParseStore.All("Character").Any());
         Assert.Equal(1, ParseStore.All("Score").Single(row => row["player"] == player)["stage"]);
         Assert.Equal(heroes, ParseStore.All("Character").Select(row => (string)row["type"]).OrderBy(type => type));
+        Assert.Equal(0.0, DataBank.stageDatas[1].cBestScore);
     }
 
     [Fact]
