@@ -74,9 +74,12 @@ namespace GameServer
 
         /// <summary>
         /// {playKey, stage, score, time, characters}: a cleared stage. Counts a try and a success on
-        /// the Score row (the tries up to the first success in countTryFirstClear), keeps the best
-        /// score and the play that made it, raises the player's and user's stage, closes the play
-        /// log, and keeps each hero given ({type, level, weapon, armor, skill}; one row per type).
+        /// the Score row (the tries up to the first success in countTryFirstClear); without a play key
+        /// (the client's progress push) it counts none, unless the row has no success yet: that is
+        /// a clear the server has not counted, and the client reads a stage as cleared from it.
+        /// Keeps the best score and the play that made it, raises the player's and user's stage,
+        /// closes the play log, and keeps each hero given ({type, level, weapon, armor, skill}; one
+        /// row per type).
         /// </summary>
         private static Dictionary<string, object> CompleteStage(IDictionary<string, object> parameters)
         {
@@ -88,15 +91,18 @@ namespace GameServer
             int time = Records.Int(parameters, "time", 0);
 
             ParseObject row = ScoreRow(player, stage);
-            int tries = Records.Int(row, "countTry") + 1;
             int successes = Records.Int(row, "countSuccess");
-            row["countTry"] = tries;
-            if (successes == 0)
+            if (!string.IsNullOrEmpty(playKey) || successes == 0)
             {
-                row["countTryFirstClear"] = tries;
+                int tries = Records.Int(row, "countTry") + 1;
+                row["countTry"] = tries;
+                if (successes == 0)
+                {
+                    row["countTryFirstClear"] = tries;
+                }
+                row["countSuccess"] = successes + 1;
+                row["scoreTotal"] = Records.Int(row, "scoreTotal") + score;
             }
-            row["countSuccess"] = successes + 1;
-            row["scoreTotal"] = Records.Int(row, "scoreTotal") + score;
             if (score > Records.Int(row, "scoreMax"))
             {
                 row["scoreMax"] = score;
