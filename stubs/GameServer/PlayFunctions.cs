@@ -147,9 +147,10 @@ namespace GameServer
         /// <summary>
         /// {stage}: the stage's Difficulty row ("difficulty"), brought up to date from every player's
         /// Score rows. avgTry: the mean of the tries needed for the first clear (0 while nobody has
-        /// cleared it). rank: 1 for the hardest of the stages cleared so far up to 100 for the
-        /// easiest (100 while fewer than two stages have been cleared). factor: avgTry over the
-        /// mean avgTry of those stages (1 without data).
+        /// cleared it). rank: from the share of the stages cleared so far that are easier (a lower
+        /// avgTry), 1 for the hardest up to 100 for one with none easier (100 while fewer than two
+        /// stages have been cleared). factor: avgTry over the mean avgTry of those stages (1
+        /// without data).
         /// </summary>
         private static Dictionary<string, object> GetDifficulty(IDictionary<string, object> parameters)
         {
@@ -168,8 +169,8 @@ namespace GameServer
             {
                 if (averages.Count >= 2)
                 {
-                    int harder = averages.Values.Count(other => other > average);
-                    rank = 1 + (int)Math.Round(99.0 * harder / (averages.Count - 1));
+                    int easier = averages.Values.Count(other => other < average);
+                    rank = 100 - (int)Math.Round(99.0 * easier / (averages.Count - 1));
                 }
                 factor = (float)(average / averages.Values.Average());
             }
