@@ -209,6 +209,32 @@ public class BattleTests
         Assert.Equal(user["money"], GameManager.instance.GemCount);
     }
 
+    [Fact]
+    public void TheFreeReviveAdIsOfferedOnceAStage()
+    {
+        GameRun.StartOnStageMap();
+        GameRun.WaitForLogin();
+        EnterStage(0);
+        StartBattle();
+        SendAll(0, 2f, 0, 1, 2);
+        WaitForResult();
+        EnterStageTwoInTestMode();
+
+        // Of three losses, one result offers the ad ("Just this once!"); the others offer the rest.
+        int offers = 0;
+        for (int loss = 0; loss < 3; loss++)
+        {
+            if (0 < loss)
+            {
+                EngineHost.Call("GameResultPanel.LoadRetryStage");
+                GameRun.WaitForStartPopup();
+            }
+            LoseStageTwo(false);
+            offers += GameRun.Shows("Just this once!") ? 1 : 0;
+        }
+        Assert.Equal(1, offers);
+    }
+
     /// <summary>
     /// From a result, stage 2 in the test mode (the stage's own levels).
     /// </summary>
