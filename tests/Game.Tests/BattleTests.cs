@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The battle as a new player meets it: entering a stage from the map, playing stages 1 to 3 with
-/// their items and skills, the result after a loss, and the floating texts.
+/// The battle as a new player meets it: entering a stage from the map, playing stages 1 to 5 with
+/// their items, skills and boss, the result after a loss, and the floating texts.
 /// </summary>
 public class BattleTests
 {
@@ -92,11 +92,24 @@ public class BattleTests
         }
         Assert.True(healed);
         SendAll(0, 2f, 0, 1, 2, 3);
-
-        SendCarrierTo(1, 0, 3);
-        GameRun.WaitUntil(() => GameRun.Shows("itemAcquireText: Knight Sword"), 20f);
-        Assert.Equal("wpn_0001", warrior.cWeapon.keyword);
         SendAll(1, 2f, 0, 1, 2, 3);
+        WaitForResult();
+        NextStage();
+
+        // Stage 3: the thief has the daggers the stage gives him; the warrior picks up the sword,
+        // and the archer's vest, taken to the warrior, is lost.
+        Assert.Equal("wpn_0002", Hero("Thief").cWeapon?.keyword);
+        StartBattle();
+        SendCarrierTo(0, 0, 2);
+        GameRun.WaitUntil(() => GameRun.Shows("itemAcquireText: Knight Sword"), 20f);
+        Assert.Equal("wpn_0001", Hero("Warrior").cWeapon.keyword);
+        SendCarrierTo(1, 0, 3);
+        GameRun.WaitUntil(() => GameRun.Shows("This hero cannot use that item"), 30f);
+        Touch();
+        GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() == null);
+        Assert.Null(Hero("Warrior").cArmor);
+        SendAll(0, 2f, 0, 1, 2, 3, 4);
+        SendAll(1, 2f, 0, 1, 2, 3, 4);
         WaitForResult();
 
         // The sword is new on the warrior until the roster shows him selected.
@@ -110,23 +123,20 @@ public class BattleTests
         PopupManager.instance.CloseLastPopup();
         NextStage();
 
-        // Stage 3: the warrior wears the sword, the thief the daggers the stage gives him.
+        // Stage 4: the warrior wears the sword; the wizard learns Fire Storm.
         Assert.Equal("wpn_0001", Hero("Warrior").cWeapon?.keyword);
-        Assert.Equal("wpn_0002", Hero("Thief").cWeapon?.keyword);
-
-        // The archer's vest, taken to the warrior, is lost; the wizard learns Fire Storm.
         StartBattle();
-        SendCarrierTo(1, 0, 3);
-        GameRun.WaitUntil(() => GameRun.Shows("This hero cannot use that item"), 30f);
-        Touch();
-        GameRun.WaitUntil(() => Object.FindObjectOfType<DropItem>() == null);
-        Assert.Null(Hero("Warrior").cArmor);
-        GameHero wizard = Hero("Wizard");
         SendCarrierTo(0, 1, 2);
         GameRun.WaitUntil(() => GameRun.Shows("itemAcquireText: Fire Storm"), 20f);
-        Assert.Equal("skl_0001", wizard.cSkill.keyword);
+        Assert.Equal("skl_0001", Hero("Wizard").cSkill.keyword);
+        SendAll(0, 2f, 0, 1, 2, 3, 4);
+        SendAll(1, 2f, 0, 1, 2, 3, 4);
+        WaitForResult();
+        NextStage();
 
-        // With the boss on the field, the wizard casts it once its gauge has filled.
+        // Stage 5: with the boss on the field, the wizard casts it once its gauge has filled.
+        StartBattle();
+        GameHero wizard = Hero("Wizard");
         Send(2, 0);
         PlayUntil(() => GameCamera.SP.GetZoomingCharacter() == wizard, 20f);
         Assert.True(GameRun.Shows("skillNameText: Fire Storm"));
@@ -143,7 +153,7 @@ public class BattleTests
         WaitForResult();
         Assert.Contains("resultTitleText: Stage 2 Clear!", EngineHost.Screen());
         GameResultPanel result = Object.FindObjectOfType<GameResultPanel>();
-        Assert.Equal(0f, Field<Image>(result, "starOn3").fillAmount);
+        Assert.Equal(1f, Field<Image>(result, "starOn3").fillAmount);
 
         // Stage 2 again until the heroes lose. It was cleared before, so skipping it is offered.
         EnterStageTwoInTestMode();
