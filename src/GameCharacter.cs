@@ -73,6 +73,7 @@ public class GameCharacter : MonoBehaviour
     protected bool moveable;
     protected bool movementStarted;
     protected bool isDead;
+    protected bool deathUnnoticed;
     protected bool casting;
     protected bool physicsEnabled;
     protected float physicsTime;
@@ -251,6 +252,11 @@ public class GameCharacter : MonoBehaviour
 
     protected virtual void Update()
     {
+        if (deathUnnoticed)
+        {
+            deathUnnoticed = false;
+            OnDead();
+        }
         if (model == null || isDead)
             return;
 
@@ -794,7 +800,7 @@ public class GameCharacter : MonoBehaviour
         ChangeFace(FaceSlot.FaceType.Dead, true, 0f);
         ShowParticle(Particle.ParticleType.ef_dead, 0f, 0f);
 
-        OnDead();
+        deathUnnoticed = true;
     }
 
     /// <summary>Runs before the effects are cleared (achievements read them).</summary>
@@ -802,7 +808,10 @@ public class GameCharacter : MonoBehaviour
     {
     }
 
-    /// <summary>Game bookkeeping of the death.</summary>
+    /// <summary>
+    /// Game bookkeeping of the death, in the unit's next Update: a skill may still be going
+    /// through the lists the dead leave.
+    /// </summary>
     protected virtual void OnDead()
     {
     }

@@ -6,7 +6,8 @@ using Xunit;
 
 /// <summary>
 /// The battle as a new player meets it: entering a stage from the map, playing stages 1 to 5 with
-/// their items, skills and boss, the result after a loss, and the floating texts.
+/// their items, skills and boss, a monster's area skill, the result after a loss, and the floating
+/// texts.
 /// </summary>
 public class BattleTests
 {
@@ -295,6 +296,30 @@ public class BattleTests
         EngineHost.Call("PopupNormal.TouchLeftButton");
         EngineHost.Wait(1.1f);
         Assert.False(GameRun.Shows("No hero in this lane!"));
+    }
+
+    [Fact]
+    public void AMonstersAreaSkillHitsEveryHeroAndAHeroItKillsLeavesTheLiveList()
+    {
+        GameRun.StartOnStageMap();
+        EngineHost.Call("StageSceneUI.ChangeMode");
+        GameRun.WaitUntil(() => GameRun.Shows("Test mode"));
+        EnterStage(3);
+        StartBattle();
+
+        // Stage 4's slimes, Fire Storm's carrier among them, at the archer, the lizards at the
+        // thief: the carrier's Fire Storm falls on every hero and finishes the archer.
+        SendAll(0, 0f, 3);
+        SendAll(1, 0f, 4);
+        GameRun.WaitUntil(() => GameCamera.SP.GetZoomingCharacter() is GameMonster, 20f);
+        GameHero[] heroes = PlayManager.SP.GetLiveHeroList(false).Cast<GameHero>().ToArray();
+        float[] hp = heroes.Select(hero => hero.cHpGauge.cCurHP).ToArray();
+        GameRun.WaitUntil(() => !GameCamera.SP.IsZooming());
+        Assert.True(Hero("Archer").cIsDead);
+        Assert.All(heroes.Zip(hp), pair => Assert.True(pair.First.cHpGauge.cCurHP < pair.Second));
+        EngineHost.Frame();
+        Assert.DoesNotContain(Hero("Archer"), PlayManager.SP.GetLiveHeroList(false));
+        Assert.Empty(Debug.errors);
     }
 
     static T Field<T>(object target, string name)
