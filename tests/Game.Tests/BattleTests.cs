@@ -225,15 +225,21 @@ public class BattleTests
     {
         GameRun.StartOnStageMap();
         GameRun.WaitForLogin();
+        GameRun.ClaimTheWelcomeGems();
+        EngineHost.Call("PopupManager.OpenStore", "package");
+        EngineHost.Frame();
+        EngineHost.Call("StorePackageItem[0].TouchButton");         // a play for half a heart
+        GameRun.WaitUntil(() => GameManager.instance.IsFixedTermItem);
+        PopupManager.instance.CloseAllPopup();
         EnterStage(0);
         StartBattle();
         SendAll(0, 2f, 0, 1, 2);
         WaitForResult();
         EnterStageTwoInTestMode();
 
-        // Of three losses, one result offers the ad ("Just this once!"); the others offer the rest.
+        // Of six losses, one result offers the ad ("Just this once!"); the others offer the rest.
         int offers = 0;
-        for (int loss = 0; loss < 3; loss++)
+        for (int loss = 0; loss < 6; loss++)
         {
             if (0 < loss)
             {
