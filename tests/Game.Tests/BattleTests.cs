@@ -177,13 +177,8 @@ public class BattleTests
     [Fact]
     public void AfterALossHeroesReviveWithAnItemGemsOrAnAdAndTheStageIsSkippedForGems()
     {
-        GameRun.StartOnStageMap();
-        GameRun.WaitForLogin();
-        GameRun.ClaimTheWelcomeGems();
-        EngineHost.Call("PopupManager.OpenStore", "package");
-        EngineHost.Frame();
-        EngineHost.Call("StorePackageItem[0].TouchButton");         // one revive in the starter package
-        GameRun.WaitUntil(() => GameManager.instance.RevivalCount == 1);
+        BuyTheStarterPackage();
+        Assert.Equal(1, GameManager.instance.RevivalCount);         // one revive in the package
         PopupManager.instance.CloseAllPopup();
         ClearStageOneAndEnterStageTwo();
         StartBattle();
@@ -223,13 +218,7 @@ public class BattleTests
     [Fact]
     public void TheFreeReviveAdIsOfferedOnceAStage()
     {
-        GameRun.StartOnStageMap();
-        GameRun.WaitForLogin();
-        GameRun.ClaimTheWelcomeGems();
-        EngineHost.Call("PopupManager.OpenStore", "package");
-        EngineHost.Frame();
-        EngineHost.Call("StorePackageItem[0].TouchButton");         // a play for half a heart
-        GameRun.WaitUntil(() => GameManager.instance.IsFixedTermItem);
+        BuyTheStarterPackage();                                     // a play for half a heart
         PopupManager.instance.CloseAllPopup();
         EnterStage(0);
         StartBattle();
@@ -250,6 +239,21 @@ public class BattleTests
             offers += GameRun.Shows("Just this once!") ? 1 : 0;
         }
         Assert.Equal(1, offers);
+    }
+
+    /// <summary>
+    /// A new account's welcome gems spent on the starter package (the half-heart pass, a revive
+    /// and extra time), on the stage map.
+    /// </summary>
+    static void BuyTheStarterPackage()
+    {
+        GameRun.StartOnStageMap();
+        GameRun.WaitForLogin();
+        GameRun.ClaimTheWelcomeGems();
+        EngineHost.Call("PopupManager.OpenStore", "package");
+        EngineHost.Frame();
+        EngineHost.Call("StorePackageItem[0].TouchButton");
+        GameRun.WaitUntil(() => GameManager.instance.IsFixedTermItem);
     }
 
     /// <summary>
