@@ -109,7 +109,7 @@ public static partial class SceneBuilder
     }
 
     /// <summary>
-    /// A group of up to three friends' pictures, each in a frame shown when it is used.
+    /// A group of up to three friends' pictures.
     /// </summary>
     static GameObject FriendProfilesPrefab()
     {
@@ -117,15 +117,23 @@ public static partial class SceneBuilder
         prefab.AddComponent<RectTransform>();
         prefab.AddComponent<Animator>();
         FriendProfiles friendProfiles = prefab.AddComponent<FriendProfiles>();
-        RawImage[] pictures = new RawImage[3];
+        SetField(friendProfiles, "friendProfileArray", PictureFrames(prefab.transform, 3));
+        return prefab;
+    }
+
+    /// <summary>
+    /// Pictures of friends, each in a frame ("Frame1" on) that is shown when its picture is used.
+    /// </summary>
+    static RawImage[] PictureFrames(Transform parent, int count)
+    {
+        RawImage[] pictures = new RawImage[count];
         for (int i = 0; i < pictures.Length; i++)
         {
-            GameObject frame = Add<Image>("Frame" + (i + 1), prefab.transform).gameObject;
+            GameObject frame = Add<Image>("Frame" + (i + 1), parent).gameObject;
             frame.SetActive(false);
             pictures[i] = Add<RawImage>("Picture", frame.transform);
         }
-        SetField(friendProfiles, "friendProfileArray", pictures);
-        return prefab;
+        return pictures;
     }
 
     /// <summary>
