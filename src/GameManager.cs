@@ -717,7 +717,8 @@ public class GameManager : Singleton<GameManager>
 	/// <summary>
 	/// Spends what one play costs: a heart, half a heart with a fixed-term item, nothing in fever
 	/// time. With too few hearts (as GameHeartPanel judges a lack) nothing is spent and it returns
-	/// false. Dropping below the maximum starts the heart timer.
+	/// false. Dropping below the maximum starts the heart timer. No redraw: the battle's heart
+	/// panel drains the spent heart itself (GameHeartPanel.ConsumeHeart).
 	/// </summary>
 	public bool ConsumeHeart()
 	{
@@ -729,8 +730,6 @@ public class GameManager : Singleton<GameManager>
 
         if (HeartCount < HEART_COUNT_MAX && HeartTimer == 0)
             HeartTimer = DateTime.Now.AddMinutes(HEART_TIMER_VALUE).Ticks;
-
-        Singleton<UIManager>.instance.UpdateDisplay();
         return true;
 	}
 

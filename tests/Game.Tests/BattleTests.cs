@@ -68,6 +68,18 @@ public class BattleTests
         EngineHost.Call("StoreItemItem.TouchButton");               // the trial's free refill
         Assert.Equal(5f, GameManager.instance.HeartCount);
         Assert.True(TutorialManager.IsTutorialPlayed(TutorialManager.TutorialKind.TrialHeart));
+
+        // With the half-heart pass a start spends half a heart, and the battle's heart panel ends
+        // on the half heart.
+        PopupManager.instance.CloseAllPopup();
+        BuyTheStarterPackage();
+        PopupManager.instance.CloseAllPopup();
+        LeaveStage();
+        EnterStage(0);
+        StartBattle();
+        Assert.Equal(4.5f, GameManager.instance.HeartCount);
+        Image[] hearts = Field<Image[]>(GameHeartPanel.SP, "heartImageArray_");
+        Assert.Equal(new[] { 1, 1, 1, 1, 0.5 }, hearts.Select(heart => heart.enabled ? System.Math.Round(heart.fillAmount, 3) : 0));
     }
 
     [Fact]
@@ -177,6 +189,7 @@ public class BattleTests
     [Fact]
     public void AfterALossHeroesReviveWithAnItemGemsOrAnAdAndTheStageIsSkippedForGems()
     {
+        GameRun.StartOnStageMap();
         BuyTheStarterPackage();
         Assert.Equal(1, GameManager.instance.RevivalCount);         // one revive in the package
         PopupManager.instance.CloseAllPopup();
@@ -218,6 +231,7 @@ public class BattleTests
     [Fact]
     public void TheFreeReviveAdIsOfferedOnceAStage()
     {
+        GameRun.StartOnStageMap();
         BuyTheStarterPackage();                                     // a play for half a heart
         PopupManager.instance.CloseAllPopup();
         EnterStage(0);
@@ -243,11 +257,10 @@ public class BattleTests
 
     /// <summary>
     /// A new account's welcome gems spent on the starter package (the half-heart pass, a revive
-    /// and extra time), on the stage map.
+    /// and extra time).
     /// </summary>
     static void BuyTheStarterPackage()
     {
-        GameRun.StartOnStageMap();
         GameRun.WaitForLogin();
         GameRun.ClaimTheWelcomeGems();
         EngineHost.Call("PopupManager.OpenStore", "package");
