@@ -69,6 +69,11 @@ public class FriendProfiles : MonoBehaviour
 	void OnDestroy()
 	{
 		fetching = false;
+		// The material copies made in AddProfile go with the profiles.
+		for (int i = 0; i < count; i++)
+		{
+			Destroy(friendProfileArray[i].material);
+		}
 	}
 
 	//-------------------------------------------------

@@ -200,10 +200,10 @@ public class GameHeartPanel : MonoBehaviour
 
             if (!Singleton<GameManager>.instance.IsFeverTimeItem)
             {
-                heart.fillAmount -= reduce;
-                if (heart.fillAmount <= 0f)
+                float remain = heart.fillAmount - reduce;
+                heart.fillAmount = remain;
+                if (remain <= 0f)
                 {
-                    float remain = heart.fillAmount;
                     heart.fillAmount = 0f;
                     // When draining a full heart from a half-filled slot, the leftover, which is
                     // negative, carries into the previous slot.

@@ -1431,7 +1431,6 @@ public class GameManager : Singleton<GameManager>
     void ExitGame()
     {
         Debug.Log("ExitGame");
-        System.Diagnostics.Process.GetCurrentProcess().Kill();
         Application.Quit();
     }
     

@@ -1216,7 +1216,7 @@ public class GameResultPanel : MonoBehaviour
         float hpOfHeros = 0;
         float hpOfMonsters = MonsterStatePanelGroup.SP.GetRemainMonstersTotalHp();
 
-        for (int i = 0; i < heros.Count - 1; i++)
+        for (int i = 0; i < heros.Count; i++)
         {
             hpOfHeros += heros[i].cHpGauge.cMaxHP;
         }

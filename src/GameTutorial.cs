@@ -150,6 +150,11 @@ public class GameTutorial : MonoBehaviour
 
 		// Waits a frame so the message text layout is rebuilt before preferredHeight is read.
 		yield return null;
+		// Hidden, or another set shown, in the meantime: this set stays hidden.
+		if (currentIndex == -1 || tutorialSetList[currentIndex] != ts)
+		{
+			yield break;
+		}
 
 		Transform setTransform = ts.tutorial.transform.Find("Set");
         if(setTransform != null)

@@ -257,6 +257,7 @@ public class HPGauge : MonoBehaviour
 						}
 						else if (2 <= gaugeIndex)
 						{
+							hpBottom.enabled = true;
 							bottomSprite = gaugeSpriteList[gaugeIndex - 2];
 							topSprite = gaugeSpriteList[gaugeIndex - 1];
 						}

@@ -109,7 +109,7 @@ public class MailHeartItem : MonoBehaviour
 
         // Fires one claim per mail and sets requestCount so the responses can be counted down.
         for (int i = 0; i < mailList.Count; i++) {
-            Debug.Log("callMailClaim Sender : " + mailList[0].sender.name + " / status : " + mailList[0].status);
+            Debug.Log("callMailClaim Sender : " + mailList[i].sender.name + " / status : " + mailList[i].status);
             ServerManager.instance.ClaimMail(mailList[i]);
         }
         requestCount = mailList.Count;

@@ -341,12 +341,13 @@ public class PlayManager : MonoBehaviour
 	public void ReplaceLiveMonster(GameCharacter monster, int newLineIndex = -1)
 	{
 		DeleteLiveMonster(monster);
-		// -1 picks the lane of a random live hero. 0 to 4 re-place on that lane, and 5 hands the
-		// monster back to the state panel group. Above 5 the monster is only deleted.
+		// -1 picks the lane of a random live hero (with none alive the monster keeps its lane). 0 to
+		// 4 re-place on that lane, and 5 hands the monster back to the state panel group. Above 5
+		// the monster is only deleted.
 		if (newLineIndex < 5)
 		{
-			if (newLineIndex == -1) monster.cLineIndex = GetRandomLineIndex(); // this class has random method of line changing.
-			else monster.cLineIndex = newLineIndex;
+			if (newLineIndex == -1) newLineIndex = GetRandomLineIndex(); // this class has random method of line changing.
+			if (newLineIndex != -1) monster.cLineIndex = newLineIndex;
 			PlayManager.SP.RegisterLiveMonster(monster, PlayManager.PlaceType.replace);
 		}
 		else if (newLineIndex == 5)

@@ -28,6 +28,15 @@ public class PopupHeartCharging2 : PopupNormal
 
         return true;
     }
+
+    void Awake()
+    {
+        // Materials are copied, before OnEnable first sets their grayscale, so grayscale on one
+        // button does not change the other or other images sharing the material.
+        showAdsButtonImage_.material = new Material(showAdsButtonImage_.material);
+        heartChargingButtonImage_.material = new Material(heartChargingButtonImage_.material);
+    }
+
     private void OnEnable()
     {
         UpdateDisplay();
@@ -37,11 +46,6 @@ public class PopupHeartCharging2 : PopupNormal
     void Start()
     {
         UIManager.instance.AddUpdateDisplay(UpdateDisplay);
-
-        // Materials are copied so grayscale on one button does not change the other or other
-        // images sharing the material.
-        showAdsButtonImage_.material = new Material(showAdsButtonImage_.material);
-        heartChargingButtonImage_.material = new Material(heartChargingButtonImage_.material);
 
         // At maximum hearts the charging button is disabled and grayed.
         if (GameManager.instance.IsHeartCountMax)
@@ -113,6 +117,8 @@ public class PopupHeartCharging2 : PopupNormal
         {
             UIManager.instance.RemoveUpdateDisplay(UpdateDisplay);
         }
+        Destroy(showAdsButtonImage_.material);
+        Destroy(heartChargingButtonImage_.material);
     }
 
     public override void UpdateDisplay()

@@ -165,9 +165,11 @@ public class PopupStore : PopupNormal
         }
         else
         {
-            // Show Trial Tutorial
+            // Show Trial Tutorial, only when AddItem made the heart row the trial's and locked the
+            // tabs for it (with hearts full there is no heart row)
             if (Singleton<GameManager>.instance.CurrentScene == Singleton<GameManager>.instance.SCENE_NAME_GAME_SCENE 
-             && GameTutorial.SP.IsTutorialShown() && !TutorialManager.IsTutorialPlayed(TutorialManager.TutorialKind.TrialHeart))
+             && GameTutorial.SP.IsTutorialShown() && !TutorialManager.IsTutorialPlayed(TutorialManager.TutorialKind.TrialHeart)
+             && preventTouchTab)
             {
                 GameTutorial.SP.HideTutorial();
 
@@ -423,9 +425,7 @@ public class PopupStore : PopupNormal
         }
         tabButtonController_.SelectTabButton(1);
 
-        // Tab 2 resets texts under storeGem_, not storePackage_, although it shows the package
-        // panel.
-        var textObjects = storeGem_.GetComponentsInChildren<LocalizeText>();
+        var textObjects = storePackage_.GetComponentsInChildren<LocalizeText>();
         foreach (var textObject in textObjects)
         {
             textObject.ReserOutlineMaterial();

@@ -1697,8 +1697,14 @@ public class ServerManager : Singleton<ServerManager>
 			--fetchTextureCount;
 			yield break;
 		}
-		Dictionary<string, object> dict = JsonReader.Deserialize<Dictionary<string, object>>(www.text);
-		Dictionary<string, object> dataDict = dict["data"] as Dictionary<string, object>;
+		// A failed request, or an answer without data.url, frees its slot as the other ends do.
+		Dictionary<string, object> dict = string.IsNullOrEmpty(www.error) ? JsonReader.Deserialize<Dictionary<string, object>>(www.text) : null;
+		Dictionary<string, object> dataDict = (dict != null && dict.ContainsKey("data")) ? dict["data"] as Dictionary<string, object> : null;
+		if (dataDict == null || !dataDict.ContainsKey("url"))
+		{
+			--fetchTextureCount;
+			yield break;
+		}
 		string directUrl = (string)dataDict["url"];
 
 		www = new WWW(directUrl);

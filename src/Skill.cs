@@ -188,11 +188,13 @@ public class Skill : Item
 						monster.cTarget = golem;
 					}
 				} else if(owner.cModel.cEgoType == Character.EgoType.Monster){
-					// Assumes a live hero exists in the lane; a null result would throw here.
+					// A lane without a live hero has no one to push.
 					GameCharacter hero = PlayManager.SP.GetLiveHeroInLine(owner.cLineIndex);
-					hero.SetEnablePhysics(true);
-					hero.cPhysicsBody.velocity = new Vector3(-100, 0, 0);
-					hero.cTarget = golem;
+					if(hero != null){
+						hero.SetEnablePhysics(true);
+						hero.cPhysicsBody.velocity = new Vector3(-100, 0, 0);
+						hero.cTarget = golem;
+					}
 				}
 				
 				// The golem appears in front of the owner: x+8 for heroes and x+5 for monsters,

@@ -195,8 +195,7 @@ public class SoundManager : Singleton<SoundManager>
             while (audioSourceBGM.volume < volume)
             {
                 time += Time.unscaledDeltaTime / fadingTime;
-                // The fade-in starts from the volume held before the fade-out rather than from 0.
-                audioSourceBGM.volume = Mathf.Lerp(curVolume, volume, time);
+                audioSourceBGM.volume = Mathf.Lerp(0f, volume, time);
                 yield return true;
             }
         }
@@ -243,7 +242,8 @@ public class SoundManager : Singleton<SoundManager>
     }
 
     /// <summary>
-    /// The pitch and loop arguments are ignored, and the method always returns null.
+    /// The pitch and loop arguments are ignored. Returns the channel's source that plays the clip,
+    /// or null when it is not played.
     /// </summary>
     public AudioSource PlaySound(string name, float volume, float picth, bool loop, EnumClass.SoundChannel channel)
     {
@@ -259,7 +259,7 @@ public class SoundManager : Singleton<SoundManager>
         // all.
         audioSourceEffects[(int)channel].PlayOneShot(clip);
 
-        return null;
+        return audioSourceEffects[(int)channel];
     }
 
     public void StopSound()

@@ -273,6 +273,7 @@ public class StageMap : MonoBehaviour
         // A zero direction turns the raycast into a point test at the touch position.
         RaycastHit2D hit = Physics2D.Raycast ( v, Vector2.zero);
         onPosition = v;
+        buttonTransform = null;
 
         if ( hit && hit.transform.tag == "StageButton")
         {

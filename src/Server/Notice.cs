@@ -32,7 +32,7 @@ namespace Server
         /// </summary>
         public string getTitle(string lang)
         {
-            IDictionary<string, object> languageDict = (IDictionary<string, object>)this[lang];
+            IDictionary<string, object> languageDict = ContainsKey(lang) ? (IDictionary<string, object>)this[lang] : null;
             if (languageDict == null)
             {
                 if (lang.CompareTo("en") == 0)
@@ -49,7 +49,7 @@ namespace Server
         /// </summary>
         public string getContents(string lang)
         {
-            IDictionary<string, object> languageDict = (IDictionary<string, object>)this[lang];
+            IDictionary<string, object> languageDict = ContainsKey(lang) ? (IDictionary<string, object>)this[lang] : null;
             if (languageDict == null)
             {
                 if (lang.CompareTo("en") == 0)

@@ -57,9 +57,11 @@ namespace Server{
                 return;
               }
               if( user.player != null ){
-                // onLoginComplete is broadcast even if the player fetch fails, because t3 is never
-                // checked.
                 user.player.FetchAsync().ContinueWith((t3)=>{
+                  if(t3.IsFaulted || t3.IsCanceled){
+                    System.inst.broadcast(Event.errorLogin);
+                    return;
+                  }
                   System.inst.broadcast(Event.onLoginComplete);
                 });
               }else{
@@ -103,7 +105,7 @@ namespace Server{
             .Include("scoreMax")
             .Include("player");
           query.FindAsync().ContinueWith( t => {
-            if(!t.IsCompleted){
+            if(t.IsFaulted || t.IsCanceled){
               Debug.logger.Log("!complete");
               System.inst.broadcast(Event.onStageInfo, res);
               return;
@@ -127,9 +129,8 @@ namespace Server{
           .OrderByDescending("scoreMax")
           .Limit(6);
         query.FindAsync().ContinueWith( t => {
-          // A finished continuation is always completed, even when faulted, so faults reach
-          // t.Result and throw there.
-          if(!t.IsCompleted){
+          // A failed or cancelled query answers with the empty StageInfo.
+          if(t.IsFaulted || t.IsCanceled){
             Debug.logger.Log("!complete");
             System.inst.broadcast(Event.onStageInfo, res);
             return;

@@ -117,8 +117,9 @@ namespace Server
                             }
                         }
                     }
-                    catch (global::System.Exception)
+                    catch (global::System.Exception e)
                     {
+                        Debug.LogException(e);
                     }
                 }
             }

@@ -33,7 +33,7 @@ namespace uTools
         {
             get
             {
-                return cachedRectTransform.localPosition;
+                return cachedRectTransform.anchoredPosition;
             }
             set
             {

@@ -178,6 +178,11 @@ namespace UnityEngine
             if (obj.destroyed)
                 return;
             GameObject go = obj as GameObject;
+            if (go == null && !(obj is Component))
+            {
+                obj.destroyed = true;                   // an asset, such as a Material
+                return;
+            }
             if (go == null)
             {
                 Component c = (Component)obj;

@@ -251,6 +251,13 @@ public class CoreTests
         Assert.Equal("PopupYesOrNo", PopupManager.instance.LastPopup.name);
         EngineHost.Call("PopupNormal.TouchRightButton");
         GameRun.WaitUntil(() => GameRun.SceneIs("StageScene"));
+
+        // Yes on the map's quit popup asks the host to quit, which then sends OnApplicationQuit
+        // and saves the PlayerPrefs.
+        EngineHost.PressKey("Escape");
+        EngineHost.Frame();
+        EngineHost.Call("PopupNormal.TouchRightButton");
+        Assert.True(Application.isQuitting);
     }
 
     [Fact]
