@@ -178,14 +178,14 @@ namespace UnityEngine
             if (obj.destroyed)
                 return;
             GameObject go = obj as GameObject;
-            if (go == null && !(obj is Component))
-            {
-                obj.destroyed = true;                   // an asset, such as a Material
-                return;
-            }
             if (go == null)
             {
-                Component c = (Component)obj;
+                Component c = obj as Component;
+                if (c == null)
+                {
+                    obj.destroyed = true;               // an asset, such as a Material
+                    return;
+                }
                 if (c is Transform)
                     return;
                 if (c is MonoBehaviour && c.awoken)
