@@ -80,9 +80,7 @@ public class DeviceManager : MonoBehaviour
         // If the text has no "##", IndexOf returns -1 and Substring(1) keeps everything after the
         // first character.
         int uniIndex = version.IndexOf("##");
-        string convertVersion = version.Substring(uniIndex + 2);
-
-        return convertVersion;
+        return version.Substring(uniIndex + 2);
     }
 
     /// <summary>
@@ -100,9 +98,7 @@ public class DeviceManager : MonoBehaviour
 
         int uniIndex = version.IndexOf("##");
         // If there is no "##", uniIndex is -1 and Substring throws.
-        string convertVersion = version.Substring(0, uniIndex);
-
-        return convertVersion;
+        return version.Substring(0, uniIndex);
     }
 
     public string GetBundleVersion()
