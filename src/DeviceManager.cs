@@ -59,8 +59,8 @@ public class DeviceManager : MonoBehaviour
             // Lines without "##" are left out, so only marked notes are shown.
             if (logLines[i].Contains("##"))
             {
-                int uniIndex = logLines[i].IndexOf("##");
-                displayStr += logLines[i].Substring(uniIndex + 2) + "\n\n";
+                int markIndex = logLines[i].IndexOf("##");
+                displayStr += logLines[i].Substring(markIndex + 2) + "\n\n";
             }
         }
 
@@ -79,8 +79,8 @@ public class DeviceManager : MonoBehaviour
 
         // If the text has no "##", IndexOf returns -1 and Substring(1) keeps everything after the
         // first character.
-        int uniIndex = version.IndexOf("##");
-        return version.Substring(uniIndex + 2);
+        int markIndex = version.IndexOf("##");
+        return version.Substring(markIndex + 2);
     }
 
     /// <summary>
@@ -96,9 +96,9 @@ public class DeviceManager : MonoBehaviour
         if (string.IsNullOrEmpty(version))
             return string.Empty;
 
-        int uniIndex = version.IndexOf("##");
-        // If there is no "##", uniIndex is -1 and Substring throws.
-        return version.Substring(0, uniIndex);
+        int markIndex = version.IndexOf("##");
+        // If there is no "##", markIndex is -1 and Substring throws.
+        return version.Substring(0, markIndex);
     }
 
     public string GetBundleVersion()
