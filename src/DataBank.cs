@@ -91,8 +91,7 @@ public static class DataBank
         List<HeroDataSet> _heroDataSets = new List<HeroDataSet>();
         foreach (HeroData _heroData in heroDatas)
         {
-            HeroDataSet _dataSet = _heroData.MakeHeroDataSet();
-            _heroDataSets.Add(_dataSet);
+            _heroDataSets.Add(_heroData.MakeHeroDataSet());
         }
 
         try
@@ -200,8 +199,7 @@ public static class DataBank
 
         foreach(StageData _stageData in stageDatas)
         {
-            StageDataSet _dataSet = _stageData.MakeStageDataSet();
-            _stageDataSets.Add(_dataSet);
+            _stageDataSets.Add(_stageData.MakeStageDataSet());
         }
 
         try
