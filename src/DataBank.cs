@@ -164,7 +164,7 @@ public static class DataBank
 
     public static HeroData GetHeroData(Hero.ClassType classType)
     {
-        return heroDatas.Find(obj => obj.classType == classType);
+        return heroDatas.Find(heroData => heroData.classType == classType);
     }
 
     public static HeroData MakeHeroData(Hero.ClassType classType)

@@ -30,7 +30,7 @@ public class HoverView : MonoBehaviour
     public void ShowHoverMonster(string monster)
     {
         // The match is by GameObject name. If nothing matches, dragging is disabled.
-        hoverMosnter = hoverMonsterList.Find(obj => obj.name == monster);
+        hoverMosnter = hoverMonsterList.Find(hover => hover.name == monster);
         if (hoverMosnter == null)
         {
             isDragable = false;
