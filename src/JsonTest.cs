@@ -12,15 +12,15 @@ public class JsonTest : MonoBehaviour {
         // "a || 1 , 2 , ".
         Dictionary<string, System.Array> res = JsonManager.JsonDeserialize(tx_.text);
 
-        foreach(KeyValuePair< string, System.Array> kpa in res)
+        foreach(KeyValuePair< string, System.Array> pair in res)
         {
             string result = string.Empty;
-            System.Array vals =  kpa.Value;
+            System.Array vals =  pair.Value;
             for(int i = 0 ;  vals.Length > i ;i++)
             {
                 result += vals.GetValue(i) + " , ";
             }
-            Debug.Log(kpa.Key + " || " +result);
+            Debug.Log(pair.Key + " || " +result);
 
         }
     }
