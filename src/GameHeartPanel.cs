@@ -228,8 +228,7 @@ public class GameHeartPanel : MonoBehaviour
         {
             yield return null;
 
-            Color c = flyingHeart.color;
-            float a = c.a;
+            float a = flyingHeart.color.a;
             a -= Time.deltaTime * 2;
             if (a < 0f)
                 a = 0f;
