@@ -22,7 +22,7 @@ namespace uTools
             {
                 if (target == null)
                 {
-                    target = (RectTransform)GetComponent<RectTransform>();
+                    target = GetComponent<RectTransform>();
                 }
                 return target;
             }
