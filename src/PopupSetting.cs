@@ -365,16 +365,16 @@ public class PopupSetting : PopupNormal
 		PopupManager.instance.OpenYesOrNo(() => { GameManager.instance.Language = touchedItem.LanguageType;
 			for (int i = 0; i < settingLanguageList_.Count; i++)
 			{
-				SettingLanguageItem settingAutoPlay = settingLanguageList_[i];
-				if (settingAutoPlay == touchedItem)
+				SettingLanguageItem languageItem = settingLanguageList_[i];
+				if (languageItem == touchedItem)
 				{
 					
-						settingAutoPlay.ToggleButton = true;
+						languageItem.ToggleButton = true;
 					
 				}
 				else
 				{
-					settingAutoPlay.ToggleButton = false;
+					languageItem.ToggleButton = false;
 					
 				}
 			}
