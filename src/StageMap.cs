@@ -85,11 +85,11 @@ public class StageMap : MonoBehaviour
         //---------------------------------------------------------
         // Notice Ins...
         //---------------------------------------------------------
-        GameObject[] objs2 = GameObject.FindGameObjectsWithTag("LobbyNotice");
-        noticePositionArray_ = new Transform[objs2.Length];
-        for(int i = 0; i < objs2.Length; ++i)
+        GameObject[] noticeObjs = GameObject.FindGameObjectsWithTag("LobbyNotice");
+        noticePositionArray_ = new Transform[noticeObjs.Length];
+        for(int i = 0; i < noticeObjs.Length; ++i)
         {
-            noticePositionArray_[i] = objs2[i].transform;
+            noticePositionArray_[i] = noticeObjs[i].transform;
         }
         Array.Sort (noticePositionArray_,
                     (trans1,trans2) => trans1.name.CompareTo(trans2.name));
@@ -136,14 +136,14 @@ public class StageMap : MonoBehaviour
         //---------------------------------------------------------
         // 전면 Front Objs...
         //---------------------------------------------------------
-        GameObject[] objs2 = GameObject.FindGameObjectsWithTag("LobbyFront");
-        Array.Sort (objs2,
+        GameObject[] frontObjs = GameObject.FindGameObjectsWithTag("LobbyFront");
+        Array.Sort (frontObjs,
                     (param1, param2) => param1.name.CompareTo(param2.name));
 
-        frontOriginalPositionArray_ = new Vector3[objs2.Length];
-        for (int i = 0; i < objs2.Length; ++i)
+        frontOriginalPositionArray_ = new Vector3[frontObjs.Length];
+        for (int i = 0; i < frontObjs.Length; ++i)
         {
-            frontOriginalPositionArray_[i] = objs2[i].transform.position;
+            frontOriginalPositionArray_[i] = frontObjs[i].transform.position;
         }
 
         // LateUpdate indexes these children with the count of "LobbyFront" objects, so
