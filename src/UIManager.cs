@@ -123,9 +123,9 @@ public class UIManager : Singleton<UIManager>
         updateNewIcon_ += updateNewIcon;
     }
 
-    public void RemoveUpdateNewIcon(System.Action updateDisplay)
+    public void RemoveUpdateNewIcon(System.Action updateNewIcon)
     {
-        updateNewIcon_ -= updateDisplay;
+        updateNewIcon_ -= updateNewIcon;
     }
 
     public void UpdateNewIcon()
