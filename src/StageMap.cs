@@ -509,11 +509,9 @@ public class StageMap : MonoBehaviour
         if ( null == camera )   camera = Camera.main;
 
         var viewport_position   = camera.WorldToViewportPoint (world_position);
-        var canvas_position     = new Vector3 (viewport_position.x * canvas_rect.sizeDelta.x - canvas_rect.sizeDelta.x * 0.5f,
-                                               viewport_position.y * canvas_rect.sizeDelta.y - canvas_rect.sizeDelta.y * 0.5f,
-                                               0.0f);
-
-        return canvas_position;
+        return new Vector3 (viewport_position.x * canvas_rect.sizeDelta.x - canvas_rect.sizeDelta.x * 0.5f,
+                            viewport_position.y * canvas_rect.sizeDelta.y - canvas_rect.sizeDelta.y * 0.5f,
+                            0.0f);
     }
 
     /// <summary>
@@ -528,8 +526,6 @@ public class StageMap : MonoBehaviour
             (canvasPosition.x + canvas_rect.sizeDelta.x * 0.5f) / canvas_rect.sizeDelta.x,  // half of canvas width.
             (canvasPosition.y + canvas_rect.sizeDelta.y * 0.5f) / canvas_rect.sizeDelta.y,  // half of canvas height.
             0.0f);
-        var worldPosition = camera.ViewportToWorldPoint(viewportPosition);
-
-        return worldPosition;
+        return camera.ViewportToWorldPoint(viewportPosition);
     }
 }
