@@ -312,22 +312,22 @@ public class PopupStore : PopupNormal
             {
                 case EnumClass.EnumStorePackage.package01:
                 {
-                    // GetItem returns null when the server has no entry with this id, and dataScp
+                    // GetItem returns null when the server has no entry with this id, and packageItem
                     // is then dereferenced directly.
-                    Server.DataShopItem dataScp = GetItem(EnumClass.PurchaseItemRequest.item_starter_pkg);
+                    Server.DataShopItem packageItem = GetItem(EnumClass.PurchaseItemRequest.item_starter_pkg);
                     storePackage.Title = Singleton<DataManager>.instance.GetVaule("name_shop_item_0008");
                     storePackage.Message = string.Format(Singleton<DataManager>.instance.GetVaule("desc_shop_item_0008"),
-                        Singleton<DataManager>.instance.GetVaule("name_shop_item_0005"), 1, Singleton<DataManager>.instance.GetVaule("name_shop_item_0004"), dataScp.countRevive, Singleton<DataManager>.instance.GetVaule("name_shop_item_0003"), dataScp.countTime);
+                        Singleton<DataManager>.instance.GetVaule("name_shop_item_0005"), 1, Singleton<DataManager>.instance.GetVaule("name_shop_item_0004"), packageItem.countRevive, Singleton<DataManager>.instance.GetVaule("name_shop_item_0003"), packageItem.countTime);
                     storePackage.Price = GetPriceOfItem(EnumClass.PurchaseItemRequest.item_starter_pkg);
                 }
                 break;
 
                 case EnumClass.EnumStorePackage.package03:
                 {
-                    Server.DataShopItem dataScp = GetItem(EnumClass.PurchaseItemRequest.item_halloffame_pkg);
+                    Server.DataShopItem packageItem = GetItem(EnumClass.PurchaseItemRequest.item_halloffame_pkg);
                     storePackage.Title = Singleton<DataManager>.instance.GetVaule("name_shop_item_0006");
                     storePackage.Message = string.Format(Singleton<DataManager>.instance.GetVaule("desc_shop_item_0008"),
-                        Singleton<DataManager>.instance.GetVaule("name_shop_item_0005"), 96, Singleton<DataManager>.instance.GetVaule("name_shop_item_0004"), dataScp.countRevive, Singleton<DataManager>.instance.GetVaule("name_shop_item_0003"), dataScp.countTime)
+                        Singleton<DataManager>.instance.GetVaule("name_shop_item_0005"), 96, Singleton<DataManager>.instance.GetVaule("name_shop_item_0004"), packageItem.countRevive, Singleton<DataManager>.instance.GetVaule("name_shop_item_0003"), packageItem.countTime)
                         + "\n" + Singleton<DataManager>.instance.GetVaule("desc_shop_item_0009");
                     storePackage.Price = GetPriceOfItem(EnumClass.PurchaseItemRequest.item_halloffame_pkg);
                 }
