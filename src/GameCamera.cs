@@ -26,7 +26,7 @@ public class GameCamera : MonoBehaviour
 
         // Scales the 30-unit size by the screen aspect against 16:9, so a 16:9 screen keeps 30 and
         // a taller 16:10 screen gets 30*10/9 ≈ 33.3, holding the visible width constant.
-        mainCamera.orthographicSize = 30f * (Screen.height / (float)(Screen.width / 16f)) / 9f;
+        mainCamera.orthographicSize = 30f * (Screen.height / (Screen.width / 16f)) / 9f;
         originSize = mainCamera.orthographicSize;
 
         originPosition = mainCamera.transform.localPosition;

@@ -371,7 +371,7 @@ public class GameCharacter : MonoBehaviour
         if (source == null || weaponPoint == null)
             return;
 
-        weaponModel = (GameObject)Instantiate(source);
+        weaponModel = Instantiate(source);
         weaponModel.transform.SetParent(weaponPoint, false);
         weaponModel.transform.localPosition = Vector3.zero;
         weaponModel.SetActive(true);
@@ -568,7 +568,7 @@ public class GameCharacter : MonoBehaviour
         if (source == null)
             return null;
 
-        GameObject instance = (GameObject)Instantiate(source);
+        GameObject instance = Instantiate(source);
         Projectile projectile = instance.GetComponent<Projectile>();
         if (projectile == null)
         {

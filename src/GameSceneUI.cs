@@ -286,7 +286,7 @@ public class GameSceneUI : MonoBehaviour
         if (source == null)
             return null;
 
-        GameObject unitObject = (GameObject)Instantiate(source);
+        GameObject unitObject = Instantiate(source);
         unitObject.SetActive(active);
 
         T unit = unitObject.GetComponent<T>();
