@@ -52,8 +52,7 @@ public class DropItemSpawner : MonoBehaviour
     public static int GetDropItemTotalCount()
     {
         // Adds the five lanes; the sum has to be updated if the array size changes.
-        int totalCount = dropItemCount[0] + dropItemCount[1] + dropItemCount[2] + dropItemCount[3] + dropItemCount[4];
-        return totalCount;
+        return dropItemCount[0] + dropItemCount[1] + dropItemCount[2] + dropItemCount[3] + dropItemCount[4];
     }
 
     public static void ReduceDropItemCount(int lineIndex)

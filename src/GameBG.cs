@@ -91,9 +91,7 @@ public class GameBG : MonoBehaviour
 	{
 		Sprite sprite = bgTransform.gameObject.GetComponent<SpriteRenderer>().sprite;
 		// Uses BG1's scale for whichever piece is passed in.
-		float width = sprite.textureRect.size.x * BG1Transform.localScale.x;
-		
-		return width;
+		return sprite.textureRect.size.x * BG1Transform.localScale.x;
 	}
 
     public void SetBGSprite(Sprite sprite)
