@@ -40,8 +40,8 @@ public class GaugeView : MonoBehaviour
 			return null;
 		}
 
-        GameObject HpGaugePrefab = Instantiate(hpGaugePrefab) as GameObject;
-        RectTransform hpGaugeRect = HpGaugePrefab.transform as RectTransform;
+        GameObject hpGaugeObject = Instantiate(hpGaugePrefab) as GameObject;
+        RectTransform hpGaugeRect = hpGaugeObject.transform as RectTransform;
         hpGaugeRect.SetParent(transform);
         hpGaugeRect.localScale = Vector3.one;
         // Position is set every frame in Update, so the start position here has no lasting effect.
@@ -50,7 +50,7 @@ public class GaugeView : MonoBehaviour
         followList.Add(followTransform);
         characterList.Add(character);
 
-        return HpGaugePrefab.GetComponent<HPGauge>();
+        return hpGaugeObject.GetComponent<HPGauge>();
     }
 
     public ItemGauge MakeItemGauge(Transform followTransform, ItemGaugeType type)
@@ -67,8 +67,8 @@ public class GaugeView : MonoBehaviour
             return null;
         }
 
-        GameObject itemGaugePrefab = Instantiate(ItemGaugePrefab) as GameObject;
-        RectTransform itemGaugeRect = itemGaugePrefab.transform as RectTransform;
+        GameObject itemGaugeObject = Instantiate(ItemGaugePrefab) as GameObject;
+        RectTransform itemGaugeRect = itemGaugeObject.transform as RectTransform;
 
         int charIndex = followList.IndexOf(followTransform);
         itemGaugeRect.SetParent(characterList[charIndex].cHpGauge.transform);
@@ -83,7 +83,7 @@ public class GaugeView : MonoBehaviour
             itemGaugeRect.localPosition = new Vector3(-32, -15, 0);
         }
 
-        return itemGaugePrefab.GetComponent<ItemGauge>();
+        return itemGaugeObject.GetComponent<ItemGauge>();
     }
 
     public void RemoveGauge(GameCharacter character)
