@@ -110,8 +110,8 @@ public class EquipEffect : Effect
             _effectString = Singleton<DataManager>.instance.GetVaule("info_item_effect" + 1);
 
             // Stat names are keyed from 1, so stetType 0 reads name_stat1.
-            int temp = ((int)stetType) + 1;
-            string stetName = Singleton<DataManager>.instance.GetVaule("name_stat" + temp.ToString());
+            int stetNumber = ((int)stetType) + 1;
+            string stetName = Singleton<DataManager>.instance.GetVaule("name_stat" + stetNumber.ToString());
 
             // Built directly rather than from the localized format: rate 15 shows the stat name
             // followed by + 15%.
@@ -121,8 +121,8 @@ public class EquipEffect : Effect
         {
             _effectString = Singleton<DataManager>.instance.GetVaule("info_item_effect" + 1);      
 
-            int temp = ((int)stetType) + 1;
-            string stetName = Singleton<DataManager>.instance.GetVaule("name_stat" + temp.ToString());
+            int stetNumber = ((int)stetType) + 1;
+            string stetName = Singleton<DataManager>.instance.GetVaule("name_stat" + stetNumber.ToString());
 
             // Flat bonus: value 20 shows the stat name followed by + 20.
             _effectResult = string.Format("{0} + {1}", stetName, value);
