@@ -381,8 +381,8 @@ public class GameResultPanel : MonoBehaviour
             {
                 // Random.Range with int arguments excludes the upper bound, so this picks label3
                 // to label12.
-                int ran = UnityEngine.Random.Range(3, 13);
-                resultMessage = "gameresult_label" + ran;
+                int labelNumber = UnityEngine.Random.Range(3, 13);
+                resultMessage = "gameresult_label" + labelNumber;
             }
             else
             {
@@ -398,14 +398,14 @@ public class GameResultPanel : MonoBehaviour
             if (stageInfoBundle.stageNumber <= 2 && heroCount < 2)
             {
                 // This picks label17 to label20, since the upper bound is excluded.
-                int ran = UnityEngine.Random.Range(17, 21);
-                resultMessage = "gameresult_label" + ran;
+                int labelNumber = UnityEngine.Random.Range(17, 21);
+                resultMessage = "gameresult_label" + labelNumber;
             }
             else if (proposeState.Equals(E_PROPOSE._END))
             {
                 // This picks label13 to label22, since the upper bound is excluded.
-                int ran = UnityEngine.Random.Range(13, 23);
-                resultMessage = "gameresult_label" + ran;
+                int labelNumber = UnityEngine.Random.Range(13, 23);
+                resultMessage = "gameresult_label" + labelNumber;
             }
             else
             {
@@ -531,15 +531,15 @@ public class GameResultPanel : MonoBehaviour
         proposeButton.SetActive(true);
 
         int i;
-        bool sw;
+        bool iconShown;
 
         // The icons are indexed by the enum value, so proposeIcons must follow the order of
         // E_PROPOSE.
         for (i = 0; i < proposeIcons.Count; i++)
         {
-            sw = (proposeState.Equals((E_PROPOSE)i)) ? true : false;
+            iconShown = (proposeState.Equals((E_PROPOSE)i)) ? true : false;
 
-            proposeIcons[i].SetActive(sw);
+            proposeIcons[i].SetActive(iconShown);
         }
 
         string localize = string.Empty;
@@ -1120,7 +1120,7 @@ public class GameResultPanel : MonoBehaviour
             var scoreObject = scoreList[i];
             // Skip any player who already has a row, matched by name, and any player with no
             // positive score. This stops duplicates when stage info arrives more than once.
-            if (rankingItemList.Find(obj => obj.Name == scoreObject.player.name) == null && 0 < scoreObject.scoreMax)
+            if (rankingItemList.Find(item => item.Name == scoreObject.player.name) == null && 0 < scoreObject.scoreMax)
             {
                 AddRankingItem(scoreList[i]);
             }
@@ -1163,9 +1163,9 @@ public class GameResultPanel : MonoBehaviour
         }
         else
         {
-            int sw = UnityEngine.Random.Range(1, 11);
+            int roll = UnityEngine.Random.Range(1, 11);
 
-            if (sw > 3)
+            if (roll > 3)
                 result = E_PROPOSE._REVIVE;
             else
                 result = E_PROPOSE._TIMER;
@@ -1298,9 +1298,9 @@ public class GameResultPanel : MonoBehaviour
             case E_PROPOSE._JUMP:
 
                 // Jump messages reuse the ordinary losing labels 13 to 22.
-                int sw = UnityEngine.Random.Range(13, 23);
+                int labelNumber = UnityEngine.Random.Range(13, 23);
 
-                msg = "gameresult_label" + sw;
+                msg = "gameresult_label" + labelNumber;
             break;
             case E_PROPOSE._REVIVE:
                 msg = "advertise_devil_003";
