@@ -110,8 +110,8 @@ public class GameTimer : MonoBehaviour
 
                 // The timeout tutorial only shows once; if it is not shown, all monsters are
                 // mobilized here, otherwise its TimeOut_1 touch handler does that.
-                bool result = TutorialManager.IsTutorialPlayed(TutorialManager.TutorialKind.TimeOut) == false ? TutorialManager.ShowTutorial(TutorialManager.TutorialKind.TimeOut, 0, transform.Find("TutPos").position) : false;
-                if(result == false)
+                bool tutorialShown = TutorialManager.IsTutorialPlayed(TutorialManager.TutorialKind.TimeOut) == false ? TutorialManager.ShowTutorial(TutorialManager.TutorialKind.TimeOut, 0, transform.Find("TutPos").position) : false;
+                if(tutorialShown == false)
                 {
                     MonsterStatePanelGroup.SP.MobilizeAllMonsterList();
                 }
