@@ -157,8 +157,8 @@ public class PlayManager : MonoBehaviour
 		{
 			// The boss panel must have a child named "TutPos", or Find returns null and reading
 			// position throws.
-			Vector3 tempV = MonsterStatePanelGroup.SP.monsterStatePanelList[MonsterStatePanelGroup.SP.cBossMonsterIndex].transform.Find("TutPos").position;
-			TutorialManager.ShowTutorial(TutorialManager.TutorialKind.Boss, 0, tempV);
+			Vector3 cuePos = MonsterStatePanelGroup.SP.monsterStatePanelList[MonsterStatePanelGroup.SP.cBossMonsterIndex].transform.Find("TutPos").position;
+			TutorialManager.ShowTutorial(TutorialManager.TutorialKind.Boss, 0, cuePos);
 		}
 
 		if (Singleton<ModeManager>.instance.CurrentMode == Mode.Normal)
@@ -291,10 +291,10 @@ public class PlayManager : MonoBehaviour
 	{
 		if (monster == null) return false;
 		// find left end monster in line. set left end monster null if the monster will be die.
-		GameCharacter tempMonster = GetLeftEndMonster(monster.cLineIndex);
+		GameCharacter leftEndMonster = GetLeftEndMonster(monster.cLineIndex);
 		// Clears the cached left end right away so GetLeftEndMonster does not return a dead
 		// monster before the next scan.
-		if (tempMonster == monster)
+		if (leftEndMonster == monster)
 		{
 			if (monster.cLineIndex == 0) leftEndMonster1 = null;
 			else if (monster.cLineIndex == 1) leftEndMonster2 = null;
@@ -932,11 +932,11 @@ public class PlayManager : MonoBehaviour
 		if (isLastStage)
 		{
 			int chapter = rawStageNumber / 10;
-			AchievementType adressable = (AchievementType)(22 + chapter);
+			AchievementType chapterClear = (AchievementType)(22 + chapter);
 			// Counts only when that stage was not already recorded as cleared.
 			if (!DataBank.IsStageClear(rawStageNumber))
 			{
-				AddAchievementCount(adressable);
+				AddAchievementCount(chapterClear);
 			}
 		}
 	}
