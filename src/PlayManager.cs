@@ -932,7 +932,7 @@ public class PlayManager : MonoBehaviour
 		if (isLastStage)
 		{
 			int chapter = rawStageNumber / 10;
-			AchievementType chapterClear = (AchievementType)(22 + chapter);
+			AchievementType chapterClear = AchievementType.clearChapter01 + chapter;
 			// Counts only when that stage was not already recorded as cleared.
 			if (!DataBank.IsStageClear(rawStageNumber))
 			{
