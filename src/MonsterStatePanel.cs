@@ -380,14 +380,14 @@ public class MonsterStatePanel : MonoBehaviour, IBeginDragHandler, IDragHandler,
     {
         // Expects a child named "TutPos" under the HP gauge; Find returns null without it and this
         // line then throws.
-        Vector3 posion1ParentPos = itemMonster.cHpGauge.transform.Find("TutPos").position;
-        TutorialManager.ShowTutorial(TutorialManager.TutorialKind.Posion, 2, posion1ParentPos);
+        Vector3 cuePos = itemMonster.cHpGauge.transform.Find("TutPos").position;
+        TutorialManager.ShowTutorial(TutorialManager.TutorialKind.Posion, 2, cuePos);
     }
 
     private void TutorialSkillMonsterSummoned()
     {
-        Vector3 posion1ParentPos = itemMonster.cHpGauge.transform.Find("TutPos").position;
-        TutorialManager.ShowTutorial(TutorialManager.TutorialKind.Skill, 2, posion1ParentPos);
+        Vector3 cuePos = itemMonster.cHpGauge.transform.Find("TutPos").position;
+        TutorialManager.ShowTutorial(TutorialManager.TutorialKind.Skill, 2, cuePos);
     }
 
     public void MobilizeAllMonster()
