@@ -285,13 +285,12 @@ public class MonsterStatePanel : MonoBehaviour, IBeginDragHandler, IDragHandler,
             return;
         }
 
-        int liveMonsterLineIndex = lineIndex;
 		GameMonster liveMonster = monsterList[0];
 
 
         liveMonster.Initialize();
 		liveMonster.gameObject.SetActive(true);
-		liveMonster.cLineIndex = liveMonsterLineIndex;
+		liveMonster.cLineIndex = lineIndex;
 
 		monsterList.RemoveAt(0);
 		countText.text = string.Format("x{0}", monsterList.Count);

@@ -183,9 +183,7 @@ public class ParticleManager : Singleton<ParticleManager>
 
         GameObject particleInstance = Instantiate(prefab);
 
-        Particle particle = particleInstance.GetComponent<Particle>();
-
-        return particle;
+        return particleInstance.GetComponent<Particle>();
     }
 
     public ParticleSetting GetParticleSetting(Particle.ParticleType type)

@@ -457,9 +457,7 @@ public struct StageInfoBundle
         if ( druidInfo.usable )     scoreHero += 10000;
         if ( archerInfo.usable )    scoreHero += 10000;
 
-        int maxScore = scoreHero + scoreLineMonster + scoreOtherMonter;
-
-        return maxScore;
+        return scoreHero + scoreLineMonster + scoreOtherMonter;
     }
 
     /// <summary>
