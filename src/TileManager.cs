@@ -111,7 +111,7 @@ public class TileManager : MonoBehaviour
         position.y = heroStart.y;
         position.z = heroStart.z;
 
-        GameObject tile = (GameObject)Instantiate(prefab);
+        GameObject tile = Instantiate(prefab);
         tile.name = string.IsNullOrEmpty(info.keyword) ? prefab.name : info.keyword;
         tile.transform.position = position;
         tile.SetActive(true);
