@@ -20,12 +20,12 @@ public class StressSpawner : MonoBehaviour
 
     public void MakeStressBundle()
     {
-        GameObject temp = (GameObject)Instantiate(stressBundle);
+        GameObject bundle = (GameObject)Instantiate(stressBundle);
 
         Vector3 pos = Vector3.zero;
         // The int overload gives a whole z from -200 to 199.
         pos.z = Random.Range(-200, 200);
-        temp.transform.position = pos;
+        bundle.transform.position = pos;
 
         count = count + 4;
         buttonText.text = string.Format("Stress Up \n(Monster x{0})", count);
