@@ -565,7 +565,7 @@ public class ServerManager : Singleton<ServerManager>
 			DataBank.InitializeStageDatas();
 			CharacterManager.InitCharacterAppearance();
 			CutSceneManager.SetCutScenePlayed(EnumCutScene.opening);
-			int num = 0;
+			int syncedStage = 0;
 			StageInitialInfo stageInfo = null;
 			for (int j = 0; j < this.fetchCheck.scores.Count; j++)
 			{
@@ -573,9 +573,9 @@ public class ServerManager : Singleton<ServerManager>
 				// Gaps in the server list (for example, stages 3 then 6) mean stages 4 and 5 are
 				// missing. They are marked cleared with their three-star score, and that score is
 				// queued for upload so the server fills the hole.
-				if (1 < score.stage - num)
+				if (1 < score.stage - syncedStage)
 				{
-					for (int l = num + 1; l < score.stage; l++)
+					for (int l = syncedStage + 1; l < score.stage; l++)
 					{
 						int lostStage = l;
 						StageData satageData = DataBank.GetSatageData(lostStage - 1);
@@ -589,31 +589,31 @@ public class ServerManager : Singleton<ServerManager>
 						sb.AppendLine("Lost stage recovered = " + lostStage + " score = " + satageData.cBestScore);
 					}
 				}
-				num = score.stage;
-				// Only stages 1..100 are applied; DataBank indexes are zero-based, hence num - 1.
-				if (num > 0 && num <= 100)
+				syncedStage = score.stage;
+				// Only stages 1..100 are applied; DataBank indexes are zero-based, hence syncedStage - 1.
+				if (syncedStage > 0 && syncedStage <= 100)
 				{
-					StageData satageData2 = DataBank.GetSatageData(num - 1);
-					sb.AppendLine("stage number : {" + num + "} sync began.");
+					StageData syncedStageData = DataBank.GetSatageData(syncedStage - 1);
+					sb.AppendLine("stage number : {" + syncedStage + "} sync began.");
 					if (0 < score.countSuccess)
 					{
-						satageData2.cCleared = true;
-						satageData2.cBestScore = score.scoreMax;
-						if (j == this.fetchCheck.scores.Count - 1 && num < 100)
+						syncedStageData.cCleared = true;
+						syncedStageData.cBestScore = score.scoreMax;
+						if (j == this.fetchCheck.scores.Count - 1 && syncedStage < 100)
 						{
 							// For the last synced stage, this call only touches the next stage's
 							// data so that it exists in the unlocked state; the return value is
 							// not used.
-							DataBank.GetSatageData(num);
+							DataBank.GetSatageData(syncedStage);
 						}
-						CutSceneManager.SetCutScenePlayed(num);
-						sb.AppendLine("stage number : {" + num + "} sync success.");
+						CutSceneManager.SetCutScenePlayed(syncedStage);
+						sb.AppendLine("stage number : {" + syncedStage + "} sync success.");
 					}
 					else
 					{
-						sb.AppendLine("stage number : {" + num + "} sync success. but not cleared!!");
+						sb.AppendLine("stage number : {" + syncedStage + "} sync success. but not cleared!!");
 					}
-					stageInfo = StageInfoList.SP.GetStageInfo(num);
+					stageInfo = StageInfoList.SP.GetStageInfo(syncedStage);
 					if (stageInfo != null)
 					{
 						CharacterManager.SetAppearanceForStage(new StageInfoBundle(stageInfo.stageInfoBundle));
@@ -621,7 +621,7 @@ public class ServerManager : Singleton<ServerManager>
 				}
 			}
 			sb.AppendLine("End sync stage to Client from Server.");
-			sb.AppendLine("Last ceared stage number" + num);
+			sb.AppendLine("Last ceared stage number" + syncedStage);
 			DataBank.SaveStageDatas();
 		}
 		else if (syncMode == ServerManager.SyncMode.FetchToServerFromClient)
@@ -629,26 +629,26 @@ public class ServerManager : Singleton<ServerManager>
 			List<StageData> list = DataBank.stageDatas;
 			sb.AppendLine("Start sync stage to Server from Client.");
 			sb.AppendLine("target stage count = " + list.Count);
-			int num2 = 0;
+			int lastUploadedStage = 0;
 			for (int k = 0; k < list.Count; k++)
 			{
 				StageData stageData = list[k];
 				int stageNumber = stageData.cIndex + 1;
 				// A zero local best score of a stage that is uploaded (below) is replaced by the
 				// stage's three-star value, both for the upload and in local data.
-				int num3 = (int)stageData.cBestScore;
-				if (num3 == 0 && (stageData.cCleared || k < list.Count - 1))
+				int bestScore = (int)stageData.cBestScore;
+				if (bestScore == 0 && (stageData.cCleared || k < list.Count - 1))
 				{
-					StageInitialInfo stageInfo2 = StageInfoList.SP.GetStageInfo(stageNumber);
-					if (stageInfo2 != null)
+					StageInitialInfo stageInfo = StageInfoList.SP.GetStageInfo(stageNumber);
+					if (stageInfo != null)
 					{
-						num3 = stageInfo2.stageInfoBundle.star3Value;
-						stageData.cBestScore = num3;
+						bestScore = stageInfo.stageInfoBundle.star3Value;
+						stageData.cBestScore = bestScore;
 					}
 				}
-				Score score2 = this.fetchCheck.scores.Find((Score obj) => obj.stage == stageNumber);
+				Score serverScore = this.fetchCheck.scores.Find((Score score) => score.stage == stageNumber);
 				// A stage is skipped only when the server already holds exactly this score.
-				if (score2 != null && score2.scoreMax == num3)
+				if (serverScore != null && serverScore.scoreMax == bestScore)
 				{
 					sb.AppendLine("stage number : {" + stageNumber + "} pass.");
 				}
@@ -659,14 +659,14 @@ public class ServerManager : Singleton<ServerManager>
 					// the last one is uploaded only when it is cleared.
 					if (stageData.cCleared || k < list.Count - 1)
 					{
-						this.completeStageDataQueue.Enqueue(new CompletedStageData(string.Empty, stageNumber, num3, 0, new List<Server.Character>()));
-						num2 = stageNumber;
+						this.completeStageDataQueue.Enqueue(new CompletedStageData(string.Empty, stageNumber, bestScore, 0, new List<Server.Character>()));
+						lastUploadedStage = stageNumber;
 						sb.AppendLine(string.Concat(new object[]
 						{
 							"stage number : {",
 							stageNumber,
 							"} sync success. best score : {",
-							num3,
+							bestScore,
 							"}."
 						}));
 					}
@@ -677,7 +677,7 @@ public class ServerManager : Singleton<ServerManager>
 				}
 			}
 			sb.AppendLine("End sync stage to Server from Client.");
-			sb.AppendLine("Last ceared stage number" + num2);
+			sb.AppendLine("Last ceared stage number" + lastUploadedStage);
 		}
 		// The log text is built but not output anywhere in this method.
 		sb.AppendLine("Stage sync logs End.");
