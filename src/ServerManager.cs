@@ -712,7 +712,7 @@ public class ServerManager : Singleton<ServerManager>
 				HeroData clientHero = list[j];
 				// Local heroes are merged into the fetched server list by class name, and a hero
 				// the server does not have gets a new entry of its own.
-				Server.Character character = this.fetchCheck.characters.Find((Server.Character obj) => obj.type == clientHero.classType.ToString());
+				Server.Character character = this.fetchCheck.characters.Find((Server.Character serverHero) => serverHero.type == clientHero.classType.ToString());
 				if (character == null)
 				{
 					character = new Server.Character();
@@ -1105,13 +1105,13 @@ public class ServerManager : Singleton<ServerManager>
 		this.UpdateBalance();
 		if (this.currentAdsBenefitType == BenefitAdsType.gem)
 		{
-			int num = 0;
-			Server.DataCashItem dataCashItem = Server.System.inst.cashItems.Find((Server.DataCashItem obj) => obj.dataId == PurchaseGemRequest.gem_ad.ToString());
+			int gemCount = 0;
+			Server.DataCashItem dataCashItem = Server.System.inst.cashItems.Find((Server.DataCashItem item) => item.dataId == PurchaseGemRequest.gem_ad.ToString());
 			if (dataCashItem != null)
 			{
-				num = dataCashItem.count;
+				gemCount = dataCashItem.count;
 			}
-			this.ShowMessagePopup(string.Format(Singleton<DataManager>.instance.GetVaule("ads_get_msg"), num), string.Empty, string.Empty, null);
+			this.ShowMessagePopup(string.Format(Singleton<DataManager>.instance.GetVaule("ads_get_msg"), gemCount), string.Empty, string.Empty, null);
 		}
 		else if (this.currentAdsBenefitType == BenefitAdsType.revive)
 		{
@@ -1144,12 +1144,12 @@ public class ServerManager : Singleton<ServerManager>
 	public void onItemUse(object data)
 	{
 		this.UpdateBalance();
-		string a = data.ToString();
-		if (a == ItemType.Revive.ToString())
+		string itemName = data.ToString();
+		if (itemName == ItemType.Revive.ToString())
 		{
 			PlayManager.SP.StartReviveRetry(0.5f);
 		}
-		else if (a == ItemType.Time.ToString())
+		else if (itemName == ItemType.Time.ToString())
 		{
 			GameTimer.SP.RefillTime();
 		}
@@ -1181,16 +1181,16 @@ public class ServerManager : Singleton<ServerManager>
 		{
 			Achieve achieve = respAchieve.achieves[i];
 			string str = achieve.achieveId;
-			int num = 0;
+			int tierIndex = 0;
 			if (str.Contains("_"))
 			{
 				// An id like "name_3" splits into enum name "name" and tier index 2. This assumes
 				// a single-digit tier and a one-character separator.
-				num = Convert.ToInt32(new string(str[str.Length - 1], 1)) - 1;
+				tierIndex = Convert.ToInt32(new string(str[str.Length - 1], 1)) - 1;
 				str = str.Substring(0, str.Length - 2);
 			}
 			AchievementType achievementType = (AchievementType)Enum.Parse(typeof(AchievementType), str);
-			AchievementInfomation information = Singleton<AchievementDataList>.instance.GetAchievementInfomation(achievementType, num);
+			AchievementInfomation information = Singleton<AchievementDataList>.instance.GetAchievementInfomation(achievementType, tierIndex);
 			if (information != null)
 			{
 				information.status_ = (AchieveStatus)achieve.status;
@@ -1225,14 +1225,14 @@ public class ServerManager : Singleton<ServerManager>
 	public void onAchieveClaim(object data)
 	{
 		string text = data.ToString();
-		int num = 0;
+		int tierIndex = 0;
 		if (text.Contains("_"))
 		{
-			num = Convert.ToInt32(new string(text[text.Length - 1], 1)) - 1;
+			tierIndex = Convert.ToInt32(new string(text[text.Length - 1], 1)) - 1;
 			text = text.Substring(0, text.Length - 2);
 		}
 		AchievementType achievementType = (AchievementType)Enum.Parse(typeof(AchievementType), text);
-		AchievementInfomation information = Singleton<AchievementDataList>.instance.GetAchievementInfomation(achievementType, num);
+		AchievementInfomation information = Singleton<AchievementDataList>.instance.GetAchievementInfomation(achievementType, tierIndex);
 		if (information != null)
 		{
 			information.status_ = AchieveStatus.Claimed;
@@ -1534,13 +1534,13 @@ public class ServerManager : Singleton<ServerManager>
 		// message.
 		if (subText.Equals("MoneyNotEnough"))
 		{
-			Action confirmAction2 = delegate
+			Action toStoreAction = delegate
 			{
 				confirmAction();
 				GameObject gameObject = Singleton<PopupManager>.instance.FindPopup("PopupStore");
 				gameObject.GetComponentInChildren<PopupStore>().TouchTabButton03();
 			};
-			Singleton<PopupManager>.instance.OpenSmallUntitle3(Singleton<DataManager>.instance.GetVaule("shop_cantbuy_msg"), Singleton<DataManager>.instance.GetVaule("shop_cantbuy_btn"), confirmAction2);
+			Singleton<PopupManager>.instance.OpenSmallUntitle3(Singleton<DataManager>.instance.GetVaule("shop_cantbuy_msg"), Singleton<DataManager>.instance.GetVaule("shop_cantbuy_btn"), toStoreAction);
 		}
 		else if (string.IsNullOrEmpty(btnText))
 		{
@@ -1586,7 +1586,7 @@ public class ServerManager : Singleton<ServerManager>
 	public void SendEmail(string title, string message)
 	{
 		string mailAddress = "support@mail.example";
-		string text = this.EscapeURL(title);
+		string subject = this.EscapeURL(title);
 		StringBuilder sb = new StringBuilder();
 		string versionText = DeviceManager.SP.GetVersionText();
 		// Takes 3 characters starting 4 from the end of the version text. Text shorter than 4
@@ -1595,16 +1595,16 @@ public class ServerManager : Singleton<ServerManager>
 		sb.AppendLine(string.Format("v{0} ({1})", DeviceManager.SP.GetBundleVersion(), versionText));
 		sb.AppendLine(string.Format("[{0} - User_Id:{1}]", Singleton<DataManager>.instance.GetVaule("mail_msg_01"), this.userId));
 		sb.AppendLine(message);
-		string url = sb.ToString();
-		url = this.EscapeURL(url);
+		string body = sb.ToString();
+		body = this.EscapeURL(body);
 		Application.OpenURL(string.Concat(new string[]
 		{
 			"mailto:",
 			mailAddress,
 			"?subject=",
-			text,
+			subject,
 			"&body=",
-			url
+			body
 		}));
 	}
 	public string EscapeURL(string url)
