@@ -150,9 +150,9 @@ public class PopupHeartsRequest : PopupNormal
             {
                 // The index is drawn from the shrinking pool and then removed, so no friend is
                 // picked twice.
-                int num = global::UnityEngine.Random.Range(0, countList.Count);
-                countListResult.Add(countList[num]);
-                countList.RemoveAt(num);
+                int pick = global::UnityEngine.Random.Range(0, countList.Count);
+                countListResult.Add(countList[pick]);
+                countList.RemoveAt(pick);
             }
         }
         else
@@ -295,9 +295,9 @@ public class PopupHeartsRequest : PopupNormal
         }
         this.tabButtonController_.SelectTabButton(0);
 
-        foreach(LocalizeText a in fbGameObject_.GetComponentsInChildren<LocalizeText>())
+        foreach(LocalizeText localizeText in fbGameObject_.GetComponentsInChildren<LocalizeText>())
         {
-            a.ReserOutlineMaterial();
+            localizeText.ReserOutlineMaterial();
         }
 
         Singleton<SoundManager>.instance.PlaySound(EnumClass.EffectSound.ui_button, 1f, EnumClass.SoundChannel.System);
@@ -313,9 +313,9 @@ public class PopupHeartsRequest : PopupNormal
         }
         this.tabButtonController_.SelectTabButton(1);
 
-        foreach(LocalizeText a in dddGameObject_.GetComponentsInChildren<LocalizeText>())
+        foreach(LocalizeText localizeText in dddGameObject_.GetComponentsInChildren<LocalizeText>())
         {
-            a.ReserOutlineMaterial();
+            localizeText.ReserOutlineMaterial();
         }
 
         Singleton<SoundManager>.instance.PlaySound(EnumClass.EffectSound.ui_button, 1f, EnumClass.SoundChannel.System);
