@@ -291,7 +291,7 @@ public class PopupHeartsRequest : PopupNormal
     {
         if (null == this.tabButtonController_)
         {
-            this.tabButtonController_ = this.GetComponent<TabButtonController> () as TabButtonController;
+            this.tabButtonController_ = this.GetComponent<TabButtonController> ();
         }
         this.tabButtonController_.SelectTabButton(0);
 
@@ -309,7 +309,7 @@ public class PopupHeartsRequest : PopupNormal
     {
         if (null == this.tabButtonController_)
         {
-            this.tabButtonController_ = this.GetComponent<TabButtonController> () as TabButtonController;
+            this.tabButtonController_ = this.GetComponent<TabButtonController> ();
         }
         this.tabButtonController_.SelectTabButton(1);
 
