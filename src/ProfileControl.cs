@@ -177,7 +177,6 @@ public class ProfileControl : MonoBehaviour
         highestIndex = Mathf.Max(0, highestIndex);
         highestIndex = Mathf.Min(99, highestIndex);
 
-        Vector3 curPos = StageButtonControl.SP.GetButtonLocalPosition(highestIndex);
-        transform.localPosition = curPos;
+        transform.localPosition = StageButtonControl.SP.GetButtonLocalPosition(highestIndex);
     }
 }

@@ -43,9 +43,7 @@ namespace Server
             get
             {
                 string value = GetProperty<string>("status");
-                PlayStatus retValue = (PlayStatus)global::System.Enum.Parse(typeof(PlayStatus), value);
-
-                return retValue;
+                return (PlayStatus)global::System.Enum.Parse(typeof(PlayStatus), value);
             }
             set { SetProperty<string>(value.ToString(), "status"); }
         }
