@@ -84,7 +84,7 @@ public class MailRewardItem : MonoBehaviour {
         // immediately, with no server claim.
         if (reward.type.Equals("heart")) {
             float before = GameManager.instance.HeartCount;
-            GameManager.instance.AddHeart(5);
+            GameManager.instance.AddHeart((int)GameManager.instance.HEART_COUNT_MAX);
 
             Debug.logger.Log("heart get from mail / before : " + before + " / now : " + GameManager.instance.HeartCount);
 
