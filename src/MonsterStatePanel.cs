@@ -285,13 +285,12 @@ public class MonsterStatePanel : MonoBehaviour, IBeginDragHandler, IDragHandler,
             return;
         }
 
-        int liveMonsterLineIndex = lineIndex;
 		GameMonster liveMonster = monsterList[0];
 
 
         liveMonster.Initialize();
 		liveMonster.gameObject.SetActive(true);
-		liveMonster.cLineIndex = liveMonsterLineIndex;
+		liveMonster.cLineIndex = lineIndex;
 
 		monsterList.RemoveAt(0);
 		countText.text = string.Format("x{0}", monsterList.Count);
@@ -380,14 +379,14 @@ public class MonsterStatePanel : MonoBehaviour, IBeginDragHandler, IDragHandler,
     {
         // Expects a child named "TutPos" under the HP gauge; Find returns null without it and this
         // line then throws.
-        Vector3 posion1ParentPos = itemMonster.cHpGauge.transform.Find("TutPos").position;
-        TutorialManager.ShowTutorial(TutorialManager.TutorialKind.Posion, 2, posion1ParentPos);
+        Vector3 cuePos = itemMonster.cHpGauge.transform.Find("TutPos").position;
+        TutorialManager.ShowTutorial(TutorialManager.TutorialKind.Posion, 2, cuePos);
     }
 
     private void TutorialSkillMonsterSummoned()
     {
-        Vector3 posion1ParentPos = itemMonster.cHpGauge.transform.Find("TutPos").position;
-        TutorialManager.ShowTutorial(TutorialManager.TutorialKind.Skill, 2, posion1ParentPos);
+        Vector3 cuePos = itemMonster.cHpGauge.transform.Find("TutPos").position;
+        TutorialManager.ShowTutorial(TutorialManager.TutorialKind.Skill, 2, cuePos);
     }
 
     public void MobilizeAllMonster()
