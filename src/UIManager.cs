@@ -37,7 +37,7 @@ public class UIManager : Singleton<UIManager>
     public void LoadScene(string sceneName)
     {
         // Sets the drag threshold to about 0.5 cm in pixels. Example: at 326 dpi, 0.5 × 326 / 2.54
-        // ≈ 64, halved in code to 32 pixels.
+        // ≈ 64 pixels.
         UnityEngine.EventSystems.EventSystem.current.pixelDragThreshold = (int)(0.5f * Screen.dpi / 2.54f);
         
         if (sceneName == GameManager.instance.SCENE_NAME_TITLE_SCENE)

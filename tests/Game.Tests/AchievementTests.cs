@@ -128,7 +128,7 @@ public class AchievementTests
     [Fact]
     public void AchievementsPopupShowsBothTabsAndAFinishedRowIsClaimedOnceForItsReward()
     {
-        string save = PlayStageOne();
+        PlayStageOne();
         EngineHost.Call("GameResultPanel.LoadStageScene");
         GameRun.WaitUntil(() => GameRun.SceneIs("StageScene") && UIManager.instance.FadeType == UIManager.EnumFadeType.none);
         EngineHost.Call("PopupManager.OpenAchievement");

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -155,7 +154,7 @@ public class CoreTests
     [Fact]
     public void SettingsSaveSoundAndMusicShowCreditsAndReplayOnlyWatchedCutScenes()
     {
-        string save = GameRun.Start(null, "{\"cutScenePlayed0\": 1, \"cutScenePlayed1\": 1}");
+        GameRun.Start(null, "{\"cutScenePlayed0\": 1, \"cutScenePlayed1\": 1}");
         GameRun.WaitUntil(() => GameRun.SceneIs("StageScene"));
         PopupManager.instance.OpenSetting();
         EngineHost.Frame();
@@ -307,7 +306,7 @@ public class CoreTests
     [Fact]
     public void ResettingGameDataWipesProgressAndSwitchingModeReloadsTheMap()
     {
-        string save = GameRun.StartOnStageMap();
+        GameRun.StartOnStageMap();
         Assert.True(GameRun.Shows("Challenge mode"));
         EngineHost.Call("StageSceneUI.ChangeMode");
         GameRun.WaitUntil(() => GameRun.Shows("Test mode"));
